@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Gives the object a random starting rotation, once, when it starts.
+/// </summary>
+public class CFX_Demo_RandomDir : MonoBehaviour {
+
+	public Vector3 min = new Vector3(0f, 0f, 0f);
+	public Vector3 max = new Vector3(0f, 360f, 0f);
+
+
+
+	// Use this for initialization
+	void Start () {
+	
+		// Each axis is drawn on its own in [min, max]. The defaults only spin around Y.
+		transform.eulerAngles = new Vector3(Random.Range(min.x, max.x), Random.Range(min.y, max.y), Random.Range(min.z, max.z));
+	
+	}
+	
+
+}

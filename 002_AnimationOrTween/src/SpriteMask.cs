@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[RequireComponent (typeof(SpriteRenderer))]
+public class SpriteMask : MonoBehaviour {
+}

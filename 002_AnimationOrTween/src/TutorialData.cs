@@ -1,0 +1,11 @@
+using UnityEngine;
+/// <summary>
+/// チュートリアルデータクラス
+/// </summary>
+public class TutorialData
+{
+
+	public TutorialData ()
+	{
+	}
+}
