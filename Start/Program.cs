@@ -1,0 +1,72 @@
+// The start: the engine host's part only (shared/DESIGN.md "The start"): it starts the server stand-in,
+// names each scene's manager class, loads the first scene and runs the steps it is given. No game logic here.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using StandIn;
+
+static class Program
+{
+	// One line a scene: its name and its manager class (looked up by name, so a scene whose class is not in the build is told).
+	static readonly Dictionary<string, string> sceneClasses = new Dictionary<string, string> {
+		{ "SceneLogo", "SceneLogoManager" },
+		{ "SceneTitle", "SceneTitleManager" },
+		{ "SceneTransition", "SceneTransition" },
+		{ "SceneQuestSelect", "QuestSelectManager" },
+		{ "SceneBattleField", "GameManager" },
+		{ "SceneBar", "SceneBarManager" },
+		{ "SceneCamp", "SceneCampManager" },
+		{ "SceneClassChange", "SceneClassChangeManager" },
+		{ "SceneJemShop", "SceneJemShopManager" },
+		{ "SceneMonster", "SceneMonsterManager" },
+		{ "SceneShop", "SceneShopManager" },
+		{ "SceneWeaponClaft", "SceneWeaponClaftManager" },
+		{ "SceneRanking", "SceneRankingManager" },
+		{ "SceneInfomation", "SceneInformationManager" },
+		{ "SampleScene", "SampleSceneGUI" },
+	};
+
+	static int Main(string[] args)
+	{
+		Assembly game = Assembly.Load("Game");
+		foreach (var scene in sceneClasses)
+		{
+			Type type = game.GetType(scene.Value);
+			if (type != null) Host.Scenes[scene.Key] = new[] { type };
+		}
+		int i = 0;
+		string first = "SceneLogo";
+		if (args.Length > 0 && !args[0].StartsWith("--")) first = args[i++];
+		if (!Host.Scenes.ContainsKey(first))
+		{
+			Console.WriteLine("scene " + first + ": " + (sceneClasses.TryGetValue(first, out string name) ? "its class " + name + " is not in the build yet" : "no such scene"));
+			return 1;
+		}
+		GameServer.Start();
+		try
+		{
+			Host.LoadScene(first);
+			for (; i < args.Length; i++)
+			{
+				switch (args[i])
+				{
+				case "--wait": Host.Step((int)Math.Round(double.Parse(args[++i], CultureInfo.InvariantCulture) * 60)); break;
+				case "--click": Host.Click(args[++i]); Host.Step(1); break;
+				case "--tap":
+					string[] xy = args[++i].Split(',');
+					Host.Tap(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+					Host.Step(1);
+					break;
+				case "--labels": foreach (string label in Host.Labels()) Console.WriteLine("label: " + label); break;
+				default: Console.WriteLine("unknown step: " + args[i]); return 2;
+				}
+			}
+		}
+		finally
+		{
+			GameServer.Stop();
+		}
+		return 0;
+	}
+}
