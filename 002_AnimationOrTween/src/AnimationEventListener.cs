@@ -28,7 +28,10 @@ public class AnimationEventListener : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-	
+		Animator animator = GetComponent<Animator>();
+		if(animator == null || animator.runtimeAnimatorController == null) {
+			eventAnimeEnd();
+		}
 	}
 
 	public void eventAnimeEnd() {

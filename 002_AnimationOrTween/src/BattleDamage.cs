@@ -7,6 +7,13 @@ using System.Collections;
 /// </summary>
 public class BattleDamage : MonoBehaviour
 {
+	public const int	TYPE_ANIMAL		= 1;
+	public const int	TYPE_ARMOR		= 2;
+	public const int	TYPE_FLAPPING	= 3;
+	public const int	TYPE_FLAPPING2	= 4;
+	public const int	TYPE_ETC_COLOR	= 5;
+	public const float	TEXT_BASE_Y		= 100.0f;
+
 	public int			type;
 	private GameObject	targetObject;
 

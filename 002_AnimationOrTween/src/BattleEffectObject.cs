@@ -284,7 +284,7 @@ public class BattleEffectObject : MonoBehaviour {
 		state = _state;
 	}
 
-	public static BattleEffectObject CreateObject(GameObject _parent, int _effectId, float _x, float _y, bool _backFlag) {
+	public static BattleEffectObject CreateObject(GameObject _parent, int _effectId, float _x, float _y, bool _backFlag = false) {
 		// The short form uses target 0, z = -1 and scale 1.
 		return CreateObject(_parent, _effectId, 0, _x, _y, -1, _backFlag, 1.0f);
 	}

@@ -71,6 +71,67 @@ public class BattleToken {
     public const int TYPE_SOUND_SE_STOP             = TYPE_SOUND_SE_PAN + 1;
     public const int TYPE_LENSFLARE                 = TYPE_SOUND_SE_STOP + 1;
     public const int TYPE_LOAD_BATTLE_EFFECT        = TYPE_LENSFLARE + 1;
+
+    public const int BATTLE_START                   = TYPE_BATTLE_READY;
+    public const int CREATE_UNIT                    = TYPE_UNIT_CREATE;
+    public const int SET_ENABLED_UNIT               = TYPE_UNIT_ACTIVE;
+    public const int UNIT_WEAPON                    = TYPE_UNIT_WEAPON;
+    public const int SET_X                          = TYPE_UNIT_POSITION_X;
+    public const int SET_Y                          = TYPE_UNIT_POSITION_Y;
+    public const int SET_XY                         = TYPE_UNIT_POSITION_XY;
+    public const int SET_BODY_Y                     = TYPE_UNIT_POSITION_H;
+    public const int SCALE_REVERSE                  = TYPE_UNIT_SCALE_REVERSE;
+    public const int WAIT_TIME                      = TYPE_WAIT_TIME;
+    public const int END_BATTLE                     = TYPE_BATTLE_END;
+    public const int ANIME_STATE_SET                = TYPE_ANIME_PLAY;
+    public const int ANIME_PAUSE                    = TYPE_ANIME_PAUSE;
+    public const int ANIME_START                    = TYPE_ANIME_RESUME;
+    public const int WAIT_ANIME                     = TYPE_WAIT_ANIME;
+    public const int SET_BG_SPEED                   = TYPE_BACKGROUND_SPEED;
+    public const int MOVE_X                         = TYPE_UNIT_MOVE_1;
+    public const int MOVE_X_ADD                     = TYPE_UNIT_MOVE_2;
+    public const int MOVE_BODY_Y                    = TYPE_UNIT_JUMP;
+    public const int GRAVITY_Y                      = TYPE_UNIT_LANDING;
+    public const int SCALE_SET                      = TYPE_UNIT_SCALE;
+    public const int SHAKE                          = TYPE_UNIT_SHAKE;
+    public const int JUMP                           = TYPE_UNIT_BLOW;
+    public const int BLOW_DAMAGE                    = TYPE_UNIT_DEAD;
+    public const int ABNORMAL_STATE                 = TYPE_UNIT_ABNORMAL;
+    public const int GLIDE                          = TYPE_UNIT_GLIDE;
+    public const int SCREEN_SHAKE                   = TYPE_SCREEN_SHAKE;
+    public const int CAMERA_SCALE                   = TYPE_CAMERA_MOVE;
+    public const int CAMERA_SET                     = TYPE_CAMERA_POSITION;
+    public const int SCENE_CHANGE_FADE_IN           = TYPE_SCENE_CHANGE_IN;
+    public const int SCENE_CHANGE_FADE_OUT          = TYPE_SCENE_CHANGE_OUT;
+    public const int SCENE_CHANGE_SCREEN_FADE_IN    = TYPE_SCENE_CHANGE_FADE_IN;
+    public const int SCENE_CHANGE_SCREEN_FADE_OUT   = TYPE_SCENE_CHANGE_FADE_OUT;
+    public const int WAIT_EFFECT                    = TYPE_WAIT_EFFECT;
+    public const int SET_BG_BLACK                   = TYPE_SCREEN_FADE_ON;
+    public const int START_EFFECT_Z                 = TYPE_EFFECT_ZANGEKI;
+    public const int EFFECT_Z_FADE_OUT              = TYPE_EFFECT_ZANGEKI_FADE_OUT;
+    public const int START_EFFECT_ANIME             = TYPE_EFFECT_CREATE;
+    public const int EFFECT_SET_ACTIVE              = TYPE_EFFECT_ACTIVE;
+    public const int EFFECT_SET_POSITION_X          = TYPE_EFFECT_POSITION_X;
+    public const int EFFECT_SET_MOVE_1              = TYPE_EFFECT_MOVE_1;
+    public const int EFFECT_SET_MOVE_2              = TYPE_EFFECT_MOVE_2;
+    public const int EFFECT_DESTROY                 = TYPE_EFFECT_DESTROY;
+    public const int EFFECT_ALL_DESTROY             = TYPE_EFFECT_DESTROY_ALL;
+    public const int DAMAGE_SOUHAPPA                = TYPE_HP_GAUGE;
+    public const int CREATE_DAMAGE_ANIMAL           = TYPE_DRAW_MISS;
+    public const int CREATE_DAMAGE_ARMOR            = TYPE_DRAW_CRITICAL;
+    public const int CREATE_DAMAGE_FLAPPING         = TYPE_DRAW_GUARD;
+    public const int CREATE_DAMAGE_FLAPPING2        = TYPE_DRAW_POISON;
+    public const int CREATE_DAMAGE_ETC              = TYPE_DRAW_STUN;
+    public const int SET_TURN                       = TYPE_TURN_SET;
+    public const int CHANG_BG                       = TYPE_CHANGE_BG;
+    public const int PLAY_SE                        = TYPE_SOUND_SE;
+    public const int PLAY_SE_OPTION                 = TYPE_SOUND_SE_PAN;
+    public const int STOP_SE                        = TYPE_SOUND_SE_STOP;
+    public const int VIBRATION                      = TYPE_VIBRATION;
+    public const int SKILL_TRIGGER                  = TYPE_DRAW_SKILL_TRIGGER;
+    public const int SKILL_TRIGGER_DEFENCE_BEFORE_BATTLE = TYPE_DRAW_SKILL_TRIGGER_DT_LIST;
+    public const int ACTIVE_SHADOW                  = TYPE_SHADOW_ACTIVE;
+    public const int LOAD_BATTLE_EFFECT             = TYPE_LOAD_BATTLE_EFFECT;
     /// <summary>
     /// Values for the mirror field, read only by effect tokens. effectCreate and effectCreate3D
     /// default to MIRROR_ATTRIBUTE.
@@ -490,7 +551,7 @@ public class BattleToken {
     }
 
     // 画面半透明上のオン、オフ
-    public static BattleToken screenFadeOn (bool _active, int _colorId) {
+    public static BattleToken screenFadeOn (bool _active = true, int _colorId = 0) {
         BattleToken obj     = new BattleToken ();
         obj.type            = TYPE_SCREEN_FADE_ON;
         obj.flag            = _active;
@@ -524,7 +585,7 @@ public class BattleToken {
                                             float _x, 
                                             float _y, 
                                             float _time, 
-                                            bool _backFlag,
+                                            bool _backFlag = false,
                                             float _scale = 1.0f,
                                             int _mirror = MIRROR_ATTRIBUTE) {
                 
@@ -788,7 +849,7 @@ public class BattleToken {
     // _time = パンにかける時間　　 _delay = SE再生のディレイ時間
     // _playtype スピーカー法式   ONCE = 1回のみ 　LOOP = X回のみ 　INFINITE= 無限
     /////////////////////////////////////////////////////////////////////////
-    public static BattleToken playSe(int _id, float _panstart , float _panend, float _time, float _delay, SoundManager.PAN_PLAYTYPE playtype = SoundManager.PAN_PLAYTYPE.ONCE) { 
+    public static BattleToken playSe(int _id, float _panstart , float _panend, float _time = 0.0f, float _delay = 0.0f, SoundManager.PAN_PLAYTYPE playtype = SoundManager.PAN_PLAYTYPE.ONCE) { 
         BattleToken obj = new BattleToken ();
         obj.type            = TYPE_SOUND_SE_PAN;
         obj.id              = _id;

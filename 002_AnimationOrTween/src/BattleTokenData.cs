@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using BT_Base = System.Collections.Generic.List<BattleToken>;
 
 public partial class BattleTokenData
 {

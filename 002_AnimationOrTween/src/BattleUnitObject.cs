@@ -129,6 +129,24 @@ public class BattleUnitObject : MonoBehaviour
 	public static int SIDE_RIGHT = 1;
 	public static int SIDE_LEFT = 2;
 
+	public const int ANIME_STATE_DAMAGE_BLOW = STATE_DEAD;
+	public const int ANIME_STATE_POISON = STATE_ABNORMAL_POISON_EFFECT_1;
+	public const int ANIME_STATE_STANNED = STATE_ABNORMAL_STAN_EFFECT_1;
+	public const int ANIME_STATE_DARKNESS = STATE_ABNORMAL_DARK_EFFECT_1;
+	public const int ANIMETION_STAY = STATE_WAIT;
+	public const int ANIMETION_SUPPORT_MONSTER_CHANGE = STATE_HEAL;
+	public static class OBJECT_STATE {
+		public const int Wait = STATE_WAIT;
+		public const int Charge = STATE_KAJIYA_ACTION;
+		public const int Blow = STATE_ATTACK_2;
+	}
+
+	public const int BONE_ID_ZERO = 0;
+	public const int BONE_ID_WEAPON = 1;
+
+	public const int SORTING_ORDER_1 = 0;
+	public const int SORTING_ORDER_2 = 1;
+
 	int state;
 	
 	public int attribute;

@@ -1,12 +1,14 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class GameManager : MonoBehaviour
+public partial class GameManager : MonoBehaviour
 {
+#if GAMEMANAGER_16_REPEATS
 	private List<UnitObject> unitList;
 	private List<List<MapChipObject>> map;
 	public GameObject[] mapLayerPanel;
 	public UiActiveBattleWindow uiActiveBattleWindow;
+#endif
 
 	/// <summary>
 	/// Returns true when the acting unit can hit any tile of the target's footprint from where it

@@ -11,21 +11,21 @@ public partial class GameManager : MonoBehaviour
 	/** 状態 */
 
 	/** 状態定義 */
-    private const int STATE_INIT = 0;
+    private const int STATE_MAP_INIT = 0;
     /// <summary>
     /// The state numbers run from 0 to 159 with no gaps or repeats. The state field holds a plain
     /// int, so two constants sharing a number could not be told apart. A new state needs a number
     /// no other constant uses.
     /// </summary>
-    private const int STATE_LOAD_STAGE_DATA = 1;
-    private const int STATE_OPTION = 2;
-    private const int STATE_SORTIE_UNIT_SELECT = 3;			//	出撃できるユニットセットへ移行
+    private const int STATE_MAP_LOAD = 1;
+    private const int STATE_OPTION_WINDOW = 2;
+    private const int STATE_SORTIE_PREPARE_WINDOW = 3;			//	出撃できるユニットセットへ移行
     private const int STATE_SORTIE_MAP_SET = 4;				//	出撃ユニットをマップに配置していく
-    private const int STATE_TURN_START = 5;					//	ターン始め
-    private const int STATE_REBORN_ENEMY = 6;				//	リポップ予定の部隊をフィールドに投入する
-    private const int STATE_TURN_END = 7;
+    private const int STATE_MAP_START = 5;					//	ターン始め
+    private const int STATE_MAP_REBORN = 6;				//	リポップ予定の部隊をフィールドに投入する
+    private const int STATE_TURN_END_1 = 7;
     private const int STATE_TURN_END_2 = 8;
-    private const int STATE_TURN_END_3 = 9;
+    private const int STATE_MAP_START_2 = 9;
     private const int STATE_NEXT_UNIT = 10;
     private const int STATE_MOVE_MAP = 11;
     private const int STATE_UNIT_HEALING = 12;
@@ -285,7 +285,7 @@ public partial class GameManager : MonoBehaviour
 
     /// <summary>
     /// This holds one of the STATE_ constants. As an unset int field it starts at 0, which is
-    /// STATE_INIT.
+    /// STATE_MAP_INIT.
     /// </summary>
     private int state;
     public SoundManager soundManager;

@@ -250,7 +250,7 @@ public class HuntMasterData
 		dic = new Dictionary< int , List< HuntMasterData.Data > >();
 		
 		//開発用本番用データ読み込みがオフだったら読み込み防止.
-		if ( GlobalData.Get().developMstDataLoadState == GlobalData.DEVELOP_READ_MASTERDATA.ReadOff )
+		if ( GlobalData.Get().developMstDataLoadState == GlobalData.DevelopMstDataLoadState.ReadOff )
 		{
 			return;
 		}

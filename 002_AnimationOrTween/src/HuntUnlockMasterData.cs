@@ -48,7 +48,7 @@ public class HuntUnlockMasterData
 		HuntUnlockFlgLoad ();
 
 		//開発用本番用データ読み込みがオフだったら読み込み防止.
-		if ( GlobalData.Get().developMstDataLoadState == GlobalData.DEVELOP_READ_MASTERDATA.ReadOff )
+		if ( GlobalData.Get().developMstDataLoadState == GlobalData.DevelopMstDataLoadState.ReadOff )
 		{
 			return;
 		}

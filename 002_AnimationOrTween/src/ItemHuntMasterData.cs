@@ -58,7 +58,7 @@ public class ItemHuntMasterData
 		dicHuntListIdList = new Dictionary<int, List<HuntData>>();
 
 		// In SERVER mode all four tables stay empty here and are filled only by LoadStorageData.
-		if( GlobalData.Get().developMstDataLoadState == GlobalData.DeveloperMasterDataLoadState.SERVER )
+		if( GlobalData.Get().developMstDataLoadState == GlobalData.DevelopMstDataLoadState.SERVER )
 		{
 			return;
 		}

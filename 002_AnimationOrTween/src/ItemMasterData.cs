@@ -8,6 +8,37 @@ using UnityEngine;
 /// </summary>
 public class ItemMasterData
 {
+	public const int TYPE_WEAPON	= 1;
+	public const int TYPE_ITEM		= 2;
+
+	/// <summary>
+	/// 入手物の種類（手持ち・ストレージの type）
+	/// </summary>
+	public class ItemType
+	{
+		public const int ARM			= 1;
+		public const int HUNT_TICKET	= 2;
+		public const int UNIT			= 6;
+	}
+
+	/// <summary>
+	/// 種類（進化・転職の素材）
+	/// </summary>
+	public enum KIND
+	{
+		NON		= 0,
+		WEAPON	= 1,
+		ITEM	= 2,
+	}
+
+	/// <summary>
+	/// 決まったアイテムのＩＤ
+	/// </summary>
+	public class SampleItem
+	{
+		public const int HUNT_TICKET = 11;
+	}
+
 	/// <summary>
 	/// One item row, filled from the CSV column order in CreateData or from the JSON keys in
 	/// LoadStorageData.
@@ -74,7 +105,7 @@ public class ItemMasterData
 	{
 		dic = new Dictionary<int, Data>();
 		// In SERVER mode the table stays empty until LoadStorageData fills it.
-		if( GlobalData.Get().developMstDataLoadState == GlobalData.DeveloperMasterDataLoadState.SERVER )
+		if( GlobalData.Get().developMstDataLoadState == GlobalData.DevelopMstDataLoadState.SERVER )
 		{
 			return;
 		}

@@ -63,7 +63,7 @@ public class QuestDeliveryMasterData
 	{
 		// In LOCAL develop mode the bundled table is skipped and both maps stay empty until
 		// LoadServerData fills them.
-		if(GlobalData.Get().developMstDataLoadState==GlobalVM.DEVELOP_MST_DATA_LOAD_STATE.LOCAL){
+		if(GlobalData.Get().developMstDataLoadState==GlobalData.DevelopMstDataLoadState.LOCAL){
 			return;
 		}
 

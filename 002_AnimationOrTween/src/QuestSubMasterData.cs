@@ -14,6 +14,17 @@ public class QuestSubMasterData
 
 	private static QuestSubMasterData instance;
 
+	// 報酬の種類（rewardType）
+	public enum GetRewardType
+	{
+		NONE	= 0,
+		WEAPON	= 1,
+		ITEM	= 2,
+		PEARL	= 3,
+		GOLD	= 4,
+		EXP		= 5,
+	}
+
 	private Dictionary<int, ChapterData> dicChapter;
 	private Dictionary<int, SectionData> dicSection;
 

@@ -52,7 +52,7 @@ public class QuestUnlockMasterData
 		dic = new Dictionary<QuestType, Dictionary<int, List<UnlockData>>>();
 
 		// 初回データ時は読み込まない
-		if(GlobalData.Get().developMstDataLoadState == GlobalData.DeveloperMasterDataLoadType.NONE_MASTER_DATA) {
+		if(GlobalData.Get().developMstDataLoadState == GlobalData.DevelopMstDataLoadState.NONE_MASTER_DATA) {
 			return;
 		}
 

@@ -8,6 +8,13 @@ using UnityEngine;
 /// </summary>
 public class ShopData
 {
+	// 商品の種類（itemType）
+	public class ItemType
+	{
+		public const int VALUE_WEAPON	= 1;
+		public const int VALUE_ITEM		= 2;
+	}
+
 	private static ShopData instance;
 	
 	public class Data {

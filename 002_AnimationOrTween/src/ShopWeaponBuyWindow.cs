@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using WeaponMasterData = MasterDataTable.WeaponData;
-using SkillMasterData = MasterDataTable.SkillData;
 
 /**
  * ショップ購入ウィンドウ.

@@ -196,9 +196,9 @@ public class TutorialWindowNGUI : MonoBehaviour
         }
     }
 
-    public void setTextAnchor(int _anc)
+    public void setTextAnchor(TextAnchor _anc)
     {
-        textObject.setAnchor(_anc);
+        textObject.setAnchor((int)_anc);
     }
 
     public void setY(float _y)

@@ -8,6 +8,10 @@ public class UnitData
 		public int changeLevel;
 	}
 
+	// 出撃種別（sortieType）
+	public const int SORTIE_TYPE_NULL = 0;
+	public const int SORTIE_TYPE_ENABLE = 1;
+
 	public int dataId;
 	public int state;
 	public int recoveryTime;

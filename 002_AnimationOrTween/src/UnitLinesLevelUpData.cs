@@ -42,7 +42,7 @@ public class UnitLinesLevelUpData
 	//=========================================.
 	public void Load()
 	{
-		if( GlobalData.Get().developMstDataLoadState == DevelopMstDataLoadState.NORESOURCES ) {
+		if( GlobalData.Get().developMstDataLoadState == GlobalData.DevelopMstDataLoadState.NORESOURCES ) {
 			return;
 		}
 

@@ -48,7 +48,7 @@ public class UnitLinesPersuasionData
 	//=========================================.
 	public void Load()
 	{
-		if( GlobalData.Get().developMstDataLoadState == DevelopMstDataLoadState.NORESOURCES ) {
+		if( GlobalData.Get().developMstDataLoadState == GlobalData.DevelopMstDataLoadState.NORESOURCES ) {
 			return;
 		}
 

@@ -99,7 +99,7 @@ public class UnitMasterData
 	public void Load()
 	{
 		// In NORESOURCES mode dic stays null, so Get and Length throw until LoadStorageData runs.
-		if( GlobalData.Get().developMstDataLoadState == DevelopMstDataLoadState.NORESOURCES ) {
+		if( GlobalData.Get().developMstDataLoadState == GlobalData.DevelopMstDataLoadState.NORESOURCES ) {
 			return;
 		}
 		dic = new Dictionary<int, Data>();

@@ -66,7 +66,7 @@ public class WeaponCompMasterData {
         // loading is skipped or the file is missing.
         dic = new Dictionary<int, Data>();
 		// 開発要求時にマスターデータの読み込みを行わない
-		if(GlobalData.Get().developMstDataLoadState == eDevelopMstDataLoadState.NONE)
+		if(GlobalData.Get().developMstDataLoadState == GlobalData.DevelopMstDataLoadState.NONE)
 		{
 			return;
 		}

@@ -44,7 +44,7 @@ public class WeaponCompRandomMasterData {
 		dicId = new Dictionary<int, Data>();
 		dicSetIdList = new Dictionary<int, List<Data>>();
 		// 開発要求時にマスターデータの読み込みを行わない
-		if(GlobalData.Get().developMstDataLoadState == eDevelopMstDataLoadState.NONE)
+		if(GlobalData.Get().developMstDataLoadState == GlobalData.DevelopMstDataLoadState.NONE)
 		{
 			return;
 		}

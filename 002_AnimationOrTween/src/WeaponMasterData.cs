@@ -10,6 +10,13 @@ public class WeaponMasterData
 {
 
     static WeaponMasterData instance;
+
+    // 武器種別（weaponType）
+    public enum WeaponTypeId
+    {
+        Gun = 4,
+        Wand = 6,
+    }
     Dictionary<int,Data> dic = null;
     /// <summary>
     /// Last record returned by Get; an unknown id returns this again, so callers get the previous

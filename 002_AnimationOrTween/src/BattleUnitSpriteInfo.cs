@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BattleUnitSpriteInfo : MonoBehaviour
+{
+	public string spriteName;
+}

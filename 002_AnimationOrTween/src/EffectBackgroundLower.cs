@@ -1,0 +1,3 @@
+public class EffectBackgroundLower {
+	public const int PUNISHER_CRITICAL	= 1002;
+}

@@ -1,0 +1,4 @@
+public class EffectCharacter {
+	public const int GUARD			= 1000;
+	public const int GUARD_CRITICAL	= 1001;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// ランキングステージの種類（GlobalData.rankingStageType）
+/// </summary>
+public class RankingStageType
+{
+	public const int NONE		= 0;
+	public const int RANKING	= 1;
+}

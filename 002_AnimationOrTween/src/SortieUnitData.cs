@@ -1,0 +1,7 @@
+/// <summary>
+/// 出撃ユニットの定数
+/// </summary>
+public class SortieUnitData
+{
+	public static int HAND_MAX = DefineData.ITEM_MAX_HAVE;
+}

@@ -1,0 +1,3 @@
+public class SpineManager {
+	public const int IDLE = BattleUnitObject.STATE_WAIT;
+}

@@ -1,0 +1,445 @@
+// Stand-in for the game's server: an HttpListener on 127.0.0.1 (port from GAME_SERVER_URL) that keeps one player's save in memory, answers ConnectObject's API numbers and serves master data and asset bundles from Resources/.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace StandIn
+{
+	public class GameServer
+	{
+		public const string DefaultUrl = "http://127.0.0.1:18080/";
+
+		// the player's starting status
+		const int ActionPowerMax = 100;
+		const int OneActionRecoveryTime = 300;
+		const int OneActionAct = 1;
+		const int BoxItemMax = 50;
+		const int BoxUnitMax = 20;
+		const int FriendMax = 20;
+		const int UnitLevelCap = 18;
+		const int ExpMax = 100;
+		const int StaminaActionMove = 11;
+
+		class Player
+		{
+			public string UserId;
+			public string FriendId;
+			public string Name = "";
+			public int Level = 1;
+			public int Exp;
+			public long ApFullAt;
+			public int ChargeMoney;
+			public int BoxItemMax = GameServer.BoxItemMax;
+			public int BoxUnitMax = GameServer.BoxUnitMax;
+			public Dictionary<string, string> Save = new Dictionary<string, string>();
+			public Dictionary<string, string> GeneralParam = new Dictionary<string, string>();
+			public Dictionary<string, int> Records = new Dictionary<string, int>();
+			public List<JsonObject> Messages = new List<JsonObject>();
+			public string InheritCode;
+			public DateTime InheritExpire;
+		}
+
+		readonly object gate = new object();
+		HttpListener listener;
+		Thread thread;
+		Player player;
+		int nextUserId = 1000;
+		readonly string resources;
+
+		public GameServer()
+		{
+			resources = Path.Combine(AppContext.BaseDirectory, "Resources");
+		}
+
+		public static string Url
+		{
+			get
+			{
+				string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+				if (string.IsNullOrEmpty(url)) url = DefaultUrl;
+				return url.EndsWith("/") ? url : url + "/";
+			}
+		}
+
+		public void Start()
+		{
+			Uri uri = new Uri(Url);
+			listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + uri.Port + "/");
+			listener.Start();
+			thread = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
+			thread.Start();
+		}
+
+		public void Stop()
+		{
+			listener.Stop();
+			listener.Close();
+			thread.Join();
+		}
+
+		void Loop()
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext context;
+				try { context = listener.GetContext(); }
+				catch (HttpListenerException) { return; }
+				catch (ObjectDisposedException) { return; }
+				try { Handle(context); }
+				catch (Exception e)
+				{
+					Console.Error.WriteLine("GameServer: " + e);
+					context.Response.StatusCode = 500;
+				}
+				context.Response.Close();
+			}
+		}
+
+		void Handle(HttpListenerContext context)
+		{
+			string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).Trim('/');
+			byte[] body;
+			if (path.StartsWith("api/"))
+			{
+				string text;
+				using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) text = reader.ReadToEnd();
+				JsonObject request = JsonNode.Parse(text.Length > 0 ? text : "{}").AsObject();
+				JsonObject answer;
+				lock (gate) answer = Answer(int.Parse(path.Substring(4)), request);
+				body = Encoding.UTF8.GetBytes(answer.ToJsonString());
+				context.Response.ContentType = "application/json";
+			}
+			else if (path.StartsWith("assetbundle/"))
+			{
+				body = Bundle(path.Substring("assetbundle/".Length));
+				if (body == null) { context.Response.StatusCode = 404; return; }
+				context.Response.ContentType = "application/zip";
+			}
+			else if (path == "review")
+			{
+				body = Encoding.UTF8.GetBytes("review");
+			}
+			else { context.Response.StatusCode = 404; return; }
+			context.Response.OutputStream.Write(body, 0, body.Length);
+		}
+
+		static string Str(JsonNode node, string key)
+		{
+			JsonNode value = node?[key];
+			return value == null ? "" : value.ToString();
+		}
+
+		static int Int(JsonNode node, string key)
+		{
+			int value;
+			return int.TryParse(Str(node, key), out value) ? value : 0;
+		}
+
+		static long Now()
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+
+		JsonObject Answer(int api, JsonObject request)
+		{
+			JsonObject answer = new JsonObject { ["result"] = "0", ["result_state"] = "1" };
+			JsonNode param = request["params"];
+			JsonNode exec = request["exec"];
+			string userId = Str(request, "user_id");
+			bool guest = userId == "" || userId == "0";
+			bool known = player != null && player.UserId == userId;
+
+			// the title's calls and a new user's entry run before an id exists; anything else needs this player
+			if (!guest && !known && api != 52 && api != 48 && api != 57 && api != 58 && api != 59)
+			{
+				answer["result"] = "2";
+				return answer;
+			}
+			if (known && request["general_param"] is JsonObject sent)
+			{
+				foreach (KeyValuePair<string, JsonNode> pair in sent) player.GeneralParam[pair.Key] = pair.Value.ToString();
+			}
+
+			switch (api)
+			{
+			case 2:
+				if (known && player.Save.Count > 0) answer["save"] = ToJson(player.Save);
+				break;
+			case 3:
+			case 34:
+				if (request["save"] is JsonObject save)
+				{
+					player.Save.Clear();
+					foreach (KeyValuePair<string, JsonNode> pair in save) player.Save[pair.Key] = pair.Value.ToString();
+				}
+				break;
+			case 4:
+				answer["stage_token_id"] = Guid.NewGuid().ToString("N");
+				answer["quest_status"] = "1";
+				break;
+			case 5:
+				string rankingId = Str(exec, "ranking_id");
+				int record = Int(exec, "record_1");
+				int best;
+				if (!player.Records.TryGetValue(rankingId, out best) || best < record) player.Records[rankingId] = record;
+				answer["quest_status"] = "1";
+				break;
+			case 6:
+				answer["result_state"] = UseItem(Int(exec, "item_use_item"), exec) ? "1" : "0";
+				break;
+			case 7:
+				if (Int(exec, "stamina_action") == StaminaActionMove || Int(exec, "stamina_action") == 1) PayActionPower(Int(exec, "stamina_value"));
+				break;
+			case 8:
+				answer["master"] = Master("news", "bigNews");
+				break;
+			case 9:
+				JsonObject messages = new JsonObject();
+				for (int i = 0; i < player.Messages.Count; i++) messages["_" + i] = player.Messages[i].DeepClone();
+				answer["message_list"] = messages;
+				break;
+			case 10:
+				JsonObject message = player.Messages.FirstOrDefault(m => Str(m, "message_id") == Str(exec, "message_id"));
+				if (message == null || Str(message, "receipt") == "1") { answer["result_state"] = "0"; break; }
+				message["receipt"] = "1";
+				if (Str(message, "gift_target_type") != "0")
+				{
+					answer["gift"] = new JsonObject { ["type"] = Str(message, "gift_target_type"), ["id"] = Str(message, "gift_target_id"), ["count"] = Str(message, "gift_target_count") };
+				}
+				break;
+			case 22:
+				if (guest)
+				{
+					player = new Player { UserId = (nextUserId++).ToString(), FriendId = Guid.NewGuid().ToString("N").Substring(0, 9) };
+					known = true;
+				}
+				player.Name = Str(exec, "check_word_name");
+				break;
+			case 23:
+				answer["user_list"] = new JsonObject();
+				break;
+			case 24:
+			case 25:
+			case 26:
+				answer["friend_list"] = new JsonObject();
+				break;
+			case 27:
+			case 28:
+			case 29:
+			case 30:
+			case 31:
+			case 32:
+				// the only player is this one: no other user can be found
+				answer["result_state"] = "0";
+				break;
+			case 33:
+				JsonObject ranking = new JsonObject();
+				int own;
+				if (player.Records.TryGetValue(Str(param, "ranking_id"), out own))
+				{
+					ranking["_1"] = new JsonObject { ["user_id"] = player.UserId, ["nickname"] = player.Name, ["level"] = player.Level.ToString(), ["max_record"] = own.ToString(), ["RANK"] = "1" };
+				}
+				answer["ranking_list"] = ranking;
+				break;
+			case 37:
+				if (Int(param, "price_type") != 1 && !PayGold(Int(param, "price"))) answer["result_state"] = "0";
+				break;
+			case 41:
+				int gold = 0;
+				if (param?["buy_item_list"] is JsonObject list)
+				{
+					foreach (KeyValuePair<string, JsonNode> pair in list) if (Int(pair.Value, "price_type") != 1) gold += Int(pair.Value, "price");
+				}
+				if (!PayGold(gold)) answer["result_state"] = "0";
+				break;
+			case 47:
+			case 56:
+				if (Int(param, "type") == 1)
+				{
+					player.InheritCode = Guid.NewGuid().ToString("N").Substring(0, 10).ToUpperInvariant();
+					player.InheritExpire = DateTime.Now.AddDays(30);
+				}
+				answer["inherit_info"] = InheritInfo();
+				break;
+			case 48:
+				bool match = player != null && player.InheritCode != null && player.InheritCode == Str(param, "inherit_code") && DateTime.Now < player.InheritExpire;
+				answer["inherit_info"] = match ? new JsonObject { ["status"] = "1", ["user_id"] = player.UserId } : new JsonObject { ["status"] = "0" };
+				if (match) player.InheritCode = null;
+				break;
+			case 49:
+				answer["purchase_info"] = new JsonObject { ["transaction_id"] = Guid.NewGuid().ToString("N") };
+				break;
+			case 50:
+			case 51:
+				// no store receipt can be verified and no present code exists here
+				answer["result_state"] = "0";
+				break;
+			case 52:
+				answer["user_status_check"] = known && player.Name.Length > 0 ? "1" : "0";
+				break;
+			case 57:
+				answer["assetbundle"] = BundleList();
+				answer["master"] = Master("dataVersionUpdate");
+				break;
+			case 58:
+			case 59:
+			case 21:
+				answer["master"] = Master();
+				break;
+			}
+
+			if (known && player != null)
+			{
+				answer["user_status"] = Status();
+				answer["general_param"] = ToJson(player.GeneralParam);
+			}
+			return answer;
+		}
+
+		bool UseItem(int item, JsonNode exec)
+		{
+			if (item == 1)
+			{
+				if (!PayGold(Int(exec, "gold_value"))) return false;
+				player.ApFullAt = 0;
+			}
+			else if (item == 2)
+			{
+				return PayGold(Int(exec, "gold_value"));
+			}
+			else if (item == 3)
+			{
+				if (!PayGold(1)) return false;
+				player.BoxItemMax += Int(exec, "box_item_add");
+			}
+			else if (item == 4)
+			{
+				if (!PayGold(1)) return false;
+				player.BoxUnitMax += Int(exec, "box_unit_add");
+			}
+			return true;
+		}
+
+		bool PayGold(int gold)
+		{
+			if (player.ChargeMoney < gold) return false;
+			player.ChargeMoney -= gold;
+			return true;
+		}
+
+		// ApFullAt is the second at which action power is full again (0: full)
+		int ActionPower()
+		{
+			long left = player.ApFullAt - Now();
+			if (left <= 0) { player.ApFullAt = 0; return ActionPowerMax; }
+			return ActionPowerMax - (int)((left - 1) / OneActionRecoveryTime) - 1;
+		}
+
+		void PayActionPower(int power)
+		{
+			long start = player.ApFullAt == 0 ? Now() : player.ApFullAt;
+			player.ApFullAt = Math.Min(start + (long)power * OneActionRecoveryTime, Now() + (long)ActionPowerMax * OneActionRecoveryTime);
+		}
+
+		JsonObject Status()
+		{
+			int ap = ActionPower();
+			return new JsonObject
+			{
+				["user_id"] = player.UserId,
+				["friend_id"] = player.FriendId,
+				["name"] = player.Name,
+				["level"] = player.Level.ToString(),
+				["exp"] = player.Exp.ToString(),
+				["exp_max"] = ExpMax.ToString(),
+				["action_power"] = ap.ToString(),
+				["action_power_max"] = ActionPowerMax.ToString(),
+				["recovery_time"] = (player.ApFullAt == 0 ? 0 : player.ApFullAt - Now()).ToString(),
+				["one_action_recovery_time"] = OneActionRecoveryTime.ToString(),
+				["one_action_act"] = OneActionAct.ToString(),
+				["charge_money"] = player.ChargeMoney.ToString(),
+				["box_item_max"] = player.BoxItemMax.ToString(),
+				["box_unit_max"] = player.BoxUnitMax.ToString(),
+				["friend_max"] = FriendMax.ToString(),
+				["unit_level_cap"] = UnitLevelCap.ToString(),
+			};
+		}
+
+		JsonObject InheritInfo()
+		{
+			if (player.InheritCode == null) return new JsonObject { ["status"] = "0" };
+			return new JsonObject
+			{
+				["status"] = DateTime.Now < player.InheritExpire ? "1" : "2",
+				["inherit_code"] = player.InheritCode,
+				["expire_date"] = player.InheritExpire.ToString("yyyy/MM/dd HH:mm"),
+			};
+		}
+
+		static JsonObject ToJson(Dictionary<string, string> values)
+		{
+			JsonObject json = new JsonObject();
+			foreach (KeyValuePair<string, string> pair in values) json[pair.Key] = pair.Value;
+			return json;
+		}
+
+		// master tables: Resources/Master/<name>.json, all of them or the named ones
+		JsonObject Master(params string[] names)
+		{
+			JsonObject master = new JsonObject();
+			string dir = Path.Combine(resources, "Master");
+			if (!Directory.Exists(dir)) return master;
+			foreach (string file in Directory.GetFiles(dir, "*.json").OrderBy(f => f, StringComparer.Ordinal))
+			{
+				string name = Path.GetFileNameWithoutExtension(file);
+				if (names.Length == 0 || names.Contains(name)) master[name] = JsonNode.Parse(File.ReadAllText(file));
+			}
+			return master;
+		}
+
+		// a bundle is a folder under Resources/ that holds files (its own files) or one file; its version follows its contents
+		JsonObject BundleList()
+		{
+			JsonObject list = new JsonObject();
+			if (!Directory.Exists(resources)) return list;
+			foreach (string dir in Directory.GetDirectories(resources, "*", SearchOption.AllDirectories).OrderBy(d => d, StringComparer.Ordinal))
+			{
+				string name = Path.GetRelativePath(resources, dir).Replace('\\', '/');
+				string[] files = Directory.GetFiles(dir);
+				if (files.Length == 0 || name == "Master" || name.StartsWith("Master/")) continue;
+				long version = 17;
+				foreach (string file in files.OrderBy(f => f, StringComparer.Ordinal))
+				{
+					version = version * 31 + new FileInfo(file).Length + File.GetLastWriteTimeUtc(file).Ticks;
+				}
+				list[name] = version.ToString();
+			}
+			return list;
+		}
+
+		byte[] Bundle(string name)
+		{
+			string path = Path.GetFullPath(Path.Combine(resources, name));
+			if (!path.StartsWith(Path.GetFullPath(resources))) return null;
+			string[] files;
+			if (Directory.Exists(path)) files = Directory.GetFiles(path);
+			else if (File.Exists(path)) files = new[] { path };
+			else return null;
+			using (MemoryStream ms = new MemoryStream())
+			{
+				using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+				{
+					foreach (string file in files) zip.CreateEntryFromFile(file, Path.GetFileName(file));
+				}
+				return ms.ToArray();
+			}
+		}
+	}
+}

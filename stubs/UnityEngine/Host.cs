@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine: the host side that a start program or a test drives (scenes, frames, clicks, taps, labels).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace StandIn
+{
+	public static class Host
+	{
+		public static Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
+
+		public static int Frame { get { return Time.frameCount; } }
+
+		public static string PersistentDataPath
+		{
+			get { return Application.persistentDataPath; }
+			set { Application.dataPath = value; }
+		}
+
+		public static void LoadScene(string name) { Engine.LoadScene(name); }
+
+		public static void Step(int frames)
+		{
+			for (int i = 0; i < frames; i++)
+				Engine.Frame();
+		}
+
+		public static void Click(string nameOrPath)
+		{
+			GameObject target = Engine.FindActive(nameOrPath);
+			GUI.pendingClick = nameOrPath;
+			GUI.objectFound = target != null;
+			if (target == null) return;
+			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		}
+
+		public static void Tap(float x, float y)
+		{
+			Input.pending.Enqueue(new KeyValuePair<Vector2, TouchPhase>(new Vector2(x, y), TouchPhase.Began));
+			Input.pending.Enqueue(new KeyValuePair<Vector2, TouchPhase>(new Vector2(x, y), TouchPhase.Ended));
+			Engine.Frame();
+		}
+
+		public static List<string> Labels()
+		{
+			List<string> labels = new List<string>();
+			foreach (Component c in Engine.Behaviours())
+			{
+				if (c.GetType().Name != "UILabel" || !((Behaviour)c).enabled) continue;
+				PropertyInfo property = c.GetType().GetProperty("text");
+				object text = property != null ? property.GetValue(c) : c.GetType().GetField("text").GetValue(c);
+				labels.Add((string)text);
+			}
+			return labels;
+		}
+	}
+}
