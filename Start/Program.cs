@@ -43,7 +43,8 @@ static class Program
 			Console.WriteLine("scene " + first + ": " + (sceneClasses.TryGetValue(first, out string name) ? "its class " + name + " is not in the build yet" : "no such scene"));
 			return 1;
 		}
-		GameServer.Start();
+		var server = new GameServer();
+		server.Start();
 		try
 		{
 			Host.LoadScene(first);
@@ -65,7 +66,7 @@ static class Program
 		}
 		finally
 		{
-			GameServer.Stop();
+			server.Stop();
 		}
 		return 0;
 	}

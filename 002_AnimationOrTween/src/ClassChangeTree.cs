@@ -11,17 +11,17 @@ public class ClassChangeTree : MonoBehaviour
 	/// <summary>
 	/// 左の行き先ボタンの処理
 	/// </summary>
-	public void SetActionClassChangeA(System.Action<GameObject> _action)
+	public void SetActionClassChangeA(MyEventListener.VoidDelegate _action)
 	{
-		MyEventListener.Get(buttonA).onUp = (go) => _action(go);
+		MyEventListener.Get(buttonA).onUp = _action;
 	}
 
 	/// <summary>
 	/// 右の行き先ボタンの処理
 	/// </summary>
-	public void SetActionClassChangeB(System.Action<GameObject> _action)
+	public void SetActionClassChangeB(MyEventListener.VoidDelegate _action)
 	{
-		MyEventListener.Get(buttonB).onUp = (go) => _action(go);
+		MyEventListener.Get(buttonB).onUp = _action;
 	}
 
 	/// <summary>

@@ -237,6 +237,10 @@ public class ConnectObject : MonoBehaviour
 		exec.Add("box_item_add", DefineData.BASENUM_BOX_ITEM);
 		exec.Add("box_unit_add", DefineData.BASENUM_BOX_UNIT);
 		exec.Add("ranking_id", GlobalData.Get().getRankingId);
+		exec.Add("quest_type_id", GlobalData.Get().selectQuestTypeId);
+		exec.Add("chapter_id", GlobalData.Get().selectChapterId);
+		exec.Add("stage_id", GlobalData.Get().selectStageId);
+		exec.Add("stage_clear_flag", GlobalData.Get().selectStageClearFlag);
 		data.Add("exec", exec);
 
 		if(apiNo == API_SAVE || apiNo == API_EXEC_SAVE) {
@@ -268,6 +272,7 @@ public class ConnectObject : MonoBehaviour
 	}
 
 	void Apply(Dictionary<string, object> msg) {
+		int beforeLevel = UserLegionData.Get().userLevel;
 		if(msg.ContainsKey("user_status")) {
 			ApplyUserStatus((Dictionary<string, object>)msg["user_status"]);
 		}
@@ -294,11 +299,13 @@ public class ConnectObject : MonoBehaviour
 		case API_STAGE_CLEAR:
 			UserLegionData.Get().sectionRewardList = GetItemList(msg, "section_reward");
 			UserLegionData.Get().chapterRewardList = GetItemList(msg, "chapter_reward");
+			if(beforeLevel < UserLegionData.Get().userLevel) {
+				GlobalData.Get().levelUpFlag = 1;
+			}
 			break;
 		case API_NEWS:
-			Dictionary<string, object> news = GetMaster(msg);
-			if(news.ContainsKey("news")) NewsMasterData.Get.LoadServerData((Dictionary<string, object>)news["news"]);
-			if(news.ContainsKey("bigNews")) BigNewsMasterData.Get.LoadServerData((Dictionary<string, object>)news["bigNews"]);
+			LoadTable(GetMaster(msg), "news", NewsMasterData.Get.LoadServerData);
+			LoadTable(GetMaster(msg), "bigNews", BigNewsMasterData.Get.LoadServerData);
 			break;
 		case API_MESSAGE:
 			UserMessageData.Get().clear();
@@ -352,8 +359,7 @@ public class ConnectObject : MonoBehaviour
 			break;
 		case API_RESOURCE_LIST:
 			GlobalData.Get().dicAssetbundle = (Dictionary<string, object>)msg["assetbundle"];
-			Dictionary<string, object> version = GetMaster(msg);
-			if(version.ContainsKey("dataVersionUpdate")) DataVersionUpdateMasterData.Get.LoadServerData((Dictionary<string, object>)version["dataVersionUpdate"]);
+			LoadTable(GetMaster(msg), "dataVersionUpdate", DataVersionUpdateMasterData.Get.LoadServerData);
 			break;
 		case API_MASTER_1:
 			LoadMasterData1(GetMaster(msg));
@@ -372,40 +378,55 @@ public class ConnectObject : MonoBehaviour
 		return master.ContainsKey(_name) ? (Dictionary<string, object>)master[_name] : new Dictionary<string, object>();
 	}
 
-	// マスターデータ（前半）：受け取ったものを保存する
+	// 送られてきた表だけ反映する
+	void LoadTable(Dictionary<string, object> master, string _name, Action<Dictionary<string, object>> _load) {
+		if(master.ContainsKey(_name)) {
+			_load((Dictionary<string, object>)master[_name]);
+		}
+	}
+
+	// マスターデータ（前半）：受け取ったものを保存する（名前は MasterDataFileName）
 	void LoadMasterData1(Dictionary<string, object> master) {
-		UnitMasterData.Instance.LoadServerData(GetTable(master, "unit"));
-		ClassMasterData.Instance.LoadServerData(GetTable(master, "class"));
-		ClassChangeMasterData.Instance.LoadServerData(GetTable(master, "classChange"));
-		EvolutionMasterData.Instance.LoadServerData(GetTable(master, "evolution"));
-		ChangeItemListMasterData.Get.LoadServerData(GetTable(master, "changeItem"));
-		WeaponMasterData.Instance.LoadServerData(GetTable(master, "weapon"));
-		WeaponCompMasterData.Get.LoadServerData(GetTable(master, "weaponComp"));
-		WeaponCompRandomMasterData.Get.LoadServerData(GetTable(master, "weaponCompRandom"));
-		WeaponStrengthMasterData.Get.LoadServerStrengthData(GetTable(master, "weaponStrength"));
-		WeaponStrengthMasterData.Get.LoadServerRandomData(GetTable(master, "weaponStrengthRandom"));
-		ItemMasterData.Instance.LoadServerData(GetTable(master, "item"));
-		SkillMasterData.Instance.LoadServerData(GetTable(master, "skill"));
-		SkillLearningMasterData.Instance.LoadServerData(GetTable(master, "skillLearning"));
-		ExpTableMasterData.Instance.LoadServerData(GetTable(master, "expTable"));
-		CharaData.Instance.LoadServerData(GetTable(master, "chara"));
+		LoadTable(master, MasterDataFileName.MASTER_UNIT, UnitMasterData.Instance.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_CLASS, ClassMasterData.Instance.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_CLASS_CHANGE, ClassChangeMasterData.Instance.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_EVOLUTION, EvolutionMasterData.Instance.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_CHANGE_ITEM, ChangeItemListMasterData.Get.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_WEAPON, WeaponMasterData.Instance.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_WEAPON_MIX, WeaponCompMasterData.Get.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_WEAPON_MIX_RANDOM, WeaponCompRandomMasterData.Get.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_WEAPON_STRENGTH, WeaponStrengthMasterData.Get.LoadServerStrengthData);
+		LoadTable(master, "weaponStrengthRandom", WeaponStrengthMasterData.Get.LoadServerRandomData);
+		LoadTable(master, MasterDataFileName.MASTER_ITEM, ItemMasterData.Instance.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_SKILL, SkillMasterData.Instance.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_SKILL_LEARING, SkillLearningMasterData.Instance.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_EXP_TABLE, ExpTableMasterData.Instance.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_CHARA, CharaData.Instance.LoadServerData);
 	}
 
 	// マスターデータ（後半）
 	void LoadMasterData2(Dictionary<string, object> master) {
-		QuestUnlockMasterData.Get.LoadServerData(GetTable(master, "questUnlock"));
-		MenuUnlockMasterData.Get.LoadServerData(GetTable(master, "menuUnlock"));
-		HuntMasterData.Get.LoadServerData(GetTable(master, "hunt"));
-		HuntUnlockMasterData.Get.LoadServerData(GetTable(master, "huntUnlock"));
-		ItemHuntMasterData.Get.LoadServerData(GetTable(master, "itemHuntList"), GetTable(master, "itemHuntUnlock"), GetTable(master, "itemHunt"));
-		PurchaseMasterData.Get.LoadServerData(GetTable(master, "purchase"));
-		UnitLinesLevelUpData.Get.LoadServerData(GetTable(master, "unitLinesLevelUp"));
-		UnitLinesPersuasionData.Get.LoadServerData(GetTable(master, "unitLinesPersuasion"));
-		QuestMainMasterData.Get.LoadServerDataAll(GetTable(master, "questMainChapter"), GetTable(master, "questMainSection"));
-		if(master.ContainsKey("questSubChapter")) QuestSubMasterData.Get.LoadServerData(GetTable(master, "questSubChapter"), GetTable(master, "questSubSection"));
-		if(master.ContainsKey("questEventChapter")) QuestEventMasterData.Get.LoadServerData(GetTable(master, "questEventChapter"), GetTable(master, "questEventSection"));
-		if(master.ContainsKey("questDelivery")) QuestDeliveryMasterData.Get.LoadServerData(GetTable(master, "questDelivery"));
-		if(master.ContainsKey("shop")) ShopData.Get().LoadServerData(GetTable(master, "shop"));
+		LoadTable(master, MasterDataFileName.MASTER_QUEST_UNLOCK, QuestUnlockMasterData.Get.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_MENU_UNLOCK, MenuUnlockMasterData.Get.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_HUNT, HuntMasterData.Get.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_HUNT_UNLOCK, HuntUnlockMasterData.Get.LoadServerData);
+		if(master.ContainsKey(MasterDataFileName.MASTER_ITEM_HUNT)) {
+			ItemHuntMasterData.Get.LoadServerData(GetTable(master, MasterDataFileName.MASTER_ITEM_HUNT_LIST), GetTable(master, MasterDataFileName.MASTER_ITEM_HUNT_UNLOCK), GetTable(master, MasterDataFileName.MASTER_ITEM_HUNT));
+		}
+		LoadTable(master, MasterDataFileName.MASTER_PURCHASE, PurchaseMasterData.Get.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_LEVELUP_MESSAGE, UnitLinesLevelUpData.Get.LoadServerData);
+		LoadTable(master, MasterDataFileName.MASTER_PERSUASION_MESSAGE, UnitLinesPersuasionData.Get.LoadServerData);
+		if(master.ContainsKey(MasterDataFileName.MASTER_QUEST_MAIN_CHAPTER)) {
+			QuestMainMasterData.Get.LoadServerDataAll(GetTable(master, MasterDataFileName.MASTER_QUEST_MAIN_CHAPTER), GetTable(master, MasterDataFileName.MASTER_QUEST_MAIN_SECTION));
+		}
+		if(master.ContainsKey("questSubChapter")) {
+			QuestSubMasterData.Get.LoadServerData(GetTable(master, "questSubChapter"), GetTable(master, "questSubSection"));
+		}
+		if(master.ContainsKey("questEventChapter")) {
+			QuestEventMasterData.Get.LoadServerData(GetTable(master, "questEventChapter"), GetTable(master, "questEventSection"));
+		}
+		LoadTable(master, "questDelivery", QuestDeliveryMasterData.Get.LoadServerData);
+		LoadTable(master, "shop", ShopData.Get().LoadServerData);
 	}
 
 	// ユーザー状態

@@ -373,7 +373,7 @@ public class ItemHuntMasterData
 	/// モンスター発生抽選.
 	/// </summary>
 	/// <param name="id">Identifier.</param>
-	public bool LotsGetMonster( int id )
+	public bool LotsGetMonster( int id = 1 )
 	{
 		HuntListData huntListData = GetItemHuntListData( id );
 		// The draw state is kept in GeneralParamData and written back after each draw, so the
@@ -623,7 +623,7 @@ public class ItemHuntMasterData
 	/// </summary>
 	/// <returns>The get.</returns>
 	/// <param name="id">Identifier.</param>
-	public HuntData LotsItemHunt( int id, int classId = ItemHuntMasterData.DEFAULT_CLASS_ID )
+	public HuntData LotsItemHunt( int id = 1, int classId = ItemHuntMasterData.DEFAULT_CLASS_ID )
 	{
 		List<HuntData> huntDataList = GetUnlockUnitItemHuntDataList( id );
 		List<HuntData> useList = new List<HuntData>();

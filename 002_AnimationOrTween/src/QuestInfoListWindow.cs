@@ -269,7 +269,7 @@ public class QuestInfoListWindow : MonoBehaviour
 			}
 			break;
 		case State.QUEST_CLEAR_END:
-			if (clearContainer.clearAnimeState == QuestInfoListContainer2.ClearAnimeState.NON)
+			if (clearContainer.clearAnimeState == QuestInfoListContainer2.ClearAnimeState.NONE)
 			{
 				bool unlock = false;
 				for (int i = 0; i < MENU_TYPES.Length; i++)
@@ -580,9 +580,9 @@ public class QuestInfoListWindow : MonoBehaviour
 		filterPriority1List.Clear();
 		filterPriority2List.Clear();
 		var filterType = (QuestFilterWindow.FilterType)UserSystemData.Get().questListFilterType;
-		// With filter NON, every quest goes to the first list. Any other filter puts matches first
+		// With filter ALL, every quest goes to the first list. Any other filter puts matches first
 		// and the rest after, so no quest is ever hidden, only reordered.
-		if (filterType == QuestFilterWindow.FilterType.NON)
+		if (filterType == QuestFilterWindow.FilterType.ALL)
 		{
 			foreach (var entry in subList)
 			{

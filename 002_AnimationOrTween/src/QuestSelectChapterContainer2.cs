@@ -614,6 +614,8 @@ public class QuestSelectChapterContainer2 : MonoBehaviour , QuestSelectChapterIn
 		cont.questChapterInfoWindow = QuestSelectChapterInfoWindow2.CreateObject( cont.gameObject , cont , touchArea );
 		cont.questChapterInfoWindow.SetData( questData );
 		
+		cont.rankButton = QuestSelectRankingButton.CreateObject( cont.gameObject , rankingEventListner );
+		
 		return cont;
 	}
 	

@@ -370,7 +370,7 @@ public class QuestSelectManager : MonoBehaviour, LeftSideMenu2.EventListner, Que
 			unitObject.setHpGaugeDraw(false);
 			unitObject.setLayer_2(0);
 			unitObject.setSortingLayer("Default");
-			unitObject.setMoveSpeed_2(50.0f);
+			unitObject.setMoveSpeed_2(50);
 		}
 		else
 		{

@@ -865,7 +865,7 @@ void setState(int _state) {
 
 		// ステージid取得
 		GlobalData.Get().selectStageId = chapterList[0].GetSectionList()[0].id;
-		QuestMainMasterData.Section section = chapterList[0].dicSection[GlobalData.Get().selectStageId];
+		QuestMainMasterData.SectionData section = chapterList[0].dicSection[GlobalData.Get().selectStageId];
 		GlobalData.Get().selectStageDataId = section.resName;
 
 		StageData stageData = new StageData();

@@ -248,7 +248,7 @@ public class UiUnitCommandButton : MonoBehaviour
 		}
 	}
 
-	public void open(float _waitTime)
+	public void open(float _waitTime = 0f)
 	{
 		// closeTime is stored but not read by this class.
 		closeTime = _waitTime;
@@ -289,7 +289,7 @@ public class UiUnitCommandButton : MonoBehaviour
 		}
 	}
 
-	public void cancel(float _waitTime)
+	public void cancel(float _waitTime = 0f)
 	{
 		cancel(_waitTime,false);
 	}

@@ -1573,7 +1573,7 @@ public class UiUnitDetailInfoWindow : MonoBehaviour
 	/// <returns><c>true</c>, if item was checked, <c>false</c> otherwise.</returns>
 	/// <param name="_index">Index.</param>
 	private bool checkItem(int _index) {
-		if (unit.getHandItemType(_index) == UnitObject.ITEM_TYPE_NULL) {
+		if (unit.getHandItemType(_index) == DefineData.ITEM_TYPE_NONE) {
 			return false;
 		}
 
@@ -1597,7 +1597,7 @@ public class UiUnitDetailInfoWindow : MonoBehaviour
 		}
 
 
-		if (unit.getHandItemType(_index) == UnitObject.ITEM_TYPE_WEAPON) {
+		if (unit.getHandItemType(_index) == DefineData.ITEM_TYPE_WEAPON) {
 			int weaponId = unit.getHandItemId(_index);
 			WeaponMasterData.Data weaponData = WeaponMasterData.Get(weaponId);
 
@@ -1629,7 +1629,7 @@ public class UiUnitDetailInfoWindow : MonoBehaviour
 
 			ItemIconObject itemIconObject;
 			itemIconObject = ItemIconObject.CreateObject(itemIcon.gameObject,
-				-130f,0f, UnitObject.ITEM_TYPE_WEAPON, weaponId);
+				-130f,0f, DefineData.ITEM_TYPE_WEAPON, weaponId);
 			itemIconObject.layerUp();	// マスクに表示されないように100上にあげる
 			itemIconObject.setFrameActive(false);
 			Util.set_scale(itemIconObject.gameObject, 0.8f, 0.8f);
@@ -1641,7 +1641,7 @@ public class UiUnitDetailInfoWindow : MonoBehaviour
 			listener.onUp = onItemIcon;
 
 			return itemIcon;
-		} else if(unit.getHandItemType(_index) == UnitObject.ITEM_TYPE_ITEM) {
+		} else if(unit.getHandItemType(_index) == DefineData.ITEM_TYPE_ITEM) {
 			int itemId = unit.getHandItemId(_index);
 			ItemMasterData.Data itemData = ItemMasterData.Get(itemId);
 
@@ -1652,7 +1652,7 @@ public class UiUnitDetailInfoWindow : MonoBehaviour
 
 			ItemIconObject itemIconObject;
 			itemIconObject = ItemIconObject.CreateObject(itemIcon.gameObject,
-				-130f,0f, UnitObject.ITEM_TYPE_ITEM, itemId);
+				-130f,0f, DefineData.ITEM_TYPE_ITEM, itemId);
 			itemIconObject.layerUp();	// マスクに表示されないように100上にあげる
 			itemIconObject.setFrameActive(false);
 			Util.set_scale(itemIconObject.gameObject, 0.8f, 0.8f);

@@ -544,7 +544,7 @@ public class UiUnitHandItemWindow : MonoBehaviour
 			// 確定ボタン作成
 			if( decisionButton == null )
 			{
-				decisionButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.TYPE_DECISION,BUTTON_DECISION_X,BUTTON_DECISION_Y) ;
+				decisionButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.BUTTON_ID_DECISION,BUTTON_DECISION_X,BUTTON_DECISION_Y) ;
 				decisionButton.layerUp() ;
 				MyEventListener.Get(decisionButton.gameObject).onUp = OnButton_decision ;
 				decisionButton.open() ;
@@ -2374,14 +2374,14 @@ public class UiUnitHandItemWindow : MonoBehaviour
 		}else{
 			// 捨てるボタン
 			if(dumpButton == null){
-				dumpButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.TYPE_DUMP_1,BUTTON_DECISION_X,BUTTON_DECISION_Y) ;
+				dumpButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.BUTTON_ID_THROW,BUTTON_DECISION_X,BUTTON_DECISION_Y) ;
 				dumpButton.layerUp() ;
 				MyEventListener.Get(dumpButton.gameObject).onUp = onDumpButton ;
 				dumpButton.open() ;
 			}
 			
 			if(cancelButton == null){
-				cancelButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.TYPE_CANCEL,BUTTON_BACK_X,BUTTON_BACK_Y) ;
+				cancelButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.BUTTON_ID_CANCEL,BUTTON_BACK_X,BUTTON_BACK_Y) ;
 				cancelButton.layerUp() ;
 				MyEventListener.Get(cancelButton.gameObject).onUp = OnButton_cancel ;
 				cancelButton.open() ;
@@ -2719,7 +2719,7 @@ public class UiUnitHandItemWindow : MonoBehaviour
 			{
 				if( decisionButton == null)
 				{
-					decisionButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.TYPE_DECISION,BUTTON_DECISION_X,BUTTON_DECISION_Y) ;
+					decisionButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.BUTTON_ID_DECISION,BUTTON_DECISION_X,BUTTON_DECISION_Y) ;
 					decisionButton.layerUp() ;
 					MyEventListener.Get(decisionButton.gameObject).onUp = OnButton_decision ;
 					decisionButton.open() ;
@@ -2801,7 +2801,7 @@ public class UiUnitHandItemWindow : MonoBehaviour
 		// 捨てる
 		if( isCreateDumpButton )
 		{
-			dumpButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.TYPE_DUMP_1,x,y) ;
+			dumpButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.BUTTON_ID_THROW,x,y) ;
 			MyEventListener.Get(dumpButton.gameObject).onUp = onDumpButton ;
 			dumpButton.layerUp() ;
 			// Each button opens 0.1 s after the previous one and sits 80 units higher, starting at
@@ -2815,7 +2815,7 @@ public class UiUnitHandItemWindow : MonoBehaviour
 		// 装備
 		if( isCreateEquipButton )
 		{
-			equipButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.TYPE_EQUIP,x,y) ;
+			equipButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.BUTTON_ID_EQUIP,x,y) ;
 			MyEventListener.Get(equipButton.gameObject).onUp = onEquipButton ;
 			equipButton.layerUp() ;
 			equipButton.open(createButtonCount*0.1f) ;
@@ -2827,7 +2827,7 @@ public class UiUnitHandItemWindow : MonoBehaviour
 		// 使う
 		if( _targetUnit.checkUseHandItem(_index) )
 		{
-			useButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.TYPE_USE,x,y) ;
+			useButton = UiUnitCommandButton.CreateObject(gameObject,UiUnitCommandButton.BUTTON_ID_USE,x,y) ;
 			MyEventListener.Get(useButton.gameObject).onUp = onUseButton ;
 			useButton.layerUp() ;
 			useButton.open(createButtonCount*0.1f) ;

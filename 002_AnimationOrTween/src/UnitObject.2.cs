@@ -28,7 +28,7 @@ public partial class UnitObject : MonoBehaviour {
 				unitCursor.setActive(false);
 			} else if(state == STATE_WALK) {
 				// 移動
-				move_speed = default_move_speed;
+				move_speed = default_move_speed_2;
 				// Leaving the walk state recreates the unit's selection object, which was deleted
 				// when walking began (line 84).
 				setUnitObject();

@@ -948,13 +948,13 @@ public partial class UnitObject : MonoBehaviour {
 		}
 
 		for(int i1 = 0; i1 < this.shadowSpriteRendererList.Count; i1++) {
-			Util.set_alpha(this.shadowSpriteRendererList[i1], _a * this.shadowAlpha);
+			Util.set_alpha(this.shadowSpriteRendererList[i1], _a * shadowAlpha);
 		}
 	}
 
 	public void setShadowAlpha() {
 		for(int i1 = 0; i1 < this.shadowSpriteRendererList.Count; i1++) {
-			Util.set_alpha(this.shadowSpriteRendererList[i1], this.defaultColor.a * this.shadowAlpha);
+			Util.set_alpha(this.shadowSpriteRendererList[i1], this.defaultColor.a * shadowAlpha);
 		}
 	}
 
@@ -977,7 +977,7 @@ public partial class UnitObject : MonoBehaviour {
 
 		// Shadows take defaultColor with alpha times shadowAlpha; the alpha is put back afterwards
 		// so defaultColor is unchanged.
-		this.defaultColor.a *= this.shadowAlpha;
+		this.defaultColor.a *= shadowAlpha;
 		for(int i1 = 0; i1 < this.shadowSpriteRendererList.Count; i1++) {
 			this.shadowSpriteRendererList[i1].color = this.defaultColor;
 		}
@@ -1006,7 +1006,7 @@ public partial class UnitObject : MonoBehaviour {
 		}
 		// 影
 		for(int i = 0; i < this.shadowSpriteRendererList.Count; i++) {
-			MyTween my_tween = MyTween.Add(this.shadowSpriteRendererList[i].gameObject, _duration, _delay, MyTween.Loop.ONCE).Fade(_start * this.shadowAlpha, _end * this.shadowAlpha, null);
+			MyTween my_tween = MyTween.Add(this.shadowSpriteRendererList[i].gameObject, _duration, _delay, MyTween.Loop.ONCE).Fade(_start * shadowAlpha, _end * shadowAlpha, null);
 			this.myTweenList.Add(my_tween);
 		}
 	}

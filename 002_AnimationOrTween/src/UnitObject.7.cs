@@ -109,7 +109,7 @@ public partial class UnitObject : MonoBehaviour {
 				// Adds param[1] for each such skill only when the search within range param[0]
 				// finds no units around this unit's tile.
 				List<UnitObject> setUnitList = new List<UnitObject>();
-  				GlobalData.Get().gameManager.searchRangeUnitList_2(setUnitList, getNowMapChip(), d.param[0], attribute);
+  				GlobalData.Get().gameManager.searchRangeUnitList_2(setUnitList, getNowMapChip(), d.param[0], attribute, 0, -1);
 				if (setUnitList.Count == 0) {
 					addHeal += d.param[1];
 				}
@@ -133,7 +133,7 @@ public partial class UnitObject : MonoBehaviour {
 			SkillMasterData.Data d = getHandSkill(i);
 			if (d.type == SkillTypeDefine.SKILL_TYPE_AREA_ALLY_HEAL) {
 				List<UnitObject> setUnitList = new List<UnitObject>();
-  				GlobalData.Get().gameManager.searchRangeUnitList_2(setUnitList, getNowMapChip(), d.param[0], attribute);
+  				GlobalData.Get().gameManager.searchRangeUnitList_2(setUnitList, getNowMapChip(), d.param[0], attribute, 0, -1);
 				// A skill counts as used only if at least one unit is found in range. Each found
 				// unit is healed by param[1] and shows the heal text effect.
 				if (setUnitList.Count > 0) {

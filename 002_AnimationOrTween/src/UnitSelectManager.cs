@@ -38,6 +38,12 @@ public class UnitSelectManager : MonoBehaviour
 	public const int DRAW_TYPE_REPAIR = 0x07;
 	//CHANGEアイテム装備用
 	public const int DRAW_TYPE_CHANGE_ITEM = 0x08;
+	//ショップの選択（武器は装備できるか、アイテムは所持数を描画）
+	public static class SelectMode
+	{
+		public const int ITEM_SHOP = DRAW_TYPE_EQUIP;
+		public const int ITEM = DRAW_TYPE_SHOP;
+	}
 	//座標幅
 	private float baseX = -212f;
 	/// <summary>

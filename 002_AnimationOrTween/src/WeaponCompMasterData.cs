@@ -144,8 +144,7 @@ public class WeaponCompMasterData {
                 newData.mat5Type = int.Parse((string)paramDict["_mat_5_type"]);
                 newData.mat5Id = int.Parse((string)paramDict["_mat_5_id"]);
                 newData.mat5Num = int.Parse((string)paramDict["_mat_5_num"]);
-                // The random set id is read from the "id" field here.
-                newData.randSetId = int.Parse((string)paramDict["id"]);
+                newData.randSetId = int.Parse((string)paramDict["_rand_set_id"]);
                 newData.successRate = int.Parse((string)paramDict["_success_rate"]);
 
                 dic.Add(newData.id, newData); 

@@ -118,11 +118,9 @@ public class WeaponCompRandomMasterData {
                 newData.randSetId = int.Parse((string)paramDict["_rand_set_id"]);
                 newData.weaponId = int.Parse((string)paramDict["_weapon_id"]);
                 newData.rate = int.Parse((string)paramDict["_rate"]);
-                // When "_result" is present, its value overwrites rate; result itself is not set
-                // on this path.
                 if (paramDict.ContainsKey("_result"))
                 {
-                    newData.rate = int.Parse((string)paramDict["_result"]);
+                    newData.result = int.Parse((string)paramDict["_result"]);
                 }
 
                 dicId.Add(newData.id, newData);

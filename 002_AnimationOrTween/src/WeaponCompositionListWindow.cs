@@ -99,7 +99,7 @@ public class WeaponCompositionListWindow : MonoBehaviour, WeaponFilterWindow.Eve
 		pageLabelTitle.setFontSize( 22 );
 		pageLabelTitle.setWidth( 200 );
 		pageLabelTitle.setHeight( 26 );
-		pageLabelTitle.setFontColor( (LabelWidget.Color)LabelWidget.Color.WHITE );
+		pageLabelTitle.setFontColor( NGUILabel.COLOR_WHITE );
 		pageLabelTitle.setEffectOutline( Color.black );
 		pageLabelTitle.gameObject.SetActive( false );
 
@@ -107,7 +107,7 @@ public class WeaponCompositionListWindow : MonoBehaviour, WeaponFilterWindow.Eve
 		pageLabelNum.setFontSize( 22 );
 		pageLabelNum.setWidth( 70 );
 		pageLabelNum.setHeight( 26 );
-		pageLabelNum.setFontColor( (LabelWidget.Color)LabelWidget.Color.WHITE );
+		pageLabelNum.setFontColor( NGUILabel.COLOR_WHITE );
 		pageLabelNum.setEffectOutline( Color.black );
 		pageLabelNum.gameObject.SetActive( false );
 

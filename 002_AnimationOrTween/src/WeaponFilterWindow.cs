@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public class WeaponFilterWindow : MonoBehaviour {
+  public const int WEAPON_TYPE_ALL = 0;
   private static readonly Vector3 OUT_POS = Vector3.right * 700.0f;
   private static readonly Vector3 IN_POS = Vector3.zero;
 

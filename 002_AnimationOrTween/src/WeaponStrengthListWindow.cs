@@ -316,7 +316,7 @@ public class WeaponStrengthListWindow : MonoBehaviour, WeaponStrengthAfterContai
 						GlobalData.Get().soundManager.playJingle(SoundManager.JINGLE_ITEM_GET, false);
 					}
 
-					itemGetWindow = ItemGetWindow.CreateObject (ItemGetWindow.Kind.WEAPON, weaponData.id, str);
+					itemGetWindow = ItemGetWindow.CreateObject (DropData.TYPE_WEAPON, weaponData.id, str);
 					itemGetWindow.setSoundMuteFlag(true);
 					itemGetWindow.onFinish += delegate() {
 						MyTween tween = MyTween.Add(nguiFade.gameObject, 0.3f, 0f, MyTween.Loop.ONCE);

@@ -40,6 +40,7 @@ namespace StandIn
 			public Dictionary<string, string> Save = new Dictionary<string, string>();
 			public Dictionary<string, string> GeneralParam = new Dictionary<string, string>();
 			public Dictionary<string, int> Records = new Dictionary<string, int>();
+			public HashSet<string> Cleared = new HashSet<string>();
 			public List<JsonObject> Messages = new List<JsonObject>();
 			public string InheritCode;
 			public DateTime InheritExpire;
@@ -156,17 +157,14 @@ namespace StandIn
 			bool guest = userId == "" || userId == "0";
 			bool known = player != null && player.UserId == userId;
 
-			// the title's calls and a new user's entry run before an id exists; anything else needs this player
-			if (!guest && !known && api != 52 && api != 48 && api != 57 && api != 58 && api != 59)
+			// master data, resource list, user check and transfer input need no player; a guest (id 0) may also get
+			// the state, its (empty) data and enter a new player (22); anything else needs this player
+			bool open = api == 21 || api == 48 || api == 52 || api == 57 || api == 58 || api == 59 || (guest && (api == 1 || api == 2 || api == 22));
+			if (!known && !open)
 			{
 				answer["result"] = "2";
 				return answer;
 			}
-			if (known && request["general_param"] is JsonObject sent)
-			{
-				foreach (KeyValuePair<string, JsonNode> pair in sent) player.GeneralParam[pair.Key] = pair.Value.ToString();
-			}
-
 			switch (api)
 			{
 			case 2:
@@ -185,11 +183,22 @@ namespace StandIn
 				answer["quest_status"] = "1";
 				break;
 			case 5:
-				string rankingId = Str(exec, "ranking_id");
+				// the ranking screen asks for id 0 when none is chosen (-1)
+				string rankingId = Math.Max(0, Int(exec, "ranking_id")).ToString();
 				int record = Int(exec, "record_1");
 				int best;
 				if (!player.Records.TryGetValue(rankingId, out best) || best < record) player.Records[rankingId] = record;
 				answer["quest_status"] = "1";
+				if (Int(exec, "quest_type_id") == 0 && Int(exec, "stage_clear_flag") == 1 && player.Cleared.Add(Str(exec, "stage_id")))
+				{
+					JsonObject sections = Table("Data_101");
+					answer["section_reward"] = Rewards(sections[Str(exec, "stage_id")]);
+					string chapter = Str(exec, "chapter_id");
+					if (sections.All(p => Str(p.Value, "chapter_id") != chapter || player.Cleared.Contains(p.Key)))
+					{
+						answer["chapter_reward"] = Rewards(Table("Data_100")[chapter]);
+					}
+				}
 				break;
 			case 6:
 				answer["result_state"] = UseItem(Int(exec, "item_use_item"), exec) ? "1" : "0";
@@ -295,8 +304,12 @@ namespace StandIn
 				break;
 			}
 
-			if (known && player != null)
+			if (known)
 			{
+				if (request["general_param"] is JsonObject sent)
+				{
+					foreach (KeyValuePair<string, JsonNode> pair in sent) player.GeneralParam[pair.Key] = pair.Value.ToString();
+				}
 				answer["user_status"] = Status();
 				answer["general_param"] = ToJson(player.GeneralParam);
 			}
@@ -381,6 +394,24 @@ namespace StandIn
 				["inherit_code"] = player.InheritCode,
 				["expire_date"] = player.InheritExpire.ToString("yyyy/MM/dd HH:mm"),
 			};
+		}
+
+		// a quest row's reward_type/id/num_1..2 (type 0: none)
+		static JsonObject Rewards(JsonNode row)
+		{
+			JsonObject rewards = new JsonObject();
+			for (int i = 1; row != null && i <= 2; i++)
+			{
+				if (Int(row, "reward_type_" + i) == 0) continue;
+				rewards["_" + i] = new JsonObject { ["type"] = Str(row, "reward_type_" + i), ["id"] = Str(row, "reward_id_" + i), ["number"] = Str(row, "reward_num_" + i) };
+			}
+			return rewards;
+		}
+
+		JsonObject Table(string name)
+		{
+			JsonNode table = Master(name)[name];
+			return table == null ? new JsonObject() : table.AsObject();
 		}
 
 		static JsonObject ToJson(Dictionary<string, string> values)

@@ -73,6 +73,10 @@ namespace UnityEngine
 	{
 		internal byte[] data;
 
+		internal TextAsset() { }
+
+		public TextAsset(byte[] bytes) { data = bytes; }
+
 		public byte[] bytes { get { return data; } }
 
 		public string text { get { return new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd(); } }
@@ -190,16 +194,6 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
-	}
-
-	public class WWWForm
-	{
-		internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-
-		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 	}
 
 	public class WWW
@@ -210,20 +204,13 @@ namespace UnityEngine
 		public string error;
 		public bool isDone;
 
-		public WWW(string url) : this(url, (HttpContent)null, null) { }
+		public WWW(string url) : this(url, (HttpContent)null) { }
 
-		public WWW(string url, WWWForm form) : this(url, new FormUrlEncodedContent(form.fields), null) { }
+		public WWW(string url, byte[] postData) : this(url, new ByteArrayContent(postData)) { }
 
-		public WWW(string url, byte[] postData) : this(url, new ByteArrayContent(postData), null) { }
-
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, new ByteArrayContent(postData), headers) { }
-
-		WWW(string url, HttpContent content, Dictionary<string, string> headers)
+		WWW(string url, HttpContent content)
 		{
 			HttpRequestMessage request = new HttpRequestMessage(content == null ? HttpMethod.Get : HttpMethod.Post, url) { Content = content };
-			if (headers != null)
-				foreach (KeyValuePair<string, string> header in headers)
-					if (!content.Headers.TryAddWithoutValidation(header.Key, header.Value)) request.Headers.TryAddWithoutValidation(header.Key, header.Value);
 			try
 			{
 				HttpResponseMessage response = client.SendAsync(request).Result;

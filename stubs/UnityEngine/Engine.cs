@@ -20,6 +20,7 @@ namespace UnityEngine
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static List<Invocation> invokes = new List<Invocation>();
 		internal static List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
+		internal static List<Component> managers = new List<Component>();
 		internal static string pendingScene;
 		internal static string sceneName = "";
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -91,20 +92,20 @@ namespace UnityEngine
 			return found.FindAll(c => c.enabled);
 		}
 
-		internal static MethodInfo FindMethod(Type type, string name)
+		internal static MethodInfo FindMethod(Type type, string name, int parameters)
 		{
-			string key = type.FullName + ":" + name;
+			string key = type.FullName + ":" + name + ":" + parameters;
 			MethodInfo method;
 			if (methods.TryGetValue(key, out method)) return method;
 			for (Type t = type; t != null && method == null && t != typeof(MonoBehaviour); t = t.BaseType)
-				method = t.GetMethods(Members).FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethod);
+				method = t.GetMethods(Members).FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= parameters && !m.IsGenericMethod);
 			methods[key] = method;
 			return method;
 		}
 
 		internal static object Call(Component c, string name, object value)
 		{
-			MethodInfo method = FindMethod(c.GetType(), name);
+			MethodInfo method = FindMethod(c.GetType(), name, value == null ? 0 : 1);
 			if (method == null) return null;
 			ParameterInfo[] parameters = method.GetParameters();
 			object[] args = null;
@@ -117,9 +118,9 @@ namespace UnityEngine
 			{
 				return method.Invoke(c, args);
 			}
-			catch (TargetInvocationException e)
+			catch (Exception e)
 			{
-				Report(e.InnerException);
+				Report(e is TargetInvocationException ? e.InnerException : e);
 				return null;
 			}
 		}
@@ -135,7 +136,7 @@ namespace UnityEngine
 			bool found = false;
 			foreach (Component c in go.components.ToArray())
 			{
-				if (!(c is MonoBehaviour) || c.destroyed || FindMethod(c.GetType(), name) == null) continue;
+				if (!(c is MonoBehaviour) || c.destroyed || FindMethod(c.GetType(), name, value == null ? 0 : 1) == null) continue;
 				found = true;
 				object result = Call(c, name, value);
 				if (result is IEnumerator) StartCoroutine((MonoBehaviour)c, (IEnumerator)result, name);
@@ -150,7 +151,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, methodName = name, routine = routine };
+			Coroutine c = new Coroutine { owner = owner, methodName = name };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			Resume(c);
@@ -322,26 +323,28 @@ namespace UnityEngine
 			destroys.RemoveAll(d => d.Key == null);
 			sceneName = name;
 			Console.WriteLine("scene: " + name);
-			Type[] managers;
-			if (!StandIn.Host.Scenes.TryGetValue(name, out managers))
+			Type[] sceneTypes;
+			if (!StandIn.Host.Scenes.TryGetValue(name, out sceneTypes))
 			{
 				Debug.LogError("scene " + name + " is not in Host.Scenes");
 				return;
 			}
 			List<Component> created = new List<Component>();
-			foreach (Type type in managers)
+			foreach (Type type in sceneTypes)
 			{
 				Component c = NewComponent(new GameObject(type.Name), type);
 				created.Add(c);
-				Fill(c, new List<Component>(), created);
+				managers.Add(c);
 			}
+			foreach (Component c in created.ToArray())
+				Fill(c, new List<Component>(), created);
 			foreach (Component c in created)
 				Wake(c);
 		}
 
 		static bool Serialized(FieldInfo f)
 		{
-			return !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
+			return !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false)
 				&& (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType);
 		}
 
@@ -351,7 +354,7 @@ namespace UnityEngine
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsGenericType || typeof(Delegate).IsAssignableFrom(t) || t.Namespace != null && t.Namespace.StartsWith("System")) return false;
-			return t.IsValueType || t.IsSerializable && !t.IsAbstract;
+			return t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract;
 		}
 
 		static IEnumerable<FieldInfo> SerializedFields(Type type)
@@ -372,7 +375,8 @@ namespace UnityEngine
 				bool isList = t.IsGenericType;
 				Type element = t.IsArray ? t.GetElementType() : isList ? t.GetGenericArguments()[0] : t;
 				if (element != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(element) || element.IsAbstract)) continue;
-				object value = chain.FirstOrDefault(element.IsInstanceOfType);
+				managers.RemoveAll(m => m == null);
+				object value = chain.Concat(managers).FirstOrDefault(element.IsInstanceOfType);
 				if (value == null)
 				{
 					GameObject go = new GameObject(f.Name);

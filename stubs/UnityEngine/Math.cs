@@ -251,6 +251,8 @@ namespace UnityEngine
 	{
 		static System.Random generator = new System.Random(0);
 
+		public static void InitState(int seed) { generator = new System.Random(seed); }
+
 		public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
 
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }

@@ -16,7 +16,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			MethodInfo method = Engine.FindMethod(GetType(), methodName);
+			MethodInfo method = Engine.FindMethod(GetType(), methodName, 1);
 			object[] args = method.GetParameters().Length == 0 ? null : new object[] { value };
 			return Engine.StartCoroutine(this, (IEnumerator)method.Invoke(this, args), methodName);
 		}
@@ -27,16 +27,6 @@ namespace UnityEngine
 				if (c.owner == this && c.methodName == methodName) c.done = true;
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in Engine.coroutines)
-				if (c.owner == this && c.routine == routine) c.done = true;
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) routine.done = true;
-		}
 
 		public void StopAllCoroutines()
 		{
@@ -75,7 +65,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal string methodName;
-		internal IEnumerator routine;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
 		internal float resumeTime;

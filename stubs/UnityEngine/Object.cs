@@ -151,12 +151,16 @@ namespace UnityEngine
 			return placeholder ? Engine.AddPlaceholder(this, type) : null;
 		}
 
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T GetComponentInChildren<T>()
+		{
+			T[] found = GetComponentsInChildren<T>();
+			return found.Length > 0 ? found[0] : default(T);
+		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		public T[] GetComponentsInChildren<T>()
 		{
 			List<T> found = new List<T>();
-			transformValue.Collect(found, includeInactive);
+			transformValue.Collect(found, false);
 			return found.ToArray();
 		}
 
@@ -164,17 +168,6 @@ namespace UnityEngine
 		{
 			if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			foreach (GameObject go in transformValue.Tree())
-				if (go.activeInHierarchy) received |= Engine.Send(go, methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name) { return Engine.FindActive(name); }
@@ -206,19 +199,11 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
 
-		public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(false); }
+		public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObjectValue.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObjectValue.BroadcastMessage(methodName, parameter, options);
-		}
+		public Animation animation { get { return GetComponent<Animation>(); } }
 	}
 
 	public class Behaviour : Component
@@ -284,9 +269,7 @@ namespace UnityEngine
 
 		public int childCount { get { return children.Count; } }
 
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
-
-		public void SetParent(Transform newParent, bool worldPositionStays)
+		internal void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			Vector3 worldPosition = position;
 			Quaternion worldRotation = rotation;
@@ -347,16 +330,7 @@ namespace UnityEngine
 			return new Vector3(Div(p.x, localScaleValue.x), Div(p.y, localScaleValue.y), Div(p.z, localScaleValue.z));
 		}
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.Self ? rotation * translation : translation;
-		}
-
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
+		public void Translate(Vector3 translation) { position += rotation * translation; }
 
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{
@@ -365,9 +339,6 @@ namespace UnityEngine
 			else rotation = q * rotation;
 		}
 
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{

@@ -137,7 +137,7 @@ namespace UnityEngine
 		public bool enableEmission = true;
 		public bool isPlaying;
 
-		public void Play() { isPlaying = true; }
+		public void Play(bool withChildren) { isPlaying = true; }
 
 		public void Clear() { }
 
@@ -154,13 +154,12 @@ namespace UnityEngine
 			float h = orthographicSize * 2f;
 			float w = h * Screen.width * rect.width / (Screen.height * rect.height);
 			Vector3 local = new Vector3((position.x / Screen.width - rect.x) / rect.width * w - w / 2f, (position.y / Screen.height - rect.y) / rect.height * h - h / 2f, position.z);
-			return transform.TransformPoint(new Vector3(local.x / transform.lossyScale.x, local.y / transform.lossyScale.y, local.z / transform.lossyScale.z));
+			return transform.position + transform.rotation * local;
 		}
 	}
 
 	public class Animation : Behaviour
 	{
-		public Animation animation { get { return this; } }
 		public bool isPlaying;
 
 		public bool Play()
@@ -172,15 +171,20 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; }
 	}
 
+	public class RuntimeAnimatorController : Object
+	{
+	}
+
 	public class Animator : Behaviour
 	{
+		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1f;
-		public bool playingBack;
+		internal bool playback;
 		internal List<string> triggers = new List<string>();
 
-		public void StartPlayback() { playingBack = true; }
+		public void StartPlayback() { playback = true; }
 
-		public void StopPlayback() { playingBack = false; }
+		public void StopPlayback() { playback = false; }
 
 		public void SetTrigger(string name) { triggers.Add(name); }
 	}
