@@ -1,5 +1,7 @@
-using UnityEngine;
-
+/// <summary>
+/// 文字色 (NGUILabel.COLOR_*).
+/// </summary>
 public class FontColor
 {
+	public const int White = NGUILabel.COLOR_WHITE;
 }

@@ -66,7 +66,7 @@ public class FriendListWindow : MonoBehaviour {
 	private UnitObject unitObject					= null;
 
 	private int selectIndex			= 0;
-	private UserFriendData.Data selectFriend	= null;
+	private UserFriendData.Data selectFriend;
 	private SelectWindow selectWindow		= null;
 	private ConnectObject connectObject		= null;
 	private WaitTimeObject waitTime			= null;
@@ -366,7 +366,7 @@ public class FriendListWindow : MonoBehaviour {
 			MyEventListener.Get( friendBackButton.gameObject ).onUp		= OnButtonFriendMenuBack;
 		}
 		else if( state == STATE_UNIT_DETAIL ) {
-			unitObject			= UnitObject.CreateObject( gameObject, selectFriend.unitData );
+			unitObject			= UnitObject.CreateObject( gameObject, selectFriend.unitData, 0, 0 );
 			uiUnitDetailInfoWindow.setUnitObject( unitObject, true );
 			uiUnitDetailInfoWindow.open();
 			userStatusWindow.setActive( false );
@@ -421,7 +421,7 @@ public class FriendListWindow : MonoBehaviour {
 			}
 			// backButton is cancelled, not destroyed, and stays in its field, so a later open()
 			// reuses it.
-			backButton.cancel();
+			backButton.cancel(0);
 			if( pageText != null ) {
 				Destroy( pageText.gameObject );
 				pageText			= null;

@@ -496,6 +496,7 @@ public class FriendSearchWindow : MonoBehaviour
 			// before any connection reads it.
 			ConnectObject.targetUserId = this.inputFriendIdWindow.inputText;
 			// 通信待ち.
+			this.connectObject = ConnectObject.createObject(base.gameObject, 32, this.fade, null, false);
 		}
 		else if(this.state == STATE_DRAW_FRIEND_ID)
 		{

@@ -299,7 +299,7 @@ public partial class GameManager : MonoBehaviour
 					unit.getFellow();
 					// The unit is logged under STATE_NEXT_UNIT with a value of 6 before its
 					// sortieType is changed.
-					UserLegionData.Get().logAddGetItem(STATE_NEXT_UNIT, 6, unit.getParamUnitId(), null);
+					UserLegionData.Get().logAddGetItem(STATE_NEXT_UNIT, 6, unit.getParamUnitId(), (UnitObject)null);
 					// 離脱者は出撃状態に戻す
 					unit.getUnitData().sortieType = 1;
 				}

@@ -190,7 +190,7 @@ public partial class GameManager : MonoBehaviour
 		// 対人戦の場合レベルキャップの設定
 		if( gameModeType == 1 ){
 			// The level cap is set only in versus mode, before the units are initialized.
-			UserLegionData.Get().setVsUnitLevelCap();
+			UserLegionData.Get().setVsUnitLevelCap(vsLevelCap);
 		}
 		
 		// データの初期化

@@ -118,7 +118,7 @@ public partial class GameManager : MonoBehaviour {
 					mapLayerPanel[6].gameObject, x+1.0f, y+1.0f
 				);
 				// -1 starts each flash sprite with no active flash type.
-				mapChipFlashSprite.setActive(-1);
+				mapChipFlashSprite.setActive(-1,0);
 				mapChipObject.setFlashSprite( mapChipFlashSprite );
 
 

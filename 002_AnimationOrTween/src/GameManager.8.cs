@@ -662,12 +662,12 @@ public partial class GameManager : MonoBehaviour
 					if (0 <= _map_chip_index) {
 						MapChipObject _map_chip = map [(int)_map_chip_list [_map_chip_index].y] [(int)_map_chip_list [_map_chip_index].x];
 						MapObject _chest_object = MapObject.CreateObject (mapLayerPanel [7].gameObject, 3, _map_chip.x, _map_chip.y, map);
+						_chest_object.setMapChipObject(_map_chip);
+						_chest_object.setMapObject ();
 						if (0 <= _at [6]) {
 							int _item_id = treasureManager.lotItem (_at [6]);
 							_map_chip.setChestId (_item_id);
 						}
-						_chest_object.setMapChipObject(_map_chip);
-						_chest_object.setMapObject ();
 						mapObjectList.Add (_chest_object);
 					}
 				}
@@ -719,12 +719,12 @@ public partial class GameManager : MonoBehaviour
 					if (0 <= _map_chip_index) {
 						MapChipObject _map_chip = map [(int)_map_chip_list [_map_chip_index].y] [(int)_map_chip_list [_map_chip_index].x];
 						MapObject _chest_object = MapObject.CreateObject (mapLayerPanel [7].gameObject, 5, _map_chip.x, _map_chip.y, map);
+						_chest_object.setMapChipObject(_map_chip);
+						_chest_object.setMapObject ();
 						if (0 <= _at [6]) {
 							int _item_id = treasureManager.lotItem (_at [6]);
 							_map_chip.setChestId (_item_id);
 						}
-						_chest_object.setMapChipObject(_map_chip);
-						_chest_object.setMapObject ();
 						mapObjectList.Add (_chest_object);
 					}
 				}

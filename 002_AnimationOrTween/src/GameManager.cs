@@ -283,6 +283,10 @@ public partial class GameManager : MonoBehaviour
     private const int INTERRUPT_TYPE_BATTLE = 1;
     private const int INTERRUPT_TYPE_PERSUASION = 2;
 
+    // ゲームモード　GlobalData.gameModeType と同じ番号（0 通常　1 対人戦）
+    private const int GAME_MODE_TYPE_ADV = 0;
+    private const int GAME_MODE_TYPE_VSPLAYER = 1;
+
     /// <summary>
     /// This holds one of the STATE_ constants. As an unset int field it starts at 0, which is
     /// STATE_MAP_INIT.

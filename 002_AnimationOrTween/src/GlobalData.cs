@@ -24,7 +24,6 @@ public class GlobalData
 	public enum GameModeType
 	{
 		NORMAL_ADV = 0,
-		VS_PLAYER = 1,
 	}
 
 	public enum MapObjectType

@@ -16,13 +16,13 @@ public class MessageWindow : MonoBehaviour
 
 	private int state = STATE_NON;
 
-	private UISprite windowObject;
-	private BoxCollider2D boxCollider;
-	private BoxCollider boxColliderNGUI;
+	public UISprite windowObject;
+	public BoxCollider2D touchCollider;			// 画面全体のタップ
+	public BoxCollider touchColliderNGUI;		// 後ろの NGUI への入力を止める
+	public GameObject gearTop;
+	public GameObject gearBottom;
 	private FadeObject fade;
 	private NGUILabel textObject;
-	private GameObject gearTop;
-	private GameObject gearBottom;
 
 	private string text;
 	private bool fadeFlag;
@@ -38,14 +38,10 @@ public class MessageWindow : MonoBehaviour
 		text = _text;
 		fadeFlag = _fadeFlag;
 
-		windowObject = transform.FindChild("windowObject").gameObject.GetComponent<UISprite>();
-
 		// 画面全体のタップで閉じる
-		boxCollider = (BoxCollider2D)transform.FindChild("collider").GetComponent("BoxCollider2D");
-		boxCollider.size = new Vector2(GlobalData.Get().screenWidth, GlobalData.Get().screenHeight);
-		boxColliderNGUI = (BoxCollider)transform.FindChild("colliderNGUI").GetComponent("BoxCollider");
-		boxColliderNGUI.size = new Vector2(GlobalData.Get().screenWidth, GlobalData.Get().screenHeight);
-		MyEventListener.Get(boxCollider.gameObject).onUp = OnUp;
+		touchCollider.size = new Vector2(GlobalData.Get().screenWidth, GlobalData.Get().screenHeight);
+		touchColliderNGUI.size = new Vector2(GlobalData.Get().screenWidth, GlobalData.Get().screenHeight);
+		MyEventListener.Get(touchCollider.gameObject).onUp = OnUp;
 
 		textObject = NGUILabel.CreateObject(gameObject, string.Empty, 0.0f, 0.0f, NGUILabel.ANCHOR_CENTER_MID);
 		textObject.setFontSize(fontHeight);
@@ -58,9 +54,6 @@ public class MessageWindow : MonoBehaviour
 				fade.fadeIn();
 			}
 		}
-
-		gearTop = transform.FindChild("GearTop").gameObject;
-		gearBottom = transform.FindChild("GearBottom").gameObject;
 
 		windowObject.height = _windowHeight;
 		if (DEFAULT_WINDOW_HEIGHT < _windowHeight) {
@@ -190,8 +183,8 @@ public class MessageWindow : MonoBehaviour
 	/// </summary>
 	public void DisableOnTap()
 	{
-		boxCollider.enabled = false;
-		boxColliderNGUI.enabled = false;
+		touchCollider.enabled = false;
+		touchColliderNGUI.enabled = false;
 	}
 
 	public int GetWindowHeight()

@@ -627,7 +627,7 @@ public class MonsterChangeItemWindow2 : MonoBehaviour
 				dictionary.Add("get_item_id", this.targetItemId);
 				// The reward uses the item type and id fixed by SetTargetItem during
 				// LOAD_ASSET_BUNDLE, so the unit's level at load time decides the result.
-				UserLegionData.Get().logAddGetItem(5, this.targetItemType, this.targetItemId, null);
+				UserLegionData.Get().logAddGetItem(5, this.targetItemType, this.targetItemId, (UnitObject)null);
 				UserLegionData.Get().addStorageItem(this.targetItemType, this.targetItemId);
 				List<ItemData> equipItem = this.selectUnitData.equipItem;
 				// Slots with type 0 are skipped. Type 1 entries go to storage only when their

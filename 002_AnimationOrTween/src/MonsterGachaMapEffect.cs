@@ -818,7 +818,7 @@ public class MonsterGachaMapEffect : MonoBehaviour {
             searchUnit = new List<UnitObject>();
         }
 
-        UnitObject target = UnitObject.CreateObject(mapParent, _unitData);
+        UnitObject target = UnitObject.CreateObjectSimple(mapParent, _unitData);
         target.setHpGaugeDraw(false);
         target.setMoveSpeed_2(unitDefaultWaklSpeed);
         searchUnit.Add(target);
@@ -837,7 +837,7 @@ public class MonsterGachaMapEffect : MonoBehaviour {
             getUnit = new List<UnitObject>();
         }
 
-        UnitObject target = UnitObject.CreateObject(mapParent, _unitData);
+        UnitObject target = UnitObject.CreateObjectSimple(mapParent, _unitData);
         target.setHpGaugeDraw(false);
         target.setMoveSpeed_2(unitDefaultWaklSpeed);
         getUnit.Add(target);

@@ -1,5 +1,23 @@
 using UnityEngine;
 
+/// <summary>
+/// ラベルを点滅させる. 時間で決まるので、付いているもの同士がそろって点滅する.
+/// </summary>
 public class MyLabelFlashEffect : MonoBehaviour
 {
+	public const float FLASH_TIME = 1.0f;	// 1回の点滅の秒数
+	public const float MIN_ALPHA = 0.3f;
+
+	private UIWidget widget;
+
+	void Start()
+	{
+		widget = GetComponent<UIWidget>();
+	}
+
+	void Update()
+	{
+		float rate = (Mathf.Cos(Time.time * Mathf.PI * 2.0f / FLASH_TIME) + 1.0f) / 2.0f;
+		widget.alpha = MIN_ALPHA + (1.0f - MIN_ALPHA) * rate;
+	}
 }

@@ -40,6 +40,11 @@ public class MyTween : MonoBehaviour
 		return tween;
 	}
 
+	public static MyTween Add(GameObject _target, float _time, Loop _loop)
+	{
+		return Add(_target, _time, 0.0f, _loop);
+	}
+
 	void Update()
 	{
 		if (stopFlag) {
@@ -278,6 +283,11 @@ public class MyTween : MonoBehaviour
 		return _t;
 	}
 
+	public static float EaseLiner(float _start, float _end, float _t)
+	{
+		return _start + (_end - _start) * _t;
+	}
+
 	public static float EaseBackIn(float _t)
 	{
 		const float s = 1.70158f;
@@ -292,6 +302,16 @@ public class MyTween : MonoBehaviour
 	public static float EaseExpoOut(float _t)
 	{
 		return (1.0f <= _t) ? 1.0f : 1.0f - Mathf.Pow(2.0f, -10.0f * _t);
+	}
+
+	public static float EaseExpoIn(float _start, float _end, float _t)
+	{
+		return _start + (_end - _start) * EaseExpoIn(_t);
+	}
+
+	public static float EaseCubicInOut(float _start, float _end, float _t)
+	{
+		return _start + (_end - _start) * EaseCubicInOut(_t);
 	}
 
 	public static float EaseCubicInOut(float _t)

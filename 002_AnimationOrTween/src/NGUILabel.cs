@@ -24,6 +24,60 @@ public class NGUILabel : MonoBehaviour {
     public const int COLOR_BLUE     = 4;    //青
     public const int COLOR_RED      = 5;    //赤
     public const int COLOR_ORANGE   = 6;    //オレンジ
+    public const int COLOR_LIGHT_BLUE     = 7;    //水色
+    public const int COLOR_DEEP_RASPBERRY = 8;    //赤紫
+
+    public const int LEFT               = ANCHOR_LEFT;
+    public const int RIGHT              = ANCHOR_RIGHT;
+    public const int CENTER             = ANCHOR_CENTER;
+    public const int ANCHOR_UP_LEFT     = ANCHOR_LEFT;
+    public const int ANCHOR_UP_CENTER   = ANCHOR_CENTER;
+    public const int ANCHOR_UPPER_LEFT  = ANCHOR_LEFT;
+    public const int ANCHOR_UPPER_RIGHT = ANCHOR_RIGHT;
+
+    public class ALIGNMENT {
+        public const int LEFT   = ANCHOR_LEFT;
+        public const int RIGHT  = ANCHOR_RIGHT;
+        public const int CENTER = ANCHOR_CENTER;
+    }
+    public class POS {
+        public const int LEFT   = ANCHOR_LEFT;
+        public const int CENTOR = ANCHOR_CENTER;
+    }
+    public class LayerDepth {
+        public const int NONE   = ANCHOR_LEFT;
+    }
+    public enum PosBase {
+        TOP_LEFT     = ANCHOR_LEFT,
+        TOP_RIGHT    = ANCHOR_RIGHT,
+        CENTER_LEFT  = ANCHOR_LEFT_MID,
+        CENTER_RIGHT = ANCHOR_RIGHT_MID,
+        CENTER       = ANCHOR_CENTER_MID,
+    }
+    public enum TEXT_ALIGNMENT {
+        CENTER = ANCHOR_CENTER,
+    }
+
+    public const int FontColorWhite      = COLOR_WHITE;
+    public const int FONT_COLOR_NAGATIVE = COLOR_RED;
+    public const int BASE_COLOR_WHITE    = COLOR_WHITE;
+    public const int BASE_COLOR_RED      = COLOR_RED;
+    public class FontColor {
+        public const int WHITE          = COLOR_WHITE;
+        public const int NORMAL         = COLOR_WHITE;
+        public const int LIGHT_BLUE     = COLOR_LIGHT_BLUE;
+        public const int DEEP_RASPBERRY = COLOR_DEEP_RASPBERRY;
+    }
+    public class FONT_COLOR {
+        public const int WHITE  = COLOR_WHITE;
+    }
+    public class FONT_COLOR_TYPE {
+        public const int WHITE  = COLOR_WHITE;
+    }
+    public class COLOR {
+        public const int WHITE  = COLOR_WHITE;
+        public const int ORANGE = COLOR_ORANGE;
+    }
 
     private UILabel uiLabel;
     private UIWidget uiWidget;
@@ -77,6 +131,17 @@ public class NGUILabel : MonoBehaviour {
         uiWidget = (UIWidget)this.gameObject.GetComponent("UIWidget");
     }
 
+    public static NGUILabel CreateObject(GameObject _parent, string _text)
+    {
+        return CreateObject(_parent, _text, 0.0f, 0.0f, ANCHOR_LEFT);
+    }
+    public static NGUILabel CreateObject(GameObject _parent, string _text, float _x, float _y, UIWidget.Pivot _pivot)
+    {
+        NGUILabel script = CreateObject(_parent, _text, _x, _y, ANCHOR_LEFT);
+        script.setAnchor(_pivot);
+        script.setXY(_x, _y);
+        return script;
+    }
     public static NGUILabel CreateObject(GameObject _parent, string _text, float _x, float _y)
     {
         return CreateObject(_parent, _text, _x, _y, ANCHOR_LEFT);
@@ -180,6 +245,22 @@ public class NGUILabel : MonoBehaviour {
             this.uiWidget.pivot = UIWidget.Pivot.Bottom;
         }
     }
+    public void setAnchor(UIWidget.Pivot _pivot)
+    {
+        this.uiWidget.pivot = _pivot;
+    }
+    public void setAnchor(NGUIText.Alignment _alignment)
+    {
+        if (_alignment == NGUIText.Alignment.Left) {
+            setAnchor(ANCHOR_LEFT);
+        }
+        else if (_alignment == NGUIText.Alignment.Right) {
+            setAnchor(ANCHOR_RIGHT);
+        }
+        else {
+            setAnchor(ANCHOR_CENTER);
+        }
+    }
     /// <summary>
     /// 座標設定
     /// </summary>
@@ -240,6 +321,18 @@ public class NGUILabel : MonoBehaviour {
             color.r = 255 / 255f;
             color.g = 178 / 255f;
             color.b = 178 / 255f;
+        }
+        //水色
+        else if (_c == COLOR_LIGHT_BLUE) {
+            color.r = 128 / 255f;
+            color.g = 200 / 255f;
+            color.b = 255 / 255f;
+        }
+        //赤紫
+        else if (_c == COLOR_DEEP_RASPBERRY) {
+            color.r = 215 / 255f;
+            color.g = 40 / 255f;
+            color.b = 110 / 255f;
         }
         
         // colorId is kept even though the colour is applied through the Color overload.

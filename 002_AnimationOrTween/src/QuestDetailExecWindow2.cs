@@ -92,6 +92,8 @@ public class QuestDetailExecWindow2 : MonoBehaviour
 		
 		UIEventListener.Get(buttonExec).onClick			= OnEventExec;
 		UIEventListener.Get(buttonBack).onClick			= OnEventBack;
+		UIEventListener.Get(rewardIconSpList[0].gameObject).onClick	= OnEventRewardIcon1;
+		UIEventListener.Get(rewardIconSpList[1].gameObject).onClick	= OnEventRewardIcon2;
 
 		CreateText();
 
@@ -524,12 +526,11 @@ public class QuestDetailExecWindow2 : MonoBehaviour
 	// 報酬アイテムタップイベント
 	private void OnEventRewardIcon1(GameObject go)
 	{
-		// Reads the reward fields on chapterData, while SetData draws the icons from the first
-		// section's reward fields.
-		StartCoroutine(OpenRewardItemDetailWindow(chapterData.rewardType1, chapterData.rewardId1));
+		// Opens the first section's reward, the one SetData draws on the icon.
+		StartCoroutine(OpenRewardItemDetailWindow(chapterData.GetSectionList()[0].rewardType1, chapterData.GetSectionList()[0].rewardId1));
 	}
 	private void OnEventRewardIcon2(GameObject go)
 	{
-		StartCoroutine(OpenRewardItemDetailWindow(chapterData.rewardType2, chapterData.rewardId2));
+		StartCoroutine(OpenRewardItemDetailWindow(chapterData.GetSectionList()[0].rewardType2, chapterData.GetSectionList()[0].rewardId2));
 	}
 }

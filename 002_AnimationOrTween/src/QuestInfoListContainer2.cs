@@ -107,6 +107,8 @@ public class QuestInfoListContainer2 : MonoBehaviour {
 		MyEventListener.Get(dicSprendere[SpriteIndex.WINDOW].gameObject).onClick	= OnEventClick;
 		MyEventListener.Get(dicSprendere[SpriteIndex.WINDOW].gameObject).onDrag		= OnEventDrag;
 		MyEventListener.Get(dicSprendere[SpriteIndex.WINDOW].gameObject).onHover	= OnEventHover;
+		MyEventListener.Get(dicSprendere[SpriteIndex.REWARD_ICON_1].gameObject).onUp	= OnButtonRewardIcon1;
+		MyEventListener.Get(dicSprendere[SpriteIndex.REWARD_ICON_2].gameObject).onUp	= OnButtonRewardIcon2;
 
 		SetInitPos();
 
@@ -635,11 +637,11 @@ public class QuestInfoListContainer2 : MonoBehaviour {
 
 	private void OnButtonRewardIcon1(GameObject go)
 	{
-		OpenRewardItemDetailWindow(chapterData.rewardType1, chapterData.rewardId1);
+		OpenRewardItemDetailWindow(chapterData.GetSectionList()[0].rewardType1, chapterData.GetSectionList()[0].rewardId1);
 	}
 
 	private void OnButtonRewardIcon2(GameObject go)
 	{
-		OpenRewardItemDetailWindow(chapterData.rewardType2, chapterData.rewardId2);
+		OpenRewardItemDetailWindow(chapterData.GetSectionList()[0].rewardType2, chapterData.GetSectionList()[0].rewardId2);
 	}
 }

@@ -393,7 +393,7 @@ public class ShopItemBuyListWindow : MonoBehaviour , ShopBuyListContainer2.Event
 			// Each copy is logged, stored and paid for separately, and also sent as its own entry
 			// keyed "0", "1", … in buy_item_list.
 			for( int i = 0; i < buyNum; i++ ){
-				UserLegionData.Get().logAddGetItem( ItemData.AcquisitionPlace.SHOP , buyShopData.itemType , buyShopData.itemId , null );
+				UserLegionData.Get().logAddGetItem( ItemData.AcquisitionPlace.SHOP , buyShopData.itemType , buyShopData.itemId , (UnitObject)null );
 				// A null buyUnit means storage was chosen in UNIT_SELECT.
 				if( buyUnit == null ){
 					UserLegionData.Get().addStorageItem( buyShopData.itemType , buyShopData.itemId );

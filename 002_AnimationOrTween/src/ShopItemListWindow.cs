@@ -178,7 +178,7 @@ public class ShopItemListWindow : MonoBehaviour {
 			// Each selected entry is granted, paid for and logged locally before the server
 			// request is even created.
 			foreach (ViewShopData data in selectList) {
-				UserLegionData.Get().logAddGetItem(3, data.shopData.itemType, data.shopData.itemId, null);
+				UserLegionData.Get().logAddGetItem(3, data.shopData.itemType, data.shopData.itemId, (UnitObject)null);
 
 				if (targetUnit != null) {
 					// Every purchase looks up a fresh blank hand slot, which depends on

@@ -3,5 +3,5 @@
 /// </summary>
 public class SortieUnitData
 {
-	public static int HAND_MAX = DefineData.ITEM_MAX_HAVE;
+	public const int HAND_MAX = DefineData.ITEM_MAX_HAVE;
 }

@@ -855,7 +855,7 @@ public class SoundManager : MonoBehaviour
     /// jingle that follows a muting one keeps the mute in place, and the music stays down until
     /// that later jingle stops.
     /// </summary>
-    public void playJingle(int _id, bool _otherSoundStop)
+    public void playJingle(int _id, bool _otherSoundStop = true)
     {
         if (UserSystemData.Get().soundFlag == 0) {
             return;

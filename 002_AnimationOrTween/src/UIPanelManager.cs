@@ -1,5 +1,10 @@
-using UnityEngine;
-
+/// <summary>
+/// NGUI パネルの表示の定数.
+/// </summary>
 public class UIPanelManager
 {
+	public enum Depth
+	{
+		UNIT_STATUS = 10,
+	}
 }

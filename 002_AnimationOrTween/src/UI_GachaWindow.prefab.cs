@@ -198,7 +198,7 @@ public class MonsterGachaWindow : MonoBehaviour {
 			
 			for( int i = 0; i < buttonList.Count; i++ )
 			{
-				buttonList[i].cancel();
+				buttonList[i].cancel(0);
 			}
 			buttonList.Clear();
 		}

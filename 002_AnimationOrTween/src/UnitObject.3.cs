@@ -830,7 +830,7 @@ public partial class UnitObject : MonoBehaviour {
 	/// </summary>
 	/// <param name="_range">次の武器の切替</param>
 	/// <param name="_serchFlag">逆順で探す場合はtrue</param>
-	public void nextWeapon (int _range, bool _serchFlag) {
+	public void nextWeapon (int _range, bool _serchFlag = false) {
 		
 		// The search starts one step past the current slot and wraps around the five slots. The
 		// current weapon is therefore tried last. With nothing equipped, forward starts at 0 and
@@ -879,7 +879,7 @@ public partial class UnitObject : MonoBehaviour {
 	/// </summary>
 	/// <param name="_range">次の武器の切替</param>
 	/// <param name="_serchFlag">逆順で探す場合はtrue</param>
-	public void nextHealWeapon (int _range, bool _serchFlag) {
+	public void nextHealWeapon (int _range, bool _serchFlag = false) {
 
 		// Same cycling as nextWeapon, but only heal weapons qualify.
 		int nextIndex = unitData.equipItemIndex;

@@ -19,7 +19,7 @@ public partial class UnitObject : MonoBehaviour
 			gameFlag = true;
     	}
 
-		SkillMasterData.Data _skillData = null;
+		SkillMasterData.Data _skillData = default(SkillMasterData.Data);
 		// A null hand skill list returns before anything changes, so no stat is altered and the
 		// Up/Down display lists are left as they are.
 		if (null == handSkillList) {

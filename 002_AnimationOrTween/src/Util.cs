@@ -2,9 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public class Util{
+public static class Util{
 
-	public Util(){
+	static Util(){
 
 	}
 
@@ -45,7 +45,7 @@ public class Util{
 	}
 
 
-	public static void set_xy(GameObject _target,float _x,float _y){
+	public static void set_xy(this GameObject _target,float _x,float _y){
 		
 		
 		Vector3 pos = _target.transform.localPosition;
@@ -56,7 +56,7 @@ public class Util{
 		
 	}
 
-	public static void set_x(GameObject _target,float _x){
+	public static void set_x(this GameObject _target,float _x){
 		
 		
 		Vector3 pos = _target.transform.localPosition;
@@ -66,7 +66,7 @@ public class Util{
 		
 	}
 
-	public static void set_y(GameObject _target,float _y){
+	public static void set_y(this GameObject _target,float _y){
 		
 		
 		Vector3 pos = _target.transform.localPosition;
@@ -86,7 +86,7 @@ public class Util{
 		
 	}
 	
-	public static void set_scale(GameObject _target,float _w,float _h){
+	public static void set_scale(this GameObject _target,float _w,float _h){
 		
 		
 		Vector3 scale = _target.transform.localScale;

@@ -513,7 +513,7 @@ public class WeaponClaftRepairListWindow : MonoBehaviour, WeaponClaftRepairListC
 			button.Open(delay);
 			buttonList.Add(button);
 			// 一括修理
-			button = CommonButton.CreateObject(base.gameObject, CommonButton.ButtonTextType.WEAPON_REPAIR_ALL, -DefineData.BACK_BUTTON_POS_2.x, DefineData.BACK_BUTTON_POS_2.y, false);
+			button = CommonButton.CreateObject(base.gameObject, CommonButton.ButtonTextType.ALL_REPAIR, -DefineData.BACK_BUTTON_POS_2.x, DefineData.BACK_BUTTON_POS_2.y, false);
 			MyEventListener.Get (button.buttonSp.gameObject).onUp = OnButtonAllRepair;
 			
 			button.Open(delay);

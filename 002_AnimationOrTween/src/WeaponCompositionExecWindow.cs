@@ -836,7 +836,7 @@ public class WeaponCompositionExecWindow : MonoBehaviour
 		}
 
 		// スキル説明.
-		SkillMasterData.Data	skillMasterData	= null;
+		SkillMasterData.Data	skillMasterData	= default(SkillMasterData.Data);
 
 		// A skill id of 0 or less means the slot is empty; its detail line is blanked.
 		if(masterData.skillId_1 > 0)

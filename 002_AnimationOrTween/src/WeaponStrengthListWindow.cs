@@ -613,7 +613,7 @@ public class WeaponStrengthListWindow : MonoBehaviour, WeaponStrengthAfterContai
 			{
 				//武器取得
 				WeaponMasterData.Data weaponData = WeaponMasterData.Get(getWeaponId);
-                UserLegionData.Get().logAddGetItem(4, 1, getWeaponId, null);
+                UserLegionData.Get().logAddGetItem(4, 1, getWeaponId, (UnitObject)null);
 				if( selectBaseData.unit != null )
 				{
 					// An equipped result goes back into the same hand slot the base weapon came

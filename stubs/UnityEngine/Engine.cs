@@ -377,6 +377,7 @@ namespace UnityEngine
 				if (element != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(element) || element.IsAbstract)) continue;
 				managers.RemoveAll(m => m == null);
 				object value = chain.Concat(managers).FirstOrDefault(element.IsInstanceOfType);
+				if (value == null && StandIn.Host.Scenes.Values.Any(sceneTypes => sceneTypes.Any(element.IsAssignableFrom))) continue;
 				if (value == null)
 				{
 					GameObject go = new GameObject(f.Name);

@@ -190,6 +190,21 @@ namespace UnityEngine
 
 		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
+		public float this[int index]
+		{
+			get
+			{
+				switch (index)
+				{
+				case 0: return r;
+				case 1: return g;
+				case 2: return b;
+				case 3: return a;
+				default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!");
+				}
+			}
+		}
+
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }

@@ -137,6 +137,8 @@ namespace UnityEngine
 		public bool enableEmission = true;
 		public bool isPlaying;
 
+		public void Play() { isPlaying = true; }
+
 		public void Play(bool withChildren) { isPlaying = true; }
 
 		public void Clear() { }
