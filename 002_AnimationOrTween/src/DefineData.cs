@@ -53,13 +53,14 @@ public class DefineData
 	public const int ADV_TYPE_ITEM = 2;			// アイテム
 
 	// マップイベント待ち
-	public const int MAP_EVENT_WAIT_STATE_NON = 0;
+	// (GameManager がマップイベントで入れる値と同じ)
+	public const int MAP_EVENT_WAIT_STATE_NON = -1;
+	public const int MAP_EVENT_WAIT_STATE_DRAW = 0;					// ターン待ち
 	public const int MAP_EVENT_WAIT_STATE_WIN_LOSE = 1;
-	public const int MAP_EVENT_WAIT_STATE_INIT_WIN_LOSE = 2;
-	public const int MAP_EVENT_WAIT_STATE_WIN = 3;
-	public const int MAP_EVENT_WAIT_STATE_DRAW = 4;
-	public const int MAP_EVENT_WAIT_STATE_WIN_LOSE_ADV = 5;
-	public const int MAP_EVENT_WAIT_STATE_WIN_LOSE_WAIT_TRIGGER = 6;
+	public const int MAP_EVENT_WAIT_STATE_WIN_LOSE_ADV = 2;			// 会話待ち
+	public const int MAP_EVENT_WAIT_STATE_INIT_WIN_LOSE = 3;
+	public const int MAP_EVENT_WAIT_STATE_WIN_LOSE_WAIT_TRIGGER = 4;	// トリガーイベント待ち
+	public const int MAP_EVENT_WAIT_STATE_WIN = 5;
 
 	// ゲームオーバーの種類
 	public const int GAME_OVER_UNIT_DEAD = 1;
@@ -146,21 +147,23 @@ public class DefineData
 		"なし", "剣", "槍", "斧", "銃", "弓", "杖", "書", "短剣", "爪", "盾",
 	};
 
-	// 武器の効果. 攻撃の種類 (weaponEffectType) と属性 (effectId)
+	// 武器の攻撃の種類 (weaponEffectType)
+	public const int WEAPON_EFFECT_TYPE_POWER = 0;
+	public const int WEAPON_EFFECT_TYPE_MAGIC = 1;
+	public const int WEAPON_EFFECT_TYPE_HEAL = 2;
+
+	// 武器の属性 (effectId)
 	public const int WEAPON_EFFECT_TYPE_NON = 0;
-	public const int WEAPON_EFFECT_TYPE_POWER = 1;
-	public const int WEAPON_EFFECT_TYPE_MAGIC = 2;
-	public const int WEAPON_EFFECT_TYPE_HEAL = 3;
-	public const int WEAPON_EFFECT_TYPE_FIRE = 4;
-	public const int WEAPON_EFFECT_TYPE_ICE = 5;
-	public const int WEAPON_EFFECT_TYPE_THUNDER = 6;
-	public const int WEAPON_EFFECT_TYPE_LIGHT = 7;
-	public const int WEAPON_EFFECT_TYPE_DARK = 8;
-	public const int WEAPON_EFFECT_TYPE_POISON = 9;
-	public const int WEAPON_EFFECT_TYPE_LONG_RANGE = 10;
+	public const int WEAPON_EFFECT_TYPE_FIRE = 1;
+	public const int WEAPON_EFFECT_TYPE_ICE = 2;
+	public const int WEAPON_EFFECT_TYPE_THUNDER = 3;
+	public const int WEAPON_EFFECT_TYPE_LIGHT = 4;
+	public const int WEAPON_EFFECT_TYPE_DARK = 5;
+	public const int WEAPON_EFFECT_TYPE_POISON = 6;
+	public const int WEAPON_EFFECT_TYPE_LONG_RANGE = 7;
 	public static readonly string[] WEAPON_EFFECT_TYPE_BG_NAME_LIST = {
-		"IconBgWeapon", "IconBgPower", "IconBgMagic", "IconBgHeal", "IconBgFire", "IconBgIce",
-		"IconBgThunder", "IconBgLight", "IconBgDark", "IconBgPoison", "IconBgLongRange",
+		"IconBgWeapon", "IconBgFire", "IconBgIce", "IconBgThunder",
+		"IconBgLight", "IconBgDark", "IconBgPoison", "IconBgLongRange",
 	};
 
 	// 装備制限

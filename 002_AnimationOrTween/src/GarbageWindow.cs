@@ -13,6 +13,8 @@ public class GarbageWindow : MonoBehaviour {
 	public const int STATE_ICON_MOVE = 4;		//	アイコンを動かし中	
 	public const int STATE_ICON_SELECT = 5;		//	アイコンを選択中
 	public const int STATE_CLOSE = 6;			//	閉じる
+	public const int STATE_ITEM = STATE_ICON_SELECT;
+	public const int STATE_ITEM_OPEN = STATE_WAIT;
 	
 	const int PAGE_ITEM_MAX = 5; // 1ページに表示するアイテム数
 	

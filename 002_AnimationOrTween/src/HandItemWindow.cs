@@ -17,6 +17,8 @@ public class HandItemWindow : MonoBehaviour
     public const int STATE_ITEM_USE = 5;
     public const int STATE_ICON_SELECT = 6;
 	public const int STATE_CLOSE = 7;
+	public const int STATE_ITEM_OPEN = 8;
+	public const int STATE_ITEM_CONFIRM = STATE_ICON_SELECT;
 
     private int state;
     private float screenAdjustX;
@@ -170,6 +172,10 @@ public class HandItemWindow : MonoBehaviour
 	/// </summary>
 	public void setState( int _state )
 	{
+		if( _state == STATE_ITEM_OPEN )
+		{
+			_state = ( iconType == 0 ) ? STATE_WAIT : STATE_ITEM_USE;
+		}
 		state = _state;
 		if( state == STATE_NON )
 		{

@@ -12,8 +12,8 @@ public class StorageSelectIcon : MonoBehaviour{
   private const int STATE_WAIT = 3; // 待機終了
   private const int STATE_CLOSE = 4; // 終了中
 
-  public const int ICON_TYPE_STORAGE = 0; //倉庫
-  public const int ICON_TYPE_GARBAGE_CHUTE = 1; //ゴミ箱
+  public const int TYPE_STORAGE = 0; //倉庫
+  public const int TYPE_GARBAGECHUTE = 1; //ゴミ箱
 
   public const int BUTTON_TYPE_NON = -1; //なし
   public const int BUTTON_TYPE_SORTIE = 0; //出撃
@@ -102,7 +102,7 @@ public class StorageSelectIcon : MonoBehaviour{
     setLayer(transform);
 
     textList = new List<NGUILabel>();
-    if( iconType == ICON_TYPE_STORAGE )
+    if( iconType == TYPE_STORAGE )
     {
         windowObject = transform.FindChild("window").gameObject;
         windowObject.SetActive(true);
@@ -161,8 +161,6 @@ public class StorageSelectIcon : MonoBehaviour{
             this.textList.Add(nguiLabel);
         }
     }
-    // Init is only called from CreateObject, so openWaitTime is still 0 at this point and the open
-    // wait ends on its first check.
     setState(STATE_OPEN_WAIT);
   }
 
@@ -194,6 +192,7 @@ public class StorageSelectIcon : MonoBehaviour{
     newObject.transform.localRotation = localRotation;
     newObject.transform.localScale = localScale;
     StorageSelectIcon storageSelectIcon = (StorageSelectIcon)newObject.GetComponent("StorageSelectIcon");
+    storageSelectIcon.openWaitTime = _openWaitTime;
     storageSelectIcon.Init(_nguiLabelParent, _iconType);
     return storageSelectIcon;
   }

@@ -14,6 +14,9 @@ public class StorageWindow : MonoBehaviour {
   public const int STATE_ICON_SELECT = 5; // 選択中
   public const int STATE_NON_ACTIVE = 6; // 非アクティブ
 	public const int STATE_CLOSE = 7; // 閉じる
+	public const int STATE_ITEM = STATE_ICON_SELECT;
+	public const int STATE_ITEM_DUMP_CONFIRM = STATE_NON_ACTIVE;
+	public const int STATE_ITEM_OPEN = STATE_WAIT;
 
   private const int PAGE_ITEM_MAX = 5;
 

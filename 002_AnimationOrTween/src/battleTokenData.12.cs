@@ -3,8 +3,10 @@ using System.Collections.Generic;
 /// <summary>
 /// バトルトークンデータ
 /// </summary>
-public class BattleTokenData {
+public partial class BattleTokenData {
+#if BATTLETOKENDATA_12_REPEATS
     static BT_Base battleToken;
+#endif
 
     /// <summary>
     /// 銃ビーム演出
@@ -96,7 +98,7 @@ public class BattleTokenData {
     /// <summary>
     /// 残撃エフェクト揃え用
     /// </summary>
-    public static void zangekiEffect_1( List<BattleToken> battleToken, int _attackAttribute, int _targetId, int _attackWeaponEffectId, float _x, float _y, float _time, bool _backFlag ) {
+    public static void zangekiEffect_1( List<BattleToken> battleToken, int _attackAttribute, int _targetId, int _attackWeaponEffectId, float _x, float _y, float _time, bool _backFlag = false ) {
         if ( _attackWeaponEffectId == DefineData.WEAPON_EFFECT_TYPE_POISON ) {
             battleToken.Add( BattleToken.effectCreate3D( _attackAttribute, 30, _targetId, _x, _y, 0, _time, 1f, 2 ) );
         } else if ( _attackWeaponEffectId == DefineData.WEAPON_EFFECT_TYPE_THUNDER ) {
@@ -137,7 +139,7 @@ public class BattleTokenData {
     /// <summary>
     /// 間隙演出
     /// </summary>
-    public static void roguHitEffect_1( List<BattleToken> battleToken, int _attackAttribute, int _targetId, int _attackWeaponEffectId, float _x, float _y, float _time, bool _backFlag ) {
+    public static void roguHitEffect_1( List<BattleToken> battleToken, int _attackAttribute, int _targetId, int _attackWeaponEffectId, float _x, float _y, float _time, bool _backFlag = false ) {
         if ( _attackWeaponEffectId == DefineData.WEAPON_EFFECT_TYPE_POISON ) {
             battleToken.Add( BattleToken.effectCreate3D( _attackAttribute, 30, _targetId, _x, _y, 0, _time, 1f, 2 ) );
         } else if ( _attackWeaponEffectId == DefineData.WEAPON_EFFECT_TYPE_THUNDER ) {
@@ -158,7 +160,7 @@ public class BattleTokenData {
     /// <summary>
     /// ストライカー
     /// </summary>
-    public static void strikerHitEffect_1( List<BattleToken> battleToken, int _attackAttribute, int _targetId, int _attackWeaponEffectId, float _ar, float _x, float _y, float _time, bool _backFlag ) {
+    public static void strikerHitEffect_1( List<BattleToken> battleToken, int _attackAttribute, int _targetId, int _attackWeaponEffectId, float _ar, float _x, float _y, float _time, bool _backFlag = false ) {
         // Poison fires four shots with pauses of 0.06, 0.06 and 0.13 seconds, so the last shot
         // starts 0.25 seconds after the first. The first three sit at z 450, and the last lands on
         // the target at z 0.
@@ -249,7 +251,7 @@ public class BattleTokenData {
     /// This is the single hit version of the striker effect. It has no _ar, so the placement does
     /// not depend on direction.
     /// </summary>
-    public static void strikerHitEffect_2( List<BattleToken> battleToken, int _attackAttribute, int _targetId, int _attackWeaponEffectId, float _x, float _y, float _time, bool _backFlag ) {
+    public static void strikerHitEffect_2( List<BattleToken> battleToken, int _attackAttribute, int _targetId, int _attackWeaponEffectId, float _x, float _y, float _time, bool _backFlag = false ) {
         if ( _attackWeaponEffectId == DefineData.WEAPON_EFFECT_TYPE_POISON ) {
             battleToken.Add( BattleToken.effectCreate3D( _attackAttribute, 30, _targetId, _x, _y, 0, _time, 1f, 2 ) );
         } else if ( _attackWeaponEffectId == DefineData.WEAPON_EFFECT_TYPE_THUNDER ) {
