@@ -6,7 +6,7 @@ using System.Globalization;
 using System.Reflection;
 using StandIn;
 
-static class Program
+public static class Program
 {
 	// One line a scene: its name and its manager class (looked up by name, so a scene whose class is not in the build is told).
 	static readonly Dictionary<string, string> sceneClasses = new Dictionary<string, string> {
@@ -27,7 +27,7 @@ static class Program
 		{ "SampleScene", "SampleSceneGUI" },
 	};
 
-	static int Main(string[] args)
+	public static void NameScenes()
 	{
 		Assembly game = Assembly.Load("Game");
 		foreach (var scene in sceneClasses)
@@ -35,6 +35,11 @@ static class Program
 			Type type = game.GetType(scene.Value);
 			if (type != null) Host.Scenes[scene.Key] = new[] { type };
 		}
+	}
+
+	static int Main(string[] args)
+	{
+		NameScenes();
 		int i = 0;
 		string first = "SceneLogo";
 		if (args.Length > 0 && !args[0].StartsWith("--")) first = args[i++];

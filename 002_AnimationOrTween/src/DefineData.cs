@@ -121,9 +121,9 @@ public class DefineData
 	// 所持アイテムの移動先
 	public const int HAND_ITEM_MOVE_AREA_UNIT_1 = 0;
 	public const int HAND_ITEM_MOVE_AREA_UNIT_2 = 1;
-	public const int HAND_ITEM_MOVE_AREA_STORAGE = 2;
-	public const int HAND_ITEM_MOVE_AREA_TRASH = 3;
-	public const int HAND_ITEM_MOVE_AREA_SEND = 4;
+	public const int HAND_ITEM_MOVE_AREA_STORAGE = 1;
+	public const int HAND_ITEM_MOVE_AREA_TRASH = 1;
+	public const int HAND_ITEM_MOVE_AREA_SEND = 1;
 
 	// アイテムの効果 (ItemData の resultType)
 	public const int ITEM_RESULT_NON = 0;

@@ -264,6 +264,9 @@ namespace UnityEngine
 
 		internal static Component AddPlaceholder(GameObject go, Type type)
 		{
+			if (type == typeof(Renderer)) type = typeof(SpriteRenderer);
+			else if (type == typeof(Collider)) type = typeof(BoxCollider);
+			else if (type == typeof(Collider2D)) type = typeof(BoxCollider2D);
 			if (type == null || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) return null;
 			Component c = NewComponent(go, type);
 			List<Component> created = new List<Component> { c };
@@ -332,7 +335,9 @@ namespace UnityEngine
 			List<Component> created = new List<Component>();
 			foreach (Type type in sceneTypes)
 			{
-				Component c = NewComponent(new GameObject(type.Name), type);
+				GameObject go = new GameObject(type.Name);
+				go.placeholder = true;
+				Component c = NewComponent(go, type);
 				created.Add(c);
 				managers.Add(c);
 			}

@@ -307,7 +307,14 @@ namespace UnityEngine
 				Transform next = null;
 				foreach (Transform child in current.children)
 					if (child.name == part) { next = child; break; }
-				if (next == null) return null;
+				if (next == null)
+				{
+					if (!current.gameObject.placeholder) return null;
+					GameObject child = new GameObject(part);
+					child.placeholder = true;
+					child.transform.SetParent(current, false);
+					next = child.transform;
+				}
 				current = next;
 			}
 			return current;

@@ -9,8 +9,7 @@ public class EffectsDemoTests
 	[Fact]
 	public void AButtonOfTheDemoSpawnsItsEffect()
 	{
-		Host.Scenes["SampleScene"] = new[] { typeof(SampleSceneGUI) };
-		Host.LoadScene("SampleScene");
+		GameHost.Load("SampleScene");
 		Host.Step(1);
 		SampleSceneGUI demo = GameObject.Find("SampleSceneGUI").GetComponent<SampleSceneGUI>();
 		Host.Click("GroundHit01");
