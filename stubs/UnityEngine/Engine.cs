@@ -381,38 +381,40 @@ namespace UnityEngine
 				Type element = t.IsArray ? t.GetElementType() : isList ? t.GetGenericArguments()[0] : t;
 				if (element != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(element) || element.IsAbstract)) continue;
 				managers.RemoveAll(m => m == null);
-				object value = chain.Concat(managers).FirstOrDefault(element.IsInstanceOfType);
-				if (value == null && StandIn.Host.Scenes.Values.Any(sceneTypes => sceneTypes.Any(element.IsAssignableFrom))) continue;
-				if (value == null)
-				{
-					GameObject go = new GameObject(f.Name);
-					go.placeholder = true;
-					go.transform.SetParent(c.transform, false);
-					if (element == typeof(GameObject)) value = go;
-					else if (element == typeof(Transform)) value = go.transform;
-					else
-					{
-						Component added = NewComponent(go, element);
-						created.Add(added);
-						Fill(added, chain, created);
-						value = added;
-					}
-				}
-				if (t.IsArray)
-				{
-					Array array = Array.CreateInstance(element, 1);
-					array.SetValue(value, 0);
-					value = array;
-				}
+				object found = chain.Concat(managers).FirstOrDefault(element.IsInstanceOfType);
+				if (found == null && StandIn.Host.Scenes.Values.Any(sceneTypes => sceneTypes.Any(element.IsAssignableFrom))) continue;
+				bool many = t.IsArray || isList;
+				int count = found != null || !many ? 1 : PlaceholderListLength;
+				IList values = Array.CreateInstance(element, count);
+				for (int i = 0; i < count; i++)
+					values[i] = found ?? NewPlaceholder(many ? f.Name + "[" + i + "]" : f.Name, element, c, chain, created);
+				object value = values[0];
+				if (t.IsArray) value = values;
 				else if (isList)
 				{
 					IList list = (IList)Activator.CreateInstance(t);
-					list.Add(value);
+					foreach (object v in values) list.Add(v);
 					value = list;
 				}
 				f.SetValue(c, value);
 			}
 			chain.Remove(c);
+		}
+
+		// A list or array that the scene would fill gets this many placeholders: as many as the scenes' code indexes.
+		const int PlaceholderListLength = 10;
+
+		static object NewPlaceholder(string name, Type element, Component owner, List<Component> chain, List<Component> created)
+		{
+			GameObject go = new GameObject(name);
+			go.placeholder = true;
+			go.transform.SetParent(owner.transform, false);
+			if (element == typeof(GameObject)) return go;
+			if (element == typeof(Transform)) return go.transform;
+			Component added = NewComponent(go, element);
+			created.Add(added);
+			Fill(added, chain, created);
+			return added;
 		}
 
 		internal static Object Clone(Object original)
