@@ -27,9 +27,9 @@ public class BattleManager : MonoBehaviour {
 	public FadeObject fadeInsideBattle;
 
 
-	public BattleBackGroundObject bgManagerActive;
-	public BattleBackGroundObject bgManager_1;
-	public BattleBackGroundObject bgManager_2;
+	[System.NonSerialized] public BattleBackGroundObject bgManagerActive;
+	[System.NonSerialized] public BattleBackGroundObject bgManager_1;
+	[System.NonSerialized] public BattleBackGroundObject bgManager_2;
 
 	BattleUnitObject allyObject;
 	BattleUnitObject enemyObject;

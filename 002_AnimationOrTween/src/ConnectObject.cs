@@ -285,6 +285,12 @@ public class ConnectObject : MonoBehaviour
 		}
 
 		switch(apiNo) {
+		case API_STATE:
+			// 各章・節の進行状況（BEGIN/CLEAR/LOCK/DISP）
+			if(GetMaster(msg).ContainsKey(MasterDataFileName.MASTER_QUEST_MAIN_CHAPTER)) {
+				QuestMainMasterData.Get.LoadServerData(GetTable(GetMaster(msg), MasterDataFileName.MASTER_QUEST_MAIN_CHAPTER), GetTable(GetMaster(msg), MasterDataFileName.MASTER_QUEST_MAIN_SECTION));
+			}
+			break;
 		case API_USER_DATA:
 			// 端末にセーブがないときだけサーバーのセーブで復元する
 			if(msg.ContainsKey("save") && PlayerPrefs.GetString("unitData", string.Empty).Length == 0) {
@@ -299,6 +305,10 @@ public class ConnectObject : MonoBehaviour
 		case API_STAGE_CLEAR:
 			UserLegionData.Get().sectionRewardList = GetItemList(msg, "section_reward");
 			UserLegionData.Get().chapterRewardList = GetItemList(msg, "chapter_reward");
+			GlobalData.Get().section_clear_flag = msg.ContainsKey("section_clear_flag") ? int.Parse((string)msg["section_clear_flag"]) : 0;
+			GlobalData.Get().chapter_clear_flag = msg.ContainsKey("chapter_clear_flag") ? int.Parse((string)msg["chapter_clear_flag"]) : 0;
+			GlobalData.Get().quest_select_section_clear_flag = GlobalData.Get().section_clear_flag;
+			GlobalData.Get().quest_select_chapter_clear_flag = GlobalData.Get().chapter_clear_flag;
 			if(beforeLevel < UserLegionData.Get().userLevel) {
 				GlobalData.Get().levelUpFlag = 1;
 			}

@@ -41,6 +41,7 @@ namespace StandIn
 			public Dictionary<string, string> GeneralParam = new Dictionary<string, string>();
 			public Dictionary<string, int> Records = new Dictionary<string, int>();
 			public HashSet<string> Cleared = new HashSet<string>();
+			public HashSet<string> Begun = new HashSet<string>();
 			public List<JsonObject> Messages = new List<JsonObject>();
 			public string InheritCode;
 			public DateTime InheritExpire;
@@ -167,6 +168,9 @@ namespace StandIn
 			}
 			switch (api)
 			{
+			case 1:
+				answer["master"] = QuestStatus();
+				break;
 			case 2:
 				if (known && player.Save.Count > 0) answer["save"] = ToJson(player.Save);
 				break;
@@ -180,6 +184,7 @@ namespace StandIn
 				break;
 			case 4:
 				answer["stage_token_id"] = Guid.NewGuid().ToString("N");
+				if (Int(exec, "quest_type_id") == 0) player.Begun.Add(Str(exec, "stage_id"));
 				answer["quest_status"] = "1";
 				break;
 			case 5:
@@ -192,11 +197,14 @@ namespace StandIn
 				if (Int(exec, "quest_type_id") == 0 && Int(exec, "stage_clear_flag") == 1 && player.Cleared.Add(Str(exec, "stage_id")))
 				{
 					JsonObject sections = Table("Data_101");
-					answer["section_reward"] = Rewards(sections[Str(exec, "stage_id")]);
+					JsonNode section = sections.Select(p => p.Value).FirstOrDefault(v => Str(v, "id") == Str(exec, "stage_id"));
+					answer["section_reward"] = Rewards(section);
+					answer["section_clear_flag"] = "1";
 					string chapter = Str(exec, "chapter_id");
-					if (sections.All(p => Str(p.Value, "chapter_id") != chapter || player.Cleared.Contains(p.Key)))
+					if (sections.All(p => Str(p.Value, "chapter_id") != chapter || player.Cleared.Contains(Str(p.Value, "id"))))
 					{
-						answer["chapter_reward"] = Rewards(Table("Data_100")[chapter]);
+						answer["chapter_reward"] = Rewards(Table("Data_100").Select(p => p.Value).FirstOrDefault(v => Str(v, "id") == chapter));
+						answer["chapter_clear_flag"] = "1";
 					}
 				}
 				break;
@@ -383,6 +391,34 @@ namespace StandIn
 				["friend_max"] = FriendMax.ToString(),
 				["unit_level_cap"] = UnitLevelCap.ToString(),
 			};
+		}
+
+		// the main quest tables with this player's progress: a section is open once the one before it (by chapter, then section) is cleared
+		JsonObject QuestStatus()
+		{
+			JsonObject master = Master("Data_100", "Data_101");
+			JsonObject chapters = Table("Data_100");
+			JsonObject sections = master["Data_101"].AsObject();
+			HashSet<string> cleared = player != null ? player.Cleared : new HashSet<string>();
+			HashSet<string> begun = player != null ? player.Begun : new HashSet<string>();
+			Func<JsonNode, int> chapterNo = v => Int(chapters.Select(p => p.Value).FirstOrDefault(c => Str(c, "id") == Str(v, "chapter_id")), "chapter");
+			bool open = true;
+			foreach (JsonNode row in sections.Select(p => p.Value).OrderBy(chapterNo).ThenBy(v => Int(v, "section")).ToList())
+			{
+				string id = Str(row, "id");
+				row["BEGIN"] = begun.Contains(id) || cleared.Contains(id) ? "1" : "0";
+				row["CLEAR"] = cleared.Contains(id) ? "1" : "0";
+				row["LOCK"] = open ? "0" : "1";
+				open = cleared.Contains(id);
+			}
+			foreach (JsonNode row in master["Data_100"].AsObject().Select(p => p.Value))
+			{
+				List<JsonNode> own = sections.Select(p => p.Value).Where(v => Str(v, "chapter_id") == Str(row, "id")).ToList();
+				row["BEGIN"] = own.Any(v => Str(v, "BEGIN") == "1") ? "1" : "0";
+				row["CLEAR"] = own.Count > 0 && own.All(v => Str(v, "CLEAR") == "1") ? "1" : "0";
+				row["LOCK"] = own.Any(v => Str(v, "LOCK") == "0") ? "0" : "1";
+			}
+			return master;
 		}
 
 		JsonObject InheritInfo()

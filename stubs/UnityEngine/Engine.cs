@@ -127,7 +127,7 @@ namespace UnityEngine
 
 		internal static void Report(Exception e)
 		{
-			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + string.Join("\n", (e.StackTrace ?? "").Split('\n').Take(6)));
+			Debug.LogError(e.GetType().Name + ": " + e.Message + " " + (e.StackTrace ?? "").Split('\n')[0].Trim());
 		}
 
 		internal static bool Send(GameObject go, string name, object value)
