@@ -17,7 +17,7 @@ public class AdvManager : MonoBehaviour
 	NamePlateObject namePlateObject;
 	PlacePlateObject placePlateObject;
 
-	public BattleBackGroundObject bgManager;
+	[System.NonSerialized] public BattleBackGroundObject bgManager;
 	public GameObject layerChara;
 	public GameObject layerBackGround;
 	public AdvFadeObject advFade;

@@ -268,6 +268,18 @@ namespace StandIn
 			case 37:
 				if (Int(param, "price_type") != 1 && !PayGold(Int(param, "price"))) answer["result_state"] = "0";
 				break;
+			case 39:
+				// paying with gold takes 1 gold for the whole request
+				bool goldUsed = false;
+				if (param?["weapon_repair_list"] is JsonObject repairs)
+				{
+					foreach (KeyValuePair<string, JsonNode> pair in repairs) goldUsed |= Int(pair.Value, "used_gold_flg") == 1;
+				}
+				if (goldUsed && !PayGold(1)) answer["result_state"] = "0";
+				break;
+			case 40:
+				if (Int(param, "used_gold_flg") == 1 && !PayGold(1)) answer["result_state"] = "0";
+				break;
 			case 41:
 				int gold = 0;
 				if (param?["buy_item_list"] is JsonObject list)

@@ -127,7 +127,8 @@ namespace UnityEngine
 
 		internal static void Report(Exception e)
 		{
-			Debug.LogError(e.GetType().Name + ": " + e.Message + " " + (e.StackTrace ?? "").Split('\n')[0].Trim());
+			string[] frames = (e.StackTrace ?? "").Split('\n');
+			Debug.LogError(e.GetType().Name + ": " + e.Message + " " + (frames.FirstOrDefault(f => f.Contains(" in ")) ?? frames[0]).Trim());
 		}
 
 		internal static bool Send(GameObject go, string name, object value)

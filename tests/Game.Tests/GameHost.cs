@@ -3,7 +3,7 @@ using System.IO;
 using StandIn;
 using UnityEngine;
 
-// Test helper: the start's part for a test: the server stand-in (once), the scene table, a fresh save folder.
+// Test helper: the start's part for a test: the server stand-in (once) and the scene table; then the scene.
 public static class GameHost
 {
 	static GameServer server;

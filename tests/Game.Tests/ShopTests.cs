@@ -130,4 +130,70 @@ public class ShopTests
 		Assert.Equal(1000 + ItemMasterData.Get(1).price, UserLegionData.Get().getMoneyHand());
 		Assert.Equal(0, UserLegionData.Get().getStorageItemNumber());
 	}
+
+	// A new player with the given weapons in storage, in the weapon craft menu (after the first visit's API 46).
+	static SceneWeaponClaftManager Smith(params ItemData[] storage)
+	{
+		NewPlayer("SceneWeaponClaft");
+		foreach (ItemData item in storage) UserLegionData.Get().addStorageItem(item);
+		UserLegionData.Get().Save();
+		GameHost.Load("SceneWeaponClaft");
+		SceneWeaponClaftManager smith = GameObject.Find("SceneWeaponClaftManager").GetComponent<SceneWeaponClaftManager>();
+		Until(smith, "MAIN_MENU");
+		Host.Step(30);
+		return smith;
+	}
+
+	static ItemData Weapon(int id, int number)
+	{
+		return new ItemData { type = ItemData.TYPE_WEAPON, id = id, number = number };
+	}
+
+	static void SmithMenu(SceneWeaponClaftManager smith, int button)
+	{
+		Press(Field<List<CommonButton>>(smith, "buttonList")[button].buttonSp.gameObject);
+	}
+
+	[Fact]
+	public void RepairingAWornStorageWeaponPaysSilverAndRestoresIt()
+	{
+		SceneWeaponClaftManager smith = Smith(Weapon(1, 10));
+		SmithMenu(smith, 0);
+		WeaponClaftRepairListWindow repair = smith.repairListWindow;
+		Until(repair, "SELECT_UNIT");
+		Host.Step(30);
+		Press(Field<StorageSelectIcon>(Field<UnitSelectManager>(repair, "unitSelectManager"), "storageSelectIcon").gameObject);
+		Until(repair, "SELECT_WEAPON");
+		Host.Step(30);
+		Press(Field<List<WeaponClaftRepairListContainer2>>(repair, "containerList")[0].transform.FindChild("WindowSp").gameObject);
+		Host.Step(30);
+		Press(repair.repairExecWindow.transform.FindChild("ButtonExec").gameObject);
+		Until(repair, "DIALOG_MESSAGE");
+		WeaponMasterData.Data master = WeaponMasterData.Get(1);
+		Assert.Equal(1000 - master.repair * (master.maxUseCounter - 10), UserLegionData.Get().getMoneyHand());
+		Assert.Equal(master.maxUseCounter, UserLegionData.Get().getStorageItem(0).number);
+	}
+
+	[Fact]
+	public void StrengtheningAStorageWeaponPaysItsPriceAndUsesTheMaterial()
+	{
+		SceneWeaponClaftManager smith = Smith(Weapon(1, 30), new ItemData { type = ItemData.TYPE_ITEM, id = 20, number = 1 });
+		SmithMenu(smith, 1);
+		WeaponStrengthListWindow strength = smith.strengthListWindow;
+		Until(strength, "BASE_SELECT");
+		Host.Step(60);
+		Press(Field<List<WeaponStrengthContainer>>(strength, "baseContainers")[0].gameObject);
+		Until(strength, "STRENGTH_SELECT");
+		Host.Step(60);
+		Press(Field<List<WeaponStrengthAfterContainer>>(strength, "strengthContainers")[0].transform.FindChild("WindowSp").gameObject);
+		Host.Step(30);
+		Press(strength.execWindow.transform.FindChild("ButtonExec").gameObject);
+		Until(strength, "DIALOG_CONFIRM");
+		Confirm(Field<SelectWindow>(strength, "selectWindow"), 0);
+		Wait(() => State(strength) != "DIALOG_CONNECT", "strengthening answered");
+		Assert.Equal(700, UserLegionData.Get().getMoneyHand());
+		Assert.Equal(0, UserLegionData.Get().getStrorageHasNum(ItemData.TYPE_ITEM, 20));
+		// a success trades the sword for a long sword; a failure keeps only the sword
+		Assert.Equal(1, UserLegionData.Get().getStorageItemNumber());
+	}
 }
