@@ -25,6 +25,7 @@ namespace StandIn
 		const int UnitLevelCap = 18;
 		const int ExpMax = 100;
 		const int StaminaActionMove = 11;
+		const int HuntGold = 1;
 
 		class Player
 		{
@@ -264,6 +265,10 @@ namespace StandIn
 					ranking["_1"] = new JsonObject { ["user_id"] = player.UserId, ["nickname"] = player.Name, ["level"] = player.Level.ToString(), ["max_record"] = own.ToString(), ["RANK"] = "1" };
 				}
 				answer["ranking_list"] = ranking;
+				break;
+			case 35:
+				// the first hunt and a ticket hunt are free; any other takes the hunt's gold
+				if (Int(param, "first_exec_flg") == 0 && Int(param, "ticket_exec_flg") == 0 && !PayGold(HuntGold)) answer["result_state"] = "0";
 				break;
 			case 37:
 				if (Int(param, "price_type") != 1 && !PayGold(Int(param, "price"))) answer["result_state"] = "0";

@@ -269,7 +269,7 @@ namespace UnityEngine
 			else if (type == typeof(Collider)) type = typeof(BoxCollider);
 			else if (type == typeof(Collider2D)) type = typeof(BoxCollider2D);
 			if (type == null || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) return null;
-			Component c = NewComponent(go, type);
+			Component c = Blank(NewComponent(go, type));
 			List<Component> created = new List<Component> { c };
 			Fill(c, new List<Component>(), created);
 			foreach (Component x in created)
@@ -412,10 +412,18 @@ namespace UnityEngine
 			go.transform.SetParent(owner.transform, false);
 			if (element == typeof(GameObject)) return go;
 			if (element == typeof(Transform)) return go.transform;
-			Component added = NewComponent(go, element);
+			Component added = Blank(NewComponent(go, element));
 			created.Add(added);
 			Fill(added, chain, created);
 			return added;
+		}
+
+		// A placeholder sprite renderer stands for one that the scene gave a sprite.
+		static Component Blank(Component c)
+		{
+			SpriteRenderer renderer = c as SpriteRenderer;
+			if (renderer != null && renderer.sprite == null) renderer.sprite = new Sprite();
+			return c;
 		}
 
 		internal static Object Clone(Object original)

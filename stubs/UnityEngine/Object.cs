@@ -310,6 +310,15 @@ namespace UnityEngine
 				if (next == null)
 				{
 					if (!current.gameObject.placeholder) return null;
+					// a scene field named like the child stands for the same object
+					foreach (Transform field in current.root.children)
+						if (field != current && field.gameObject.placeholder && string.Equals(field.name, part, StringComparison.OrdinalIgnoreCase)) next = field;
+					if (next != null)
+					{
+						next.SetParent(current, false);
+						current = next;
+						continue;
+					}
 					GameObject child = new GameObject(part);
 					child.placeholder = true;
 					child.transform.SetParent(current, false);

@@ -58,9 +58,11 @@ public class ShopTests
 		Wait(() => State(owner) == state, owner.GetType().Name + " " + state);
 	}
 
-	static void Confirm(SelectWindow window, int button)
+	// Answers the window's open select window (0: yes).
+	static void Confirm(object owner, int button)
 	{
 		Host.Step(30);
+		SelectWindow window = Field<SelectWindow>(owner, "selectWindow");
 		Press(window.transform.FindChild(button == 0 ? "ButtonYes" : "ButtonNo").gameObject);
 	}
 
@@ -85,7 +87,7 @@ public class ShopTests
 		Host.Step(30);
 		Press(Field<StorageSelectIcon>(Field<UnitSelectManager>(list, "unitSelectManager"), "storageSelectIcon").gameObject);
 		Until(list, "BUY_CONFIRM");
-		Confirm(Field<SelectWindow>(list, "selectWindow"), 0);
+		Confirm(list, 0);
 	}
 
 	[Fact]
@@ -114,7 +116,7 @@ public class ShopTests
 		foreach (int row in rows) Press(Field<List<ShopSellListContainer>>(sell, "containers")[row].gameObject);
 		Press(Field<CommonButton>(sell, "sellButton").buttonSp.gameObject);
 		Until(sell, "CONFIRM");
-		Confirm(Field<SelectWindow>(sell, "selectWindow"), 0);
+		Confirm(sell, 0);
 		Until(sell, "MESSAGE");
 		return sell;
 	}
@@ -189,11 +191,31 @@ public class ShopTests
 		Host.Step(30);
 		Press(strength.execWindow.transform.FindChild("ButtonExec").gameObject);
 		Until(strength, "DIALOG_CONFIRM");
-		Confirm(Field<SelectWindow>(strength, "selectWindow"), 0);
-		Wait(() => State(strength) != "DIALOG_CONNECT", "strengthening answered");
+		Confirm(strength, 0);
+		Wait(() => State(strength) != "DIALOG_CONFIRM" && State(strength) != "DIALOG_CONNECT", "strengthening answered");
 		Assert.Equal(700, UserLegionData.Get().getMoneyHand());
 		Assert.Equal(0, UserLegionData.Get().getStrorageHasNum(ItemData.TYPE_ITEM, 20));
 		// a success trades the sword for a long sword; a failure keeps only the sword
 		Assert.Equal(1, UserLegionData.Get().getStorageItemNumber());
+	}
+
+	[Fact]
+	public void BreakingDownAStorageWeaponTurnsItIntoItsMaterial()
+	{
+		SceneWeaponClaftManager smith = Smith(Weapon(1, 30));
+		SmithMenu(smith, 2);
+		WeaponBreakListWindow breaking = smith.breakListWindow;
+		Until(breaking, "WAIT");
+		Host.Step(30);
+		Press(Field<List<WeaponBreakContainer>>(breaking, "containers")[0].gameObject);
+		Host.Step(30);
+		Press(breaking.execWindow.transform.FindChild("ButtonExec").gameObject);
+		Until(breaking, "CONFIRM_DIALOG");
+		Confirm(breaking, 0);
+		Wait(() => State(breaking) == "ANIMETION" || State(breaking) == "RESULT_DIALOG", "breaking answered");
+		Assert.Equal(1, UserLegionData.Get().getStorageItemNumber());
+		ItemData material = UserLegionData.Get().getStorageItem(0);
+		Assert.Equal(ItemData.TYPE_ITEM, material.type);
+		Assert.Equal(WeaponMasterData.Get(1).breakItemId, material.id);
 	}
 }

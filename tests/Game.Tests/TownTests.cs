@@ -63,13 +63,21 @@ public class TownTests
 	static void PickUnit(UnitData unit)
 	{
 		GameHost.StepUntil(() => Live<UnitSelectIcon>().Any(i => i.getUnitObject() != null && i.getUnitObject().getUnitData() == unit), 5, "unit icon shown");
-		Press(Live<UnitSelectIcon>().First(i => i.getUnitObject() != null && i.getUnitObject().getUnitData() == unit).gameObject);
+		var ic = Live<UnitSelectIcon>().First(i => i.getUnitObject() != null && i.getUnitObject().getUnitData() == unit);
+		foreach (var m in new[]{ic.GetComponent<MyEventListener>()}) Console.WriteLine("my " + m.onUp?.Method.Name + " " + m.onClick?.Method.Name + " " + m.enabled + " " + ic.gameObject.activeInHierarchy);
+		var usm0 = Live<UnitSelectManager>().First(); var f = typeof(UnitSelectManager).GetField("dragFlg", BindingFlags.NonPublic|BindingFlags.Instance); Console.WriteLine("drag " + f.GetValue(usm0) + " max " + typeof(UnitSelectManager).GetField("selectIconCountMax", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(usm0) + " mgr " + (typeof(UnitSelectIcon).GetField("unitSelectManager", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(ic) == usm0));
+		Press(ic.gameObject);
+		Console.WriteLine("drag " + f.GetValue(usm0) + " " + usm0.getSelectIconCount());
+		usm0.setUnitInfoWindow(ic); Console.WriteLine("direct " + usm0.getSelectIconCount());
+		foreach (var h in Live<UnitSelectManager>()) Console.WriteLine("usm " + typeof(UnitSelectManager).GetField("state", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(h) + " " + h.getSelectIconCount());
 	}
 
 	static void PickStorageIcon(int type)
 	{
 		GameHost.StepUntil(() => Live<StorageSelectIcon>().Any(i => i.getIconType() == type), 5, "storage icon shown");
+		foreach (var h in Live<UnitSelectManager>()) Console.WriteLine("usm " + typeof(UnitSelectManager).GetField("state", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(h) + " " + h.getSelectIconCount() + " " + (h.getStorageSelectIcon() == Live<StorageSelectIcon>().First(i => i.getIconType() == type)));
 		Press(Live<StorageSelectIcon>().First(i => i.getIconType() == type).gameObject);
+		foreach (var h in Live<UnitSelectManager>()) Console.WriteLine("usm " + typeof(UnitSelectManager).GetField("state", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(h) + " " + h.getSelectIconCount());
 	}
 
 	static bool Shown(string text) { return Host.Labels().Any(l => l != null && l.Contains(text)); }
