@@ -448,7 +448,7 @@ public partial class GameManager : MonoBehaviour
     public UiBattleDeadWindow uiBattleDeadWindow;
     public UiActiveBattleWindow uiActiveBattleWindow;
     public StageClearWindow stageClearWindow;
-    public UiUnitInfoWindow uiUnitInfoWindow;
+    [System.NonSerialized] public UiUnitInfoWindow uiUnitInfoWindow;
     public UiUnitDetailInfoWindow uiUnitDetailInfoWindow;
     public UiUnitHandItemWindow uiUnitHandItemWindow;
     public UiWeaponChangeWindow uiWeaponChangeWindow;

@@ -363,7 +363,9 @@ public partial class UnitObject : MonoBehaviour {
 		this.rightFlag = false;
 		setSortingOrder();
 		Util.set_scale(this.gameObject, this.defaultScale, this.defaultScale);
-		this.hpGauge.setRevers(false);
+		if(this.hpGauge != null) {
+			this.hpGauge.setRevers(false);
+		}
 		// アイコン表示位置変更
 		setParamIconPosition();
 		setMarkIconPosition();
@@ -377,7 +379,9 @@ public partial class UnitObject : MonoBehaviour {
 		this.rightFlag = true;
 		setSortingOrder();
 		Util.set_scale(this.gameObject, - this.defaultScale, this.defaultScale);
-		this.hpGauge.setRevers(true);
+		if(this.hpGauge != null) {
+			this.hpGauge.setRevers(true);
+		}
 		// アイコン表示位置変更
 		setParamIconPosition();
 		setMarkIconPosition();

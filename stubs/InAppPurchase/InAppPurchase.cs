@@ -1,4 +1,4 @@
-// Stand-in for the in-app billing plug-in: answers unpaid (every purchase ends as Cancel) and has nothing to resume; only a test's own AnswerPaidOnce call makes the next purchase answer Success.
+// Stand-in for the in-app billing plug-in: answers unpaid (every purchase ends as Cancel) and has nothing to resume; only a test's own AnswerPaidOnce call makes the next purchase answer Success, and Verify lets the server check the receipt it gave.
 using System;
 
 public class InAppPurchase
@@ -12,6 +12,7 @@ public class InAppPurchase
 	public bool isConsume;
 	public int cntResume;
 	string paidReceipt;
+	readonly System.Collections.Generic.HashSet<string> issued = new System.Collections.Generic.HashSet<string>();
 
 	public void Init(Action<Result, string, string> callback, string[] productIds)
 	{
@@ -22,6 +23,7 @@ public class InAppPurchase
 	{
 		string receipt = paidReceipt;
 		paidReceipt = null;
+		if (receipt != null) issued.Add(receipt);
 		if (onPurchased != null) onPurchased(receipt == null ? Result.Cancel : Result.Success, productId, receipt ?? "");
 	}
 
@@ -31,6 +33,12 @@ public class InAppPurchase
 
 	public void CompleteResume()
 	{
+	}
+
+	// the store's check of a receipt that the server is sent: true once for a receipt that a paid purchase gave
+	public bool Verify(string receipt)
+	{
+		return issued.Remove(receipt);
 	}
 
 	public void AnswerPaidOnce(string receipt)

@@ -44,6 +44,7 @@ namespace StandIn
 			public HashSet<string> Cleared = new HashSet<string>();
 			public HashSet<string> Begun = new HashSet<string>();
 			public List<JsonObject> Messages = new List<JsonObject>();
+			public string TransactionId;
 			public string InheritCode;
 			public DateTime InheritExpire;
 		}
@@ -308,11 +309,21 @@ namespace StandIn
 				if (match) player.InheritCode = null;
 				break;
 			case 49:
-				answer["purchase_info"] = new JsonObject { ["transaction_id"] = Guid.NewGuid().ToString("N") };
+				player.TransactionId = Guid.NewGuid().ToString("N");
+				answer["purchase_info"] = new JsonObject { ["transaction_id"] = player.TransactionId };
 				break;
 			case 50:
+				// the gold of a purchase whose receipt the store (the billing stand-in) gave for the last transaction
+				if (player.TransactionId == null || player.TransactionId != Str(param, "transaction_id") || !InAppPurchase.instance.Verify(Str(param, "receipt")))
+				{
+					answer["result_state"] = "0";
+					break;
+				}
+				player.TransactionId = null;
+				player.ChargeMoney += PurchaseGold(Int(param, "item"));
+				break;
 			case 51:
-				// no store receipt can be verified and no present code exists here
+				// no present code exists here
 				answer["result_state"] = "0";
 				break;
 			case 52:
@@ -345,7 +356,7 @@ namespace StandIn
 		{
 			if (item == 1)
 			{
-				if (!PayGold(Int(exec, "gold_value"))) return false;
+				if (!PayGold(1)) return false;
 				player.ApFullAt = 0;
 			}
 			else if (item == 2)
@@ -363,6 +374,17 @@ namespace StandIn
 				player.BoxUnitMax += Int(exec, "box_unit_add");
 			}
 			return true;
+		}
+
+		// Resources/Data/PurchaseData.txt: id, shop id, shop type, item id, target type, target id, target count, ...
+		int PurchaseGold(int item)
+		{
+			foreach (string line in File.ReadAllLines(Path.Combine(resources, "Data", "PurchaseData.txt")))
+			{
+				string[] values = line.Split(',');
+				if (values.Length > 6 && values[3] == item.ToString()) return int.Parse(values[6]);
+			}
+			return 0;
 		}
 
 		bool PayGold(int gold)

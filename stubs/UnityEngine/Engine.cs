@@ -376,7 +376,10 @@ namespace UnityEngine
 			chain.Add(c);
 			foreach (FieldInfo f in SerializedFields(c.GetType()))
 			{
-				if (f.DeclaringType.Assembly == typeof(Engine).Assembly || f.GetValue(c) != null) continue;
+				// an empty list that the code starts with stands for the scene's list, which the scene fills
+				object current = f.GetValue(c);
+				bool emptyEngineList = current is IList initial && initial.Count == 0 && f.FieldType.IsGenericType;
+				if (f.DeclaringType.Assembly == typeof(Engine).Assembly || current != null && !emptyEngineList) continue;
 				Type t = f.FieldType;
 				bool isList = t.IsGenericType;
 				Type element = t.IsArray ? t.GetElementType() : isList ? t.GetGenericArguments()[0] : t;

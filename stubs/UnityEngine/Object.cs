@@ -259,9 +259,12 @@ namespace UnityEngine
 			get { return parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue); }
 		}
 
+		Transform sceneParent;
+
+		// A placeholder at the top stands for scene content that sits under the scene's own objects (UI root, camera): it answers a blank parent.
 		public Transform parent
 		{
-			get { return parentValue; }
+			get { return parentValue == null && gameObject.placeholder ? sceneParent ?? (sceneParent = new GameObject("parent", false).transform) : parentValue; }
 			set { SetParent(value, true); }
 		}
 
@@ -309,16 +312,8 @@ namespace UnityEngine
 					if (child.name == part) { next = child; break; }
 				if (next == null)
 				{
-					if (!current.gameObject.placeholder) return null;
-					// a scene field named like the child stands for the same object
-					foreach (Transform field in current.root.children)
-						if (field != current && field.gameObject.placeholder && string.Equals(field.name, part, StringComparison.OrdinalIgnoreCase)) next = field;
-					if (next != null)
-					{
-						next.SetParent(current, false);
-						current = next;
-						continue;
-					}
+					// a copy made at run time ("(Clone)") is never scene content
+					if (!current.gameObject.placeholder || part.EndsWith("(Clone)")) return null;
 					GameObject child = new GameObject(part);
 					child.placeholder = true;
 					child.transform.SetParent(current, false);

@@ -76,8 +76,8 @@ public class ShopTests
 		return shop.shopItemBuyListWindow;
 	}
 
-	// Picks a row, sets the count with the arrow, buys into storage and says yes.
-	static void Buy(ShopItemBuyListWindow list, int row, int count)
+	// Picks a row, sets the count with the arrow, presses buy and picks storage as the receiver.
+	static void BuyIntoStorage(ShopItemBuyListWindow list, int row, int count)
 	{
 		Press(Field<List<ShopBuyListContainer2>>(list, "containers")[row].gameObject);
 		Host.Step(30);
@@ -86,8 +86,7 @@ public class ShopTests
 		Until(list, "UNIT_SELECT");
 		Host.Step(30);
 		Press(Field<StorageSelectIcon>(Field<UnitSelectManager>(list, "unitSelectManager"), "storageSelectIcon").gameObject);
-		Until(list, "BUY_CONFIRM");
-		Confirm(list, 0);
+		Host.Step(5);
 	}
 
 	[Fact]
@@ -95,15 +94,17 @@ public class ShopTests
 	{
 		NewPlayer("SceneShop");
 		ShopItemBuyListWindow list = OpenBuyList();
-		Buy(list, 0, 2);
+		BuyIntoStorage(list, 0, 2);
+		Until(list, "BUY_CONFIRM");
+		Confirm(list, 0);
 		Until(list, "BUY_MESSAGE");
 		Assert.Equal(800, UserLegionData.Get().getMoneyHand());
 		Assert.Equal(2, UserLegionData.Get().getStorageItemNumber());
 		Assert.Equal(1, UserLegionData.Get().getStorageItem(0).id);
 	}
 
-	// Opens storage in the sell screen, picks the given rows, sells them and says yes.
-	static ShopSellListWindow Sell(params int[] rows)
+	// Opens storage in the sell screen, picks the row, sells it and says yes.
+	static void Sell(int row)
 	{
 		SceneShopManager shop = GameObject.Find("SceneShopManager").GetComponent<SceneShopManager>();
 		GameHost.StepUntil(() => Field<CommonButton>(shop, "buttonSell") != null, 5, "shop menu");
@@ -113,12 +114,11 @@ public class ShopTests
 		Press(Field<StorageSelectIcon>(Field<UnitSelectManager>(shop, "unitSelectManager"), "storageSelectIcon").gameObject);
 		ShopSellListWindow sell = shop.shopSellListListWindow;
 		Until(sell, "WAIT");
-		foreach (int row in rows) Press(Field<List<ShopSellListContainer>>(sell, "containers")[row].gameObject);
+		Press(Field<List<ShopSellListContainer>>(sell, "containers")[row].gameObject);
 		Press(Field<CommonButton>(sell, "sellButton").buttonSp.gameObject);
 		Until(sell, "CONFIRM");
 		Confirm(sell, 0);
 		Until(sell, "MESSAGE");
-		return sell;
 	}
 
 	[Fact]
@@ -160,6 +160,16 @@ public class ShopTests
 	public void RepairingAWornStorageWeaponPaysSilverAndRestoresIt()
 	{
 		SceneWeaponClaftManager smith = Smith(Weapon(1, 10));
+		WeaponClaftRepairListWindow repair = Repair(smith);
+		Until(repair, "DIALOG_MESSAGE");
+		WeaponMasterData.Data master = WeaponMasterData.Get(1);
+		Assert.Equal(1000 - master.repair * (master.maxUseCounter - 10), UserLegionData.Get().getMoneyHand());
+		Assert.Equal(master.maxUseCounter, UserLegionData.Get().getStorageItem(0).number);
+	}
+
+	// Opens the repair of the first storage weapon and presses repair.
+	static WeaponClaftRepairListWindow Repair(SceneWeaponClaftManager smith)
+	{
 		SmithMenu(smith, 0);
 		WeaponClaftRepairListWindow repair = smith.repairListWindow;
 		Until(repair, "SELECT_UNIT");
@@ -170,10 +180,7 @@ public class ShopTests
 		Press(Field<List<WeaponClaftRepairListContainer2>>(repair, "containerList")[0].transform.FindChild("WindowSp").gameObject);
 		Host.Step(30);
 		Press(repair.repairExecWindow.transform.FindChild("ButtonExec").gameObject);
-		Until(repair, "DIALOG_MESSAGE");
-		WeaponMasterData.Data master = WeaponMasterData.Get(1);
-		Assert.Equal(1000 - master.repair * (master.maxUseCounter - 10), UserLegionData.Get().getMoneyHand());
-		Assert.Equal(master.maxUseCounter, UserLegionData.Get().getStorageItem(0).number);
+		return repair;
 	}
 
 	[Fact]
@@ -217,5 +224,150 @@ public class ShopTests
 		ItemData material = UserLegionData.Get().getStorageItem(0);
 		Assert.Equal(ItemData.TYPE_ITEM, material.type);
 		Assert.Equal(WeaponMasterData.Get(1).breakItemId, material.id);
+	}
+
+	static SceneJemShopManager JemShop()
+	{
+		NewPlayer("SceneJemShop");
+		SceneJemShopManager shop = GameObject.Find("SceneJemShopManager").GetComponent<SceneJemShopManager>();
+		Until(shop, "MAIN_MENU");
+		Host.Step(30);
+		return shop;
+	}
+
+	static void JemMenu(SceneJemShopManager shop, int button)
+	{
+		Press(Field<List<CommonButton>>(shop, "buttonList")[button].buttonSp.gameObject);
+		Host.Step(30);
+	}
+
+	[Fact]
+	public void BuyingGoldEndsCancelledWhileTheStoreAnswersUnpaid()
+	{
+		SceneJemShopManager shop = JemShop();
+		JemMenu(shop, 0);
+		JemBuyListWindow window = Field<JemBuyListWindow>(shop, "jemBuyWindow");
+		Until(window, "WAIT");
+		Press(window.listWindow.transform.FindChild("List").FindChild("List1").FindChild("Button").gameObject);
+		Until(window, "MESSAGE");
+		Assert.NotEqual(string.Empty, Field<string>(window, "transactionId"));
+		Assert.StartsWith("購入がキャンセルされました", Field<UILabel>(window, "messageLabel").text);
+		Assert.Equal(0, UserLegionData.Get().getChargeMoneyHand());
+	}
+
+	[Fact]
+	public void GoldBoughtOnAPaidPurchaseExtendsStorageForOneGold()
+	{
+		SceneJemShopManager shop = JemShop();
+		int storageMax = UserLegionData.Get().getStorageItemMax();
+		InAppPurchase.instance.AnswerPaidOnce("paid-by-test");
+		JemMenu(shop, 0);
+		JemBuyListWindow window = Field<JemBuyListWindow>(shop, "jemBuyWindow");
+		Until(window, "WAIT");
+		Press(window.listWindow.transform.FindChild("List").FindChild("List1").FindChild("Button").gameObject);
+		Until(window, "MESSAGE");
+		Assert.Equal(PurchaseMasterData.Get.GetList()[0].targetCount, UserLegionData.Get().getChargeMoneyHand());
+		Host.Step(30);
+		Press(Field<BoxCollider>(window, "messageWindowCollider").gameObject);
+		Wait(window.isFinished, "gold window closed");
+
+		JemMenu(shop, 1);
+		Until(shop, "ITEM_BUY_WAIT");
+		Host.Step(30);
+		JemMenu(shop, 1);
+		Until(shop, "ITEM_BUY_ITEM_BOX_CONFIRM");
+		Confirm(shop, 0);
+		Until(shop, "ITEM_BUY_ITEM_BOX_RESULT");
+		Assert.Equal(PurchaseMasterData.Get.GetList()[0].targetCount - 1, UserLegionData.Get().getChargeMoneyHand());
+		Assert.Equal(storageMax + DefineData.BASENUM_BOX_ITEM, UserLegionData.Get().getStorageItemMax());
+	}
+
+	// Rules the jobs rest on.
+
+	[Fact]
+	public void ABuyThatWouldOverfillStorageIsRefusedAndCostsNothing()
+	{
+		NewPlayer("SceneShop");
+		int max = UserLegionData.Get().getStorageItemMax();
+		for (int i = 0; i < max - 1; i++) UserLegionData.Get().addStorageItem(ItemData.TYPE_ITEM, 1);
+		UserLegionData.Get().Save();
+		GameHost.Load("SceneShop");
+		ShopItemBuyListWindow list = OpenBuyList();
+		BuyIntoStorage(list, 0, 2);
+		Assert.Equal("UNIT_SELECT", State(list));
+		Assert.Equal(1000, UserLegionData.Get().getMoneyHand());
+		Assert.Equal(max - 1, UserLegionData.Get().getStorageItemNumber());
+	}
+
+	[Fact]
+	public void TheBuyWindowCapsTheCountAtWhatTheSilverCoversAndLocksBuyingWithoutEnough()
+	{
+		NewPlayer("SceneShop");
+		UserLegionData.Get().setMoneyHand(250);
+		ShopItemBuyListWindow list = OpenBuyList();
+		Press(Field<List<ShopBuyListContainer2>>(list, "containers")[0].gameObject);
+		Host.Step(30);
+		Press(list.buyWindow.transform.FindChild("ButtonRight").gameObject);
+		Assert.False(list.buyWindow.transform.FindChild("ButtonRight").gameObject.activeSelf);
+		Assert.Equal(2, Field<int>(list.buyWindow, "buyNum"));
+
+		Press(list.buyWindow.transform.FindChild("ButtonBack").gameObject);
+		Host.Step(60);
+		Press(Field<List<ShopBuyListContainer2>>(list, "containers")[1].gameObject);
+		Host.Step(30);
+		Assert.False(list.buyWindow.transform.FindChild("ButtonBuy").gameObject.collider.enabled);
+	}
+
+	[Fact]
+	public void APartlyUsedItemSellsForTheShareOfItsUsesLeft()
+	{
+		NewPlayer("SceneShop");
+		ItemMasterData.Data potion = ItemMasterData.Get(1);
+		UserLegionData.Get().addStorageItem(ItemData.TYPE_ITEM, 1, potion.maxUseCounter - 1);
+		UserLegionData.Get().Save();
+		GameHost.Load("SceneShop");
+		Sell(0);
+		Assert.Equal(1000 + potion.price * (potion.maxUseCounter - 1) / potion.maxUseCounter, UserLegionData.Get().getMoneyHand());
+	}
+
+	[Fact]
+	public void ExtendingStorageWithoutGoldAsksToBuyGoldAndChangesNothing()
+	{
+		SceneJemShopManager shop = JemShop();
+		int storageMax = UserLegionData.Get().getStorageItemMax();
+		JemMenu(shop, 1);
+		Until(shop, "ITEM_BUY_WAIT");
+		Host.Step(30);
+		JemMenu(shop, 1);
+		Until(shop, "SHORT_CONFIRM");
+		Confirm(shop, 1);
+		Until(shop, "ITEM_BUY_WAIT");
+		Assert.Equal(storageMax, UserLegionData.Get().getStorageItemMax());
+	}
+
+	[Fact]
+	public void ARepairShortOfSilverTakesOneGoldBoughtOnTheSpot()
+	{
+		SceneWeaponClaftManager smith = Smith(Weapon(1, 10));
+		UserLegionData.Get().setMoneyHand(0);
+		WeaponClaftRepairListWindow repair = Repair(smith);
+		Until(repair, "CONFIRM_USED_GOLD");
+		Confirm(repair, 0);
+		Until(repair, "SHORT_GOLD_SELECT");
+		Confirm(repair, 0);
+		Until(repair, "BUY_GOLD");
+		JemBuyListWindow window = Field<JemBuyListWindow>(repair, "jemBuyListWindow");
+		Until(window, "WAIT");
+		InAppPurchase.instance.AnswerPaidOnce("repair-gold");
+		Press(window.listWindow.transform.FindChild("List").FindChild("List1").FindChild("Button").gameObject);
+		Until(window, "MESSAGE");
+		Host.Step(30);
+		Press(Field<BoxCollider>(window, "messageWindowCollider").gameObject);
+		Until(repair, "CONFIRM_USED_GOLD");
+		Confirm(repair, 0);
+		Until(repair, "DIALOG_MESSAGE");
+		Assert.Equal(PurchaseMasterData.Get.GetList()[0].targetCount - 1, UserLegionData.Get().getChargeMoneyHand());
+		Assert.Equal(0, UserLegionData.Get().getMoneyHand());
+		Assert.Equal(WeaponMasterData.Get(1).maxUseCounter, UserLegionData.Get().getStorageItem(0).number);
 	}
 }

@@ -43,44 +43,43 @@ public class TownTests
 		Host.Step(1);
 	}
 
-	static GameObject Handler(string method, int index = 0)
+	// The object whose tap listener calls the named method (of the given owner type, when given), in scene order.
+	static GameObject Handler(string method, int index = 0, Type owner = null)
 	{
 		List<GameObject> found = new List<GameObject>();
 		foreach (MonoBehaviour b in Live())
 		{
 			Delegate[] handlers = b is MyEventListener my ? new Delegate[] { my.onUp, my.onClick } : b is UIEventListener ui ? new Delegate[] { ui.onClick } : new Delegate[0];
-			if (handlers.Any(h => h != null && h.Method.Name == method)) found.Add(b.gameObject);
+			if (handlers.Any(h => h != null && h.Method.Name == method && (owner == null || owner.IsInstanceOfType(h.Target)))) found.Add(b.gameObject);
 		}
 		return found.Count > index ? found[index] : null;
 	}
 
-	static void PressWhenShown(string method, int index = 0)
+	// Windows show their buttons before they take taps, so each press waits a second first.
+	static void PressWhenShown(string method, int index = 0, Type owner = null)
 	{
-		GameHost.StepUntil(() => Handler(method, index) != null, 5, method + " shown");
-		Press(Handler(method, index));
+		GameHost.StepUntil(() => Handler(method, index, owner) != null, 5, method + " shown");
+		Host.Step(60);
+		Press(Handler(method, index, owner));
 	}
 
 	static void PickUnit(UnitData unit)
 	{
 		GameHost.StepUntil(() => Live<UnitSelectIcon>().Any(i => i.getUnitObject() != null && i.getUnitObject().getUnitData() == unit), 5, "unit icon shown");
-		var ic = Live<UnitSelectIcon>().First(i => i.getUnitObject() != null && i.getUnitObject().getUnitData() == unit);
-		foreach (var m in new[]{ic.GetComponent<MyEventListener>()}) Console.WriteLine("my " + m.onUp?.Method.Name + " " + m.onClick?.Method.Name + " " + m.enabled + " " + ic.gameObject.activeInHierarchy);
-		var usm0 = Live<UnitSelectManager>().First(); var f = typeof(UnitSelectManager).GetField("dragFlg", BindingFlags.NonPublic|BindingFlags.Instance); Console.WriteLine("drag " + f.GetValue(usm0) + " max " + typeof(UnitSelectManager).GetField("selectIconCountMax", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(usm0) + " mgr " + (typeof(UnitSelectIcon).GetField("unitSelectManager", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(ic) == usm0));
-		Press(ic.gameObject);
-		Console.WriteLine("drag " + f.GetValue(usm0) + " " + usm0.getSelectIconCount());
-		usm0.setUnitInfoWindow(ic); Console.WriteLine("direct " + usm0.getSelectIconCount());
-		foreach (var h in Live<UnitSelectManager>()) Console.WriteLine("usm " + typeof(UnitSelectManager).GetField("state", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(h) + " " + h.getSelectIconCount());
+		Host.Step(60);
+		Press(Live<UnitSelectIcon>().First(i => i.getUnitObject() != null && i.getUnitObject().getUnitData() == unit).gameObject);
 	}
 
 	static void PickStorageIcon(int type)
 	{
 		GameHost.StepUntil(() => Live<StorageSelectIcon>().Any(i => i.getIconType() == type), 5, "storage icon shown");
-		foreach (var h in Live<UnitSelectManager>()) Console.WriteLine("usm " + typeof(UnitSelectManager).GetField("state", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(h) + " " + h.getSelectIconCount() + " " + (h.getStorageSelectIcon() == Live<StorageSelectIcon>().First(i => i.getIconType() == type)));
+		Host.Step(60);
 		Press(Live<StorageSelectIcon>().First(i => i.getIconType() == type).gameObject);
-		foreach (var h in Live<UnitSelectManager>()) Console.WriteLine("usm " + typeof(UnitSelectManager).GetField("state", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(h) + " " + h.getSelectIconCount());
 	}
 
 	static bool Shown(string text) { return Host.Labels().Any(l => l != null && l.Contains(text)); }
+
+	static UnitData SoleUnit(int unitId) { return UserLegionData.Get().getUnitList().Last(u => u.unitId.Value == unitId); }
 
 	[Fact]
 	public void Camp_weapon_from_storage_goes_to_the_hand_and_is_equipped()
@@ -90,18 +89,172 @@ public class TownTests
 		PressWhenShown("onButtonUnitItem");
 		PickUnit(UserLegionData.Get().getUnitList()[0]);
 		PickStorageIcon(StorageSelectIcon.TYPE_STORAGE);
-		for (int k = 0; k < 6; k++) { Host.Step(10); foreach (var h in Live<UnitEquipWindow>()) Console.WriteLine("equip " + typeof(UnitEquipWindow).GetField("state", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(h)); }
-		foreach (var h in Live<UIEventListener>()) Console.WriteLine("ui0 " + h.name + " " + h.onClick?.Method.Name + " " + h.onClick?.Target);
-		PressWhenShown("OnUp");
-		Host.Step(30);
-		foreach (var h in Live<HandItemWindow>()) Console.WriteLine("hand " + h.name + " " + typeof(HandItemWindow).GetField("state", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(h));
-		foreach (var h in Live<UIEventListener>()) Console.WriteLine("ui " + h.name + " " + h.onClick?.Method.Name);
-		foreach (var l in Host.Labels()) Console.WriteLine("label " + l);
-		PressWhenShown("OnTouch");
+		PressWhenShown("OnUp", 0, typeof(StorageWindow));
+		PressWhenShown("OnTouch", 0, typeof(HandItemWindow));
 		Host.Step(30);
 		UnitData allen = UserLegionData.Get().getUnitList()[0];
 		Assert.Equal(7, allen.equipItem[0].number);
 		Assert.Equal(0, allen.equipItemIndex);
 		Assert.Equal(30, UserLegionData.Get().getStorageItem(0).number);
+	}
+
+	[Fact]
+	public void Camp_storage_item_dropped_in_the_garbage_chute_is_thrown_away()
+	{
+		Seed(0, 1, 1000, 2, 1, 3, 2, 2, 2);
+		GameHost.Load("SceneCamp");
+		PressWhenShown("onButtonStorage");
+		PressWhenShown("OnUp", 0, typeof(StorageWindow));
+		PressWhenShown("OnUp", 0, typeof(GarbageWindow));
+		PressWhenShown("onDumpButton");
+		PressWhenShown("OnButtonYes");
+		Host.Step(30);
+		List<ItemData> storage = UserLegionData.Get().getStorageItemList();
+		Assert.Single(storage);
+		Assert.Equal(2, storage[0].id);
+	}
+
+	[Fact]
+	public void Camp_weapon_the_class_cannot_use_is_carried_but_not_equipped()
+	{
+		Seed(0, 1, 1000, 1, 3, 20);
+		GameHost.Load("SceneCamp");
+		PressWhenShown("onButtonUnitItem");
+		PickUnit(UserLegionData.Get().getUnitList()[0]);
+		PickStorageIcon(StorageSelectIcon.TYPE_STORAGE);
+		PressWhenShown("OnUp", 0, typeof(StorageWindow));
+		PressWhenShown("OnTouch", 0, typeof(HandItemWindow));
+		Host.Step(30);
+		UnitData allen = UserLegionData.Get().getUnitList()[0];
+		Assert.Equal(3, allen.equipItem[0].id);
+		Assert.Equal(-1, allen.equipItemIndex);
+		Assert.Equal(1, UserLegionData.Get().getStorageItem(0).id);
+	}
+
+	[Fact]
+	public void Camp_garbage_chute_refuses_a_ticket()
+	{
+		Seed(0, 1, 1000, 2, 11, 1);
+		GameHost.Load("SceneCamp");
+		PressWhenShown("onButtonStorage");
+		PressWhenShown("OnUp", 0, typeof(StorageWindow));
+		PressWhenShown("OnUp", 0, typeof(GarbageWindow));
+		Host.Step(30);
+		Assert.Equal(0, Live<GarbageWindow>().Single().getItemCount());
+		Assert.Equal(11, UserLegionData.Get().getStorageItemList().Single().id);
+	}
+
+	[Fact]
+	public void Camp_unit_list_sorts_by_level_and_keeps_the_choice()
+	{
+		Seed(7, 9, 1000);
+		GameHost.Load("SceneCamp");
+		PressWhenShown("onButtonUnitEdit");
+		GameHost.StepUntil(() => Live<UnitSelectIcon>().Count(i => i.getUnitObject() != null) == 2, 5, "both units listed");
+		Assert.Equal(1, Live<UnitSelectIcon>().First(i => i.getUnitObject() != null).getUnitObject().getUnitData().level.Value);
+		PressWhenShown("onUnitSort");
+		PressWhenShown("OnUpButtonSort_3");
+		Host.Step(60);
+		Assert.Equal(3, UserLegionData.Get().unitSortId);
+		UnitSelectIcon first = Live<UnitSelectIcon>().First(i => i.getUnitObject() != null);
+		Assert.Equal(9, first.getUnitObject().getUnitData().level.Value);
+	}
+
+	[Fact]
+	public void Temple_class_change_pays_its_cost_and_starts_the_new_class_at_level_1()
+	{
+		Seed(7, 10, 1000, 2, 20, 1);
+		GameHost.Load("SceneClassChange");
+		PressWhenShown("OnButtonClassChange");
+		PickUnit(SoleUnit(7));
+		PressWhenShown("OnWindowClassA");
+		PressWhenShown("OnButtonYes");
+		GameHost.StepUntil(() => SoleUnit(7).classId.Value == 1011, 10, "class change");
+		Assert.Equal(1, SoleUnit(7).level.Value);
+		Assert.Equal(500, UserLegionData.Get().getMoneyHand());
+		Assert.Empty(UserLegionData.Get().getStorageItemList());
+	}
+
+	// The first unmet condition, in the order level, item, silver, is told and nothing is paid.
+	[Theory]
+	[InlineData(9, 1000, true, "レベルが足りません")]
+	[InlineData(10, 1000, false, "アイテムがありません")]
+	[InlineData(10, 499, true, "銀貨が足りません")]
+	public void Temple_refuses_a_class_change_whose_condition_is_not_met(int level, int money, bool stone, string told)
+	{
+		if (stone) Seed(7, level, money, 2, 20, 1);
+		else Seed(7, level, money, 2, 1, 3);
+		GameHost.Load("SceneClassChange");
+		PressWhenShown("OnButtonClassChange");
+		PickUnit(SoleUnit(7));
+		PressWhenShown("OnWindowClassA");
+		GameHost.StepUntil(() => Shown(told), 5, told);
+		Assert.Null(Handler("OnButtonYes"));
+		Assert.Equal(1010, SoleUnit(7).classId.Value);
+		Assert.Equal(money, UserLegionData.Get().getMoneyHand());
+	}
+
+	[Fact]
+	public void Temple_class_change_takes_one_stone_from_a_stack()
+	{
+		Seed(7, 10, 1000, 2, 20, 3);
+		GameHost.Load("SceneClassChange");
+		PressWhenShown("OnButtonClassChange");
+		PickUnit(SoleUnit(7));
+		PressWhenShown("OnWindowClassA");
+		PressWhenShown("OnButtonYes");
+		GameHost.StepUntil(() => SoleUnit(7).classId.Value == 1011, 10, "class change");
+		Assert.Equal(2, UserLegionData.Get().getStorageItemList().Single().number);
+	}
+
+	[Fact]
+	public void Temple_refuses_an_evolution_without_the_silver()
+	{
+		Seed(30, 10, 499, 2, 20, 1);
+		GameHost.Load("SceneClassChange");
+		PressWhenShown("OnButtonEvolution");
+		PickUnit(SoleUnit(30));
+		PressWhenShown("OnWindowEvolutionA");
+		GameHost.StepUntil(() => Shown("銀貨が足りません"), 5, "refusal");
+		Assert.Null(Handler("OnButtonYes"));
+		Assert.Equal(30, SoleUnit(30).unitId.Value);
+		Assert.Single(UserLegionData.Get().getStorageItemList());
+	}
+
+	[Fact]
+	public void Temple_evolution_turns_the_monster_into_its_next_form_and_returns_its_weapon()
+	{
+		Seed(30, 10, 1000, 2, 20, 1);
+		GameHost.Load("SceneClassChange");
+		PressWhenShown("OnButtonEvolution");
+		PickUnit(SoleUnit(30));
+		PressWhenShown("OnWindowEvolutionA");
+		PressWhenShown("OnButtonYes");
+		GameHost.StepUntil(() => UserLegionData.Get().getUnitList().Any(u => u.unitId.Value == 31), 10, "evolution");
+		Assert.Equal(500, UserLegionData.Get().getMoneyHand());
+		ItemData weapon = UserLegionData.Get().getStorageItemList().Single();
+		Assert.Equal(1, weapon.type);
+		Assert.Equal(5, weapon.id);
+	}
+
+	[Fact]
+	public void Bar_opens_its_quest_and_delivery_lists_and_goes_back_to_quest_select()
+	{
+		Seed(0, 1, 1000);
+		QuestPlayData.QuestSubChapterSaveData chapter = QuestPlayData.Get.GetSubChapter(101);
+		chapter.lockFlg = false;
+		QuestPlayData.Get.SaveSubChapter(chapter);
+		QuestPlayData.QuestSubSectionSaveData section = QuestPlayData.Get.GetSubSection(101);
+		section.lockFlg = false;
+		QuestPlayData.Get.SaveSubSection(section);
+		GameHost.Load("SceneBar");
+		PressWhenShown("OnButtonQuestInfo");
+		GameHost.StepUntil(() => Shown("オーク討伐"), 5, "quest list");
+		PressWhenShown("OnButtonBack", 0, typeof(QuestInfoListWindow));
+		PressWhenShown("OnButtonQuestDelivery");
+		GameHost.StepUntil(() => Shown("薬の納品"), 5, "delivery list");
+		PressWhenShown("OnButtonBack", 0, typeof(QuestDeliveryWindow));
+		PressWhenShown("OnButtonHomeBack");
+		GameHost.StepUntil(() => Live<QuestSelectManager>().Any(), 10, "quest select");
 	}
 }
