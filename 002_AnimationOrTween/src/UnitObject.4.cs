@@ -126,10 +126,14 @@ public partial class UnitObject : MonoBehaviour {
 
 				if(rightFlag) {
 					Util.set_scale(this.gameObject, - this.defaultScale, this.defaultScale);
-					this.hpGauge.setRevers(true);
+					if(this.hpGauge != null) {
+						this.hpGauge.setRevers(true);
+					}
 				} else {
 					Util.set_scale(this.gameObject, this.defaultScale, this.defaultScale);
-					this.hpGauge.setRevers(false);
+					if(this.hpGauge != null) {
+						this.hpGauge.setRevers(false);
+					}
 				}
 			}
 			
@@ -152,10 +156,14 @@ public partial class UnitObject : MonoBehaviour {
 
 			if(rightFlag) {
 				Util.set_scale(this.gameObject, - this.defaultScale, this.defaultScale);
-				this.hpGauge.setRevers(true);
+				if(this.hpGauge != null) {
+					this.hpGauge.setRevers(true);
+				}
 			} else {
 				Util.set_scale(this.gameObject, this.defaultScale, this.defaultScale);
-				this.hpGauge.setRevers(false);
+				if(this.hpGauge != null) {
+					this.hpGauge.setRevers(false);
+				}
 			}
 
 			setAnimation(ANIME_WALK);
@@ -208,11 +216,15 @@ public partial class UnitObject : MonoBehaviour {
 		if(0 < walkDisX) {
 			this.walkDirX = 1;
 			Util.set_scale(this.gameObject, - this.defaultScale, this.defaultScale);
-			this.hpGauge.setRevers(true);
+			if(this.hpGauge != null) {
+				this.hpGauge.setRevers(true);
+			}
 		} else {
 			this.walkDirX = 2;
 			Util.set_scale(this.gameObject, this.defaultScale, this.defaultScale);
-			this.hpGauge.setRevers(false);
+			if(this.hpGauge != null) {
+				this.hpGauge.setRevers(false);
+			}
 		}
 
 		if(0 < walkDisY) {

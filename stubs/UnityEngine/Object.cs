@@ -314,6 +314,16 @@ namespace UnityEngine
 				{
 					// a copy made at run time ("(Clone)") is never scene content
 					if (!current.gameObject.placeholder || part.EndsWith("(Clone)")) return null;
+					// a scene field named after its component, the child's name, stands for the same object
+					foreach (Transform field in current.root.children)
+						if (field != current && field.gameObject.placeholder && string.Equals(field.name, part, StringComparison.OrdinalIgnoreCase)
+							&& field.gameObject.components.Exists(c => c.GetType().Name == part)) next = field;
+					if (next != null)
+					{
+						next.SetParent(current, false);
+						current = next;
+						continue;
+					}
 					GameObject child = new GameObject(part);
 					child.placeholder = true;
 					child.transform.SetParent(current, false);

@@ -101,7 +101,8 @@ public class HuntRankingNewsTests
 		for (int frame = 0; frame < 1200 && Field<object>(hunt, "state").ToString() != "NONE"; frame += 20)
 		{
 			Host.Step(20);
-			GameObject tap = Live().Where(b => b.gameObject.activeInHierarchy && (b is MyEventListener my && my.onUp != null && my.onUp.Method.Name == "OnUp" || b is UIEventListener ui && ui.onClick != null && ui.onClick.Method.Name == "OnTouchScreen")).Select(b => b.gameObject).LastOrDefault();
+			string[] taps = Field<object>(hunt, "state").ToString() == "MAP_EFFECT" ? new[] { "OnUp", "OnTouchScreen", "OnButtonBack" } : new[] { "OnUp" };
+			GameObject tap = Live().Where(b => b.gameObject.activeInHierarchy && (b is MyEventListener my && my.onUp != null && taps.Contains(my.onUp.Method.Name) || b is UIEventListener ui && ui.onClick != null && taps.Contains(ui.onClick.Method.Name))).Select(b => b.gameObject).LastOrDefault();
 			if (tap != null) Press(tap);
 		}
 		Until(hunt, "NONE");
@@ -126,6 +127,7 @@ public class HuntRankingNewsTests
 	public void Later_hunts_pay_gold_or_a_ticket_and_are_refused_when_short()
 	{
 		NewPlayer("SceneMonster");
+		QuestPlayData.Get.GetMainSection(1).clearFlg = true;
 		Hunt();
 		ServerGold(DefineData.USENUM_HUNT + 1);
 		UserLegionData.Get().setChargeMoneyHand(DefineData.USENUM_HUNT + 1);

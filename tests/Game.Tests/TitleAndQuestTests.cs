@@ -61,13 +61,15 @@ public class TitleAndQuestTests
 
 	const string NameExec = "inputNameWindow/View/ButtonExec", CodeExec = "inheritInputWindow/View/Buttons/ButtonExec";
 
-	// A new install: no save on the device, the app's parameters at their defaults.
+	// A new install: no save on the device, nothing the app keeps in memory from an earlier player.
 	static void NewDevice()
 	{
 		PlayerPrefs.DeleteAll();
 		UserLegionData.Get().Load();
 		UserLegionData.Get().userName = "";
 		GeneralParamData.Get.InitParam();
+		QuestMainMasterData.Get.ClearNewViewUnlockChapter();
+		QuestMainMasterData.Get.ClearNewViewUnlockSection();
 	}
 
 	// The title of a new player up to the new-game / hand-over choice.

@@ -10,11 +10,12 @@ using Xunit;
 public class TownTests
 {
 	// A save like the title's first launch leaves (UserLegionData.firstUnit), plus the given unit, money and storage.
-	static UnitData Seed(int unitId, int level, int money, params int[] storage)
+	static void Seed(int unitId, int level, int money, params int[] storage)
 	{
 		PlayerPrefs.DeleteAll();
 		UserLegionData legion = UserLegionData.Get();
-		legion.Init();
+		legion.getUnitList().Clear();
+		legion.deleteStorageItemAll();
 		legion.firstUnit();
 		UnitData unit = new UnitData();
 		unit.createUnitData(unitId);
@@ -23,7 +24,6 @@ public class TownTests
 		legion.setMoneyHand(money);
 		for (int i = 0; i < storage.Length; i += 3) legion.addStorageItem(storage[i], storage[i + 1], storage[i + 2]);
 		legion.Save();
-		return unit;
 	}
 
 	static List<MonoBehaviour> Live()
@@ -84,7 +84,7 @@ public class TownTests
 	[Fact]
 	public void Camp_weapon_from_storage_goes_to_the_hand_and_is_equipped()
 	{
-		UnitData unit = Seed(0, 1, 1000, 1, 1, 7);
+		Seed(0, 1, 1000, 1, 1, 7);
 		GameHost.Load("SceneCamp");
 		PressWhenShown("onButtonUnitItem");
 		PickUnit(UserLegionData.Get().getUnitList()[0]);
