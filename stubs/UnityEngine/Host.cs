@@ -32,6 +32,7 @@ namespace StandIn
 			GUI.pendingClick = nameOrPath;
 			GUI.objectFound = target != null;
 			if (target == null) return;
+			target.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
 			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);

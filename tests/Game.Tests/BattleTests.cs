@@ -7,8 +7,8 @@ using Xunit;
 // The map battle of stage 001-1 (Resources/Data): an ally sorties at (0,5), orcs stand at (8,2) and (7,5).
 public class BattleTests
 {
-	const int STATE_INPUT_UNIT = 13, STATE_COMMAND_ATTACK = 16, STATE_UNIT_WEAPON_SELECT = 33, STATE_BATTLE = 42, STATE_BATTLE_RESULT = 43;
-	const int STATE_ENEMY_AI_MOVE = 24, STATE_TURN_END_1 = 7;
+	const int STATE_INPUT_UNIT = 13, STATE_COMMAND_ATTACK = 16, STATE_UNIT_WEAPON_SELECT = 33, STATE_BATTLE = 42, STATE_BATTLE_RESULT = 43, STATE_BATTLE_RESULT_EXP_LEARNING = 44;
+	const int STATE_UNIT_COUNTER_SELECT = 34, STATE_BATTLE_RESULT_2 = 46;
 
 	static object Field(object o, string name)
 	{
@@ -39,6 +39,7 @@ public class BattleTests
 		GlobalData.Get().selectStageDataId = QuestMainMasterData.Get.GetSectionData(1).resName;
 		GlobalData.Get().stageData = new StageData();
 		GlobalData.Get().stageData.Load(GlobalData.Get().selectStageDataId);
+		UnityEngine.Random.InitState(0);
 		GameHost.Load("SceneBattleField");
 		Host.Step(60);
 		Host.Click("button_3");
@@ -65,6 +66,31 @@ public class BattleTests
 		Host.Click("UiUnitCommandButton_2");
 	}
 
+	// The weapon window's first button confirms the attack or the counter; the battle plays to its result window.
+	static void Fight(int choiceState)
+	{
+		GameHost.StepUntil(() => State == choiceState, 30, "the weapon choice");
+		Host.Step(60);
+		Host.Click("uiWeaponChangeWindow/UiUnitCommandButton(Clone)");
+		GameHost.StepUntil(() => State == STATE_BATTLE, 10, "the battle");
+		GameHost.StepUntil(() => State == STATE_BATTLE_RESULT, 20, "the battle's end");
+		for (int i = 0; i < 10 && (State == STATE_BATTLE_RESULT || State == STATE_BATTLE_RESULT_EXP_LEARNING); i++)
+		{
+			Host.Step(300);
+			Host.Click("uiBattleResultWindow/collider");
+		}
+		GameHost.StepUntil(() => State != STATE_BATTLE_RESULT && State != STATE_BATTLE_RESULT_EXP_LEARNING && State != STATE_BATTLE_RESULT_2, 10, "the end of the battle result");
+	}
+
+	// Turn 1: the ally walks to (5,5) and waits; the orc from (7,5) steps to (6,5) and attacks, the ally counters.
+	static void FirstTurn()
+	{
+		StartStage();
+		MoveAndWait(5, 5);
+		Fight(STATE_UNIT_COUNTER_SELECT);
+		GameHost.StepUntil(() => State == STATE_INPUT_UNIT, 40, "the second turn");
+	}
+
 	[Fact]
 	public void TheStageLoadsAndTheSortiedUnitGetsTheFirstTurn()
 	{
@@ -80,41 +106,30 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void AfterThePlayerWaitsTheEnemiesActAndANewTurnBegins()
+	public void AfterThePlayerWaitsAnOrcClosesInAndAttacks()
 	{
 		StartStage();
 		UnitObject ally = Chip(0, 5).getUnitObject();
 		UnitObject orc = Chip(7, 5).getUnitObject();
+		int allyHp = ally.getParamHpNow(), orcHp = orc.getParamHpNow();
 		MoveAndWait(5, 5);
-		GameHost.StepUntil(() => State == STATE_ENEMY_AI_MOVE, 10, "the enemy AI");
-		GameHost.StepUntil(() => State == STATE_TURN_END_1, 20, "the turn end");
-		GameHost.StepUntil(() => State == STATE_INPUT_UNIT, 20, "the next player input");
+		Fight(STATE_UNIT_COUNTER_SELECT);
+		GameHost.StepUntil(() => State == STATE_INPUT_UNIT, 40, "the second turn");
 		Assert.Same(ally, Chip(5, 5).getUnitObject());
-		Assert.NotSame(orc, Chip(7, 5).getUnitObject());
+		Assert.Same(orc, Chip(6, 5).getUnitObject());
+		Assert.Equal(allyHp - (int)Field(Game, "damageDefenseAll"), ally.getParamHpNow());
+		Assert.Equal(orcHp - (int)Field(Game, "damageAttackAll"), orc.getParamHpNow());
+		Assert.True(ally.getParamHpNow() < allyHp);
 	}
 
 	[Fact]
-	public void AMovedUnitAttacksAndTheBattleRunsToItsResult()
+	public void TheAllyAttacksTheOrcNextToItAndTheDamageIsApplied()
 	{
-		StartStage();
-		MoveAndWait(5, 5);
-		GameHost.StepUntil(() => State == STATE_INPUT_UNIT, 40, "the second player turn");
-		UnitObject ally = Chip(5, 5).getUnitObject();
-		UnitObject orc = Chip(5, 1).getUnitObject();
+		FirstTurn();
+		UnitObject orc = Chip(6, 5).getUnitObject();
 		int orcHp = orc.getParamHpNow();
-		Tap(5, 2);
-		GameHost.StepUntil(() => State == STATE_COMMAND_ATTACK, 10, "the move next to the orc");
-		Host.Step(30);
-		Host.Click("UiUnitCommandButton_1");
-		GameHost.StepUntil(() => State == STATE_UNIT_WEAPON_SELECT, 5, "the weapon choice");
-		Host.Step(60);
-		Host.Click("uiWeaponChangeWindow/UiUnitCommandButton(Clone)");
-		GameHost.StepUntil(() => State == STATE_BATTLE, 10, "the battle");
-		GameHost.StepUntil(() => State == STATE_BATTLE_RESULT, 20, "the battle's end");
-		Assert.Same(ally, Chip(5, 2).getUnitObject());
-		Host.Step(600);
-		Host.Click("uiBattleResultWindow/collider");
-		GameHost.StepUntil(() => State == STATE_INPUT_UNIT, 40, "the turn after the battle");
+		Tap(6, 5);
+		Fight(STATE_UNIT_WEAPON_SELECT);
 		int damage = (int)Field(Game, "damageDefenseAll");
 		Assert.True(0 < damage);
 		Assert.Equal(orcHp - damage, orc.getParamHpNow());
