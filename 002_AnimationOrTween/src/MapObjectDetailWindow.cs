@@ -38,8 +38,8 @@ public class MapObjectDetailWindow : MonoBehaviour
 	private BoxCollider fadeCollider;
 	private State state;
 	private WaitTimeObject waitTime;
-	private UILabel labelName;
-	private UILabel labelDetail;
+	protected UILabel labelName;
+	protected UILabel labelDetail;
 	private bool selfDestroy = true;
 
 	public Action onFinish { get; set; }
@@ -154,9 +154,14 @@ public class MapObjectDetailWindow : MonoBehaviour
 
 	public static MapObjectDetailWindow CreateObject(bool selfDestroy = true)
 	{
+		return CreateObject<MapObjectDetailWindow>("Prefabs/MapUI/MapObjectDetailWindow", selfDestroy);
+	}
+
+	protected static T CreateObject<T>(string path, bool selfDestroy) where T : MapObjectDetailWindow
+	{
 		Transform parent = GlobalData.Get().uiPanel.transform;
 
-		GameObject obj = (GameObject)Instantiate(Resources.Load("Prefabs/MapUI/MapObjectDetailWindow"), new Vector3(0, 0, 0), parent.transform.localRotation);
+		GameObject obj = (GameObject)Instantiate(Resources.Load(path), new Vector3(0, 0, 0), parent.transform.localRotation);
 
 		Vector3 tempPos = obj.transform.localPosition;
 		Quaternion tempRot = obj.transform.localRotation;
@@ -168,7 +173,7 @@ public class MapObjectDetailWindow : MonoBehaviour
 		obj.transform.localRotation = tempRot;
 		obj.transform.localScale = tempScale;
 
-		MapObjectDetailWindow window = obj.GetComponent<MapObjectDetailWindow>();
+		T window = obj.GetComponent<T>();
 		window.Init(selfDestroy);
 
 		return window;
