@@ -4,5 +4,4 @@
 public class RankingStageType
 {
 	public const int NONE		= 0;
-	public const int RANKING	= 1;
 }

@@ -12,12 +12,6 @@ namespace StandIn
 
 		public static int Frame { get { return Time.frameCount; } }
 
-		public static string PersistentDataPath
-		{
-			get { return Application.persistentDataPath; }
-			set { Application.dataPath = value; }
-		}
-
 		public static void LoadScene(string name) { Engine.LoadScene(name); }
 
 		public static void Step(int frames)

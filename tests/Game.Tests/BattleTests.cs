@@ -15,14 +15,32 @@ public class BattleTests
 		return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 	}
 
+	const int STATE_BATTLE_DEAD = 45, STATE_BATTLE_KEGA = 48, STATE_GAMEOVER_WINDOW = 78, STATE_GAMEOVER_GIVEUP_DIALOG = 113;
+
 	static GameManager Game { get { return GlobalData.Get().gameManager; } }
 	static int State { get { return (int)Field(Game, "state"); } }
 	static MapChipObject Chip(int x, int y) { return ((List<List<MapChipObject>>)Field(Game, "map"))[x][y]; }
 
-	// What the title's download and the quest select leave behind: the stage data bundle, a first unit, the chosen stage.
+	// A request the way the game's screens send it.
+	static void Connect(int api)
+	{
+		ConnectObject connect = ConnectObject.createObject(new GameObject("BattleTests"), api);
+		connect.setdDrawLoadingFlag(false, false);
+		GameHost.StepUntil(connect.checkFinish, 10, "api " + api);
+		Assert.Equal(ConnectObject.RESULT_SUCCESS, connect.getConnectResult());
+	}
+
+	// What the title (a new player, the stage data download, the first unit) and the quest select (the stage start) do.
 	static void StartStage()
 	{
 		GameHost.Load("SceneLogo");
+		PlayerPrefs.DeleteAll();
+		UserLegionData.Get().Init();
+		ConnectObject.exec_check_word_name = "Hero";
+		Connect(22);
+		Connect(58);
+		Connect(59);
+		Connect(1);
 		AssetBundleManager.instance.Download(new Dictionary<string, object> { { "Data", "1" } });
 		GameHost.StepUntil(() => AssetBundleManager.instance.downloadEndFlg, 5, "the stage data download");
 		AssetBundleManager.instance.StartCoroutine(AssetBundleManager.instance.AssetBundleLoadFile("Data", 0));
@@ -36,6 +54,7 @@ public class BattleTests
 		GlobalData.Get().selectQuestTypeId = 0;
 		GlobalData.Get().selectChapterId = 1;
 		GlobalData.Get().selectStageId = 1;
+		Connect(4);
 		GlobalData.Get().selectStageDataId = QuestMainMasterData.Get.GetSectionData(1).resName;
 		GlobalData.Get().stageData = new StageData();
 		GlobalData.Get().stageData.Load(GlobalData.Get().selectStageDataId);
@@ -49,9 +68,10 @@ public class BattleTests
 	}
 
 	// A tap on a map chip, as the host's click does it.
-	static void Tap(int x, int y)
+	static void Tap(int x, int y) { Press(Chip(x, y).gameObject); }
+
+	static void Press(GameObject go)
 	{
-		GameObject go = Chip(x, y).gameObject;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
@@ -133,5 +153,37 @@ public class BattleTests
 		int damage = (int)Field(Game, "damageDefenseAll");
 		Assert.True(0 < damage);
 		Assert.Equal(orcHp - damage, orc.getParamHpNow());
+	}
+
+	[Fact]
+	public void WhenTheOnlyAllyFallsTheGameIsOverAndGivingUpLeavesTheStage()
+	{
+		FirstTurn();
+		UnitObject ally = Chip(5, 5).getUnitObject();
+		for (int turn = 0; turn < 10 && State != STATE_GAMEOVER_WINDOW; turn++)
+		{
+			MoveAndWait(5, 5);
+			GameHost.StepUntil(() =>
+			{
+				if (State == STATE_UNIT_COUNTER_SELECT) Host.Click("uiWeaponChangeWindow/UiUnitCommandButton(Clone)");
+				else if (State == STATE_BATTLE_RESULT || State == STATE_BATTLE_RESULT_EXP_LEARNING) Host.Click("uiBattleResultWindow/collider");
+				else if (State == STATE_BATTLE_DEAD) Host.Click("uiBattleDeadWindow/collider");
+				else if (State == STATE_BATTLE_KEGA) Host.Click("touchCollider");
+				Host.Step(60);
+				return State == STATE_INPUT_UNIT || State == STATE_GAMEOVER_WINDOW;
+			}, 600, "the enemy turn");
+		}
+		Assert.True(ally.checkDead());
+		Assert.Contains("部隊が全滅しました", Host.Labels());
+		Host.Step(120);
+		GameObject giveUp = null;
+		foreach (Transform button in GameObject.Find("UiGameoverWindow(Clone)").transform)
+			if (button.name == "UiUnitCommandButton(Clone)") giveUp = button.gameObject;
+		Press(giveUp);
+		GameHost.StepUntil(() => State == STATE_GAMEOVER_GIVEUP_DIALOG, 10, "the give-up question");
+		Host.Step(60);
+		Host.Click("ButtonYes");
+		GameHost.StepUntil(() => Application.loadedLevelName != "SceneBattleField", 60, "leaving the stage");
+		Assert.Equal("SceneQuestSelect", Application.loadedLevelName);
 	}
 }

@@ -221,10 +221,13 @@ public class TownTests
 		Assert.Single(UserLegionData.Get().getStorageItemList());
 	}
 
+	// The orc's own axe can't be passed on, so it stays with the new form; the sword it was handed goes back to storage.
 	[Fact]
 	public void Temple_evolution_turns_the_monster_into_its_next_form_and_returns_its_weapon()
 	{
 		Seed(30, 10, 1000, 2, 20, 1);
+		SoleUnit(30).addHandItem(1, 1);
+		UserLegionData.Get().Save();
 		GameHost.Load("SceneClassChange");
 		PressWhenShown("OnButtonEvolution");
 		PickUnit(SoleUnit(30));
@@ -234,7 +237,8 @@ public class TownTests
 		Assert.Equal(500, UserLegionData.Get().getMoneyHand());
 		ItemData weapon = UserLegionData.Get().getStorageItemList().Single();
 		Assert.Equal(1, weapon.type);
-		Assert.Equal(5, weapon.id);
+		Assert.Equal(1, weapon.id);
+		Assert.Equal(5, SoleUnit(31).equipItem[0].id);
 	}
 
 	[Fact]
