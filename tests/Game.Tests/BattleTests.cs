@@ -9,13 +9,12 @@ public class BattleTests
 {
 	const int STATE_INPUT_UNIT = 13, STATE_COMMAND_ATTACK = 16, STATE_UNIT_WEAPON_SELECT = 33, STATE_BATTLE = 42, STATE_BATTLE_RESULT = 43, STATE_BATTLE_RESULT_EXP_LEARNING = 44;
 	const int STATE_UNIT_COUNTER_SELECT = 34, STATE_BATTLE_RESULT_2 = 46;
+	const int STATE_BATTLE_DEAD = 45, STATE_BATTLE_KEGA = 48, STATE_GAMEOVER_WINDOW = 78, STATE_GAMEOVER_GIVEUP_DIALOG = 113;
 
 	static object Field(object o, string name)
 	{
 		return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 	}
-
-	const int STATE_BATTLE_DEAD = 45, STATE_BATTLE_KEGA = 48, STATE_GAMEOVER_WINDOW = 78, STATE_GAMEOVER_GIVEUP_DIALOG = 113;
 
 	static GameManager Game { get { return GlobalData.Get().gameManager; } }
 	static int State { get { return (int)Field(Game, "state"); } }
@@ -183,7 +182,27 @@ public class BattleTests
 		GameHost.StepUntil(() => State == STATE_GAMEOVER_GIVEUP_DIALOG, 10, "the give-up question");
 		Host.Step(60);
 		Host.Click("ButtonYes");
-		GameHost.StepUntil(() => Application.loadedLevelName != "SceneBattleField", 60, "leaving the stage");
-		Assert.Equal("SceneQuestSelect", Application.loadedLevelName);
+		GameHost.StepUntil(() => Application.loadedLevelName == "SceneQuestSelect", 60, "the quest select after giving up");
+	}
+
+	static bool Check(string rule)
+	{
+		return (bool)typeof(GameManager).GetMethod(rule, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Game, null);
+	}
+
+	// Stage 001-1 is won when every orc is down (its event 137) and lost when no growing ally stands.
+	[Fact]
+	public void TheStageIsWonOnlyWhenEveryOrcIsDownAndLostWhenNoAllyStands()
+	{
+		StartStage();
+		UnitObject ally = Chip(0, 5).getUnitObject(), orc1 = Chip(8, 2).getUnitObject(), orc2 = Chip(7, 5).getUnitObject();
+		Assert.False(Check("checkWinCondition"));
+		Assert.False(Check("checkLoseCondition"));
+		orc1.state = UnitObject.STATE_DEAD;
+		Assert.False(Check("checkWinCondition"));
+		orc2.state = UnitObject.STATE_RETREAT;
+		Assert.True(Check("checkWinCondition"));
+		ally.state = UnitObject.STATE_DEAD;
+		Assert.True(Check("checkLoseCondition"));
 	}
 }
