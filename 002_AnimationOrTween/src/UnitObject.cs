@@ -102,7 +102,7 @@ public partial class UnitObject : MonoBehaviour
     //復活情報
     public GameManager.RebornEnemyData reborn;
 
-    public MapObject mapObject;
+    [System.NonSerialized] public MapObject mapObject;
 
     private int actionOrder;
     public bool actionFlag;

@@ -155,7 +155,8 @@ public class HuntRankingNewsTests
 	}
 
 	// Draws from the shipped hunt table: a row locked behind the first section comes up only once it is cleared, the item got last
-	// time is not drawn again, and a monster comes with exactly one of the first four hunts (30 in 100, drawn without replacement).
+	// time is not drawn again, and a monster comes with exactly one of the first four hunts (30 in 100, drawn without replacement),
+	// one open before the first section is cleared.
 	[Fact]
 	public void Hunt_lots_skip_locked_rows_and_the_last_item()
 	{
@@ -176,6 +177,7 @@ public class HuntRankingNewsTests
 		int monsters = 0;
 		for (int i = 0; i < 4; i++) monsters += ItemHuntMasterData.Get.LotsGetMonster() ? 1 : 0;
 		Assert.Equal(1, monsters);
+		Assert.NotNull(HuntMasterData.Get.Hunt(UserLegionData.Get().getUnitList()[0].classId.Value, 0));
 	}
 
 	[Fact]
