@@ -238,7 +238,7 @@ public partial class UnitObject : MonoBehaviour
     private int move_dir;
 
     public int aiState;
-    public MapChipObject moveTargetMapChip;  //AI移動の目標移動チップ
+    [System.NonSerialized] public MapChipObject moveTargetMapChip;  //AI移動の目標移動チップ
     public int moveTargetMapChipAdvEventId = -1; //移動チップ指定のユニットのADVイベントID（個数分のデータ指定のためにユニットデータ内に持たせている）
     public int moveTargetUnitMapId = -1;         //対象ユニットのマップID
     public int moveTargetUnitId = -1;            //対象ユニットのユニットID
@@ -246,7 +246,7 @@ public partial class UnitObject : MonoBehaviour
     public int aiNearAttack; // 0: する 1:ボス以外 2:しない
     public int aiCounterAttack; //0: する 1:しない
 
-    public MapChipObject targetChestMapChip;  //AI移動の目標宝箱チップ
+    [System.NonSerialized] public MapChipObject targetChestMapChip;  //AI移動の目標宝箱チップ
     public int chestGetItemIndex = -1;
     public int chestGetItemDropPercent = -1;
 
@@ -453,7 +453,7 @@ public partial class UnitObject : MonoBehaviour
     private List<UnitObject> skillParamUnitListDown;
 
     //通常攻撃戦闘で使用するスキル
-    public UnitObject skillAttackTargetUnitObject;
+    [System.NonSerialized] public UnitObject skillAttackTargetUnitObject;
 
     //狂撃
     public bool vsAutoTrackFlag;

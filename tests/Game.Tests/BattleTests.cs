@@ -9,7 +9,7 @@ public class BattleTests
 {
 	const int STATE_INPUT_UNIT = 13, STATE_COMMAND_ATTACK = 16, STATE_UNIT_WEAPON_SELECT = 33, STATE_BATTLE = 42, STATE_BATTLE_RESULT = 43, STATE_BATTLE_RESULT_EXP_LEARNING = 44;
 	const int STATE_UNIT_COUNTER_SELECT = 34, STATE_BATTLE_RESULT_2 = 46;
-	const int STATE_BATTLE_DEAD = 45, STATE_BATTLE_KEGA = 48, STATE_GAMEOVER_WINDOW = 78, STATE_GAMEOVER_GIVEUP_DIALOG = 113;
+	const int STATE_BATTLE_DEAD = 45, STATE_UNIT_ITEM_DROP = 58, STATE_BATTLE_KEGA = 48, STATE_GAMEOVER_WINDOW = 78, STATE_GAMEOVER_GIVEUP_DIALOG = 113;
 
 	static object Field(object o, string name)
 	{
@@ -183,6 +183,35 @@ public class BattleTests
 		Host.Step(60);
 		Host.Click("ButtonYes");
 		GameHost.StepUntil(() => Application.loadedLevelName == "SceneQuestSelect", 60, "the quest select after giving up");
+	}
+
+	// The orc from (8,2) has fallen and the one at (6,5) is down to 1 HP: the ally strikes it down, takes its drop,
+	// the stage is cleared (the clear request, API 5) and the reward window leads on to the quest select.
+	[Fact]
+	public void WhenTheLastOrcFallsTheStageIsClearedAndTheGameGoesOnToTheQuestSelect()
+	{
+		FirstTurn();
+		UnitObject orc = Chip(6, 5).getUnitObject();
+		foreach (UnitObject unit in (List<UnitObject>)Field(Game, "unitList"))
+			if (unit.attribute == UnitObject.ATTRIBUTE_ENEMY && unit != orc) unit.dead();
+		orc.damage(orc.getParamHpNow() - 1);
+		Tap(6, 5);
+		GameHost.StepUntil(() => State == STATE_UNIT_WEAPON_SELECT, 30, "the weapon choice");
+		Host.Step(60);
+		Host.Click("uiWeaponChangeWindow/UiUnitCommandButton(Clone)");
+		GameHost.StepUntil(() =>
+		{
+			if (State == STATE_BATTLE_RESULT || State == STATE_BATTLE_RESULT_EXP_LEARNING) Host.Click("uiBattleResultWindow/collider");
+			else if (State == STATE_UNIT_ITEM_DROP) { Host.Click("touchCollider"); Host.Click("ItemDetailWindow(Clone)/Fade"); }
+			Host.Step(60);
+			return GameObject.Find("UiStageClearRewardWindow(Clone)") != null;
+		}, 120, "the stage clear reward");
+		Assert.True(orc.checkDead());
+		Assert.Contains("ステージクリア報酬", Host.Labels());
+		Host.Step(120);
+		Host.Click("UiStageClearRewardWindow(Clone)/collider");
+		GameHost.StepUntil(() => Application.loadedLevelName == "SceneQuestSelect", 60, "the quest select after the clear");
+		GameHost.StepUntil(() => QuestPlayData.Get.GetMainSection(1).clearFlg, 10, "stage 001-1 shown as cleared");
 	}
 
 	static bool Check(string rule)

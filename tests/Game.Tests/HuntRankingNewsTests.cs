@@ -160,6 +160,8 @@ public class HuntRankingNewsTests
 	[Fact]
 	public void Hunt_lots_skip_locked_rows_and_the_last_item()
 	{
+		// The draws of whatever ran before must not decide the monster count (the fourth hunt may start a new draw).
+		UnityEngine.Random.InitState(0);
 		PlayerPrefs.DeleteAll();
 		UserLegionData.Get().Init();
 		UserLegionData.Get().firstUnit();

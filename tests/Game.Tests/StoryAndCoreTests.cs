@@ -21,6 +21,8 @@ public class StoryAndCoreTests
 	static UserLegionData NewPlayer()
 	{
 		PlayerPrefs.DeleteAll();
+		QuestMainMasterData.Get.ClearNewViewUnlockChapter();
+		QuestMainMasterData.Get.ClearNewViewUnlockSection();
 		GameHost.Load("SceneTitle");
 		UserLegionData legion = UserLegionData.Get();
 		legion.userId = "0";
@@ -46,6 +48,9 @@ public class StoryAndCoreTests
 	{
 		NewPlayer();
 		GeneralParamData.Get.SetParam(GeneralParamData.ParamKey.MENU_UNLOCK_BAR_DELIVERY_ADV, -1);
+		// What the title does on its way to quest select (not the return from a cleared stage).
+		GlobalData.Get().selectQuestTypeId = 0;
+		GlobalData.Get().SetChapterSectionId();
 		GameHost.Load("SceneQuestSelect");
 		GameHost.StepUntil(() => Host.Labels().Any(l => l.StartsWith("納品クエストの準備が出来たわ。") && l.EndsWith("報酬をあげるわよ!")), 10, "the bar's story text shown in full");
 		Host.Step(10);
