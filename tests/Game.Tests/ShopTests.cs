@@ -228,6 +228,8 @@ public class ShopTests
 
 	static SceneJemShopManager JemShop()
 	{
+		// The store as a fresh start has it: no listener left by the screens of an earlier test.
+		typeof(InAppPurchase).GetField("onPurchased", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(InAppPurchase.instance, null);
 		NewPlayer("SceneJemShop");
 		SceneJemShopManager shop = GameObject.Find("SceneJemShopManager").GetComponent<SceneJemShopManager>();
 		Until(shop, "MAIN_MENU");
