@@ -81,10 +81,9 @@ public class TownTests
 
 	static UnitData SoleUnit(int unitId) { return UserLegionData.Get().getUnitList().Last(u => u.unitId.Value == unitId); }
 
-	[Fact]
-	public void Camp_weapon_from_storage_goes_to_the_hand_and_is_equipped()
+	// Camp: the first unit's hand item and the first storage item change places; returns the unit.
+	static UnitData SwapStorageItemIntoHand()
 	{
-		Seed(0, 1, 1000, 1, 1, 7);
 		GameHost.Load("SceneCamp");
 		PressWhenShown("onButtonUnitItem");
 		PickUnit(UserLegionData.Get().getUnitList()[0]);
@@ -92,7 +91,14 @@ public class TownTests
 		PressWhenShown("OnUp", 0, typeof(StorageWindow));
 		PressWhenShown("OnTouch", 0, typeof(HandItemWindow));
 		Host.Step(30);
-		UnitData allen = UserLegionData.Get().getUnitList()[0];
+		return UserLegionData.Get().getUnitList()[0];
+	}
+
+	[Fact]
+	public void Camp_weapon_from_storage_goes_to_the_hand_and_is_equipped()
+	{
+		Seed(0, 1, 1000, 1, 1, 7);
+		UnitData allen = SwapStorageItemIntoHand();
 		Assert.Equal(7, allen.equipItem[0].number);
 		Assert.Equal(0, allen.equipItemIndex);
 		Assert.Equal(30, UserLegionData.Get().getStorageItem(0).number);
@@ -118,14 +124,7 @@ public class TownTests
 	public void Camp_weapon_the_class_cannot_use_is_carried_but_not_equipped()
 	{
 		Seed(0, 1, 1000, 1, 3, 20);
-		GameHost.Load("SceneCamp");
-		PressWhenShown("onButtonUnitItem");
-		PickUnit(UserLegionData.Get().getUnitList()[0]);
-		PickStorageIcon(StorageSelectIcon.TYPE_STORAGE);
-		PressWhenShown("OnUp", 0, typeof(StorageWindow));
-		PressWhenShown("OnTouch", 0, typeof(HandItemWindow));
-		Host.Step(30);
-		UnitData allen = UserLegionData.Get().getUnitList()[0];
+		UnitData allen = SwapStorageItemIntoHand();
 		Assert.Equal(3, allen.equipItem[0].id);
 		Assert.Equal(-1, allen.equipItemIndex);
 		Assert.Equal(1, UserLegionData.Get().getStorageItem(0).id);
