@@ -8,7 +8,7 @@ using StandIn;
 
 public static class Program
 {
-	// One line a scene: its name and its manager class (looked up by name, so a scene whose class is not in the build is told).
+	// One line a scene: its name and its manager classes (looked up by name, so a scene whose class is not in the build is told).
 	static readonly Dictionary<string, string> sceneClasses = new Dictionary<string, string> {
 		{ "SceneLogo", "SceneLogoManager" },
 		{ "SceneTitle", "SceneTitleManager" },
@@ -24,7 +24,7 @@ public static class Program
 		{ "SceneWeaponClaft", "SceneWeaponClaftManager" },
 		{ "SceneRanking", "SceneRankingManager" },
 		{ "SceneInfomation", "SceneInformationManager" },
-		{ "SampleScene", "SampleSceneGUI" },
+		{ "SampleScene", "SampleSceneGUI StopCAM VisibleBG" },
 	};
 
 	public static void NameScenes()
@@ -32,8 +32,8 @@ public static class Program
 		Assembly game = Assembly.Load("Game");
 		foreach (var scene in sceneClasses)
 		{
-			Type type = game.GetType(scene.Value);
-			if (type != null) Host.Scenes[scene.Key] = new[] { type };
+			Type[] types = Array.ConvertAll(scene.Value.Split(' '), game.GetType);
+			if (Array.IndexOf(types, null) < 0) Host.Scenes[scene.Key] = types;
 		}
 	}
 
@@ -64,6 +64,7 @@ public static class Program
 					Host.Tap(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
 					Host.Step(1);
 					break;
+				case "--type": Host.Type(args[i + 1], args[i + 2]); i += 2; Host.Step(1); break;
 				case "--labels": foreach (string label in Host.Labels()) Console.WriteLine("label: " + label); break;
 				default: Console.WriteLine("unknown step: " + args[i]); return 2;
 				}

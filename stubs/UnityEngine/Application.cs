@@ -19,7 +19,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (dataPath == null) dataPath = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N"));
+				if (dataPath == null) dataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+				if (string.IsNullOrEmpty(dataPath)) dataPath = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N"));
 				Directory.CreateDirectory(dataPath);
 				return dataPath;
 			}

@@ -32,6 +32,19 @@ namespace StandIn
 			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		}
 
+		// The keyboard: the text typed into the UIInput of an active object found by name or path.
+		public static void Type(string nameOrPath, string text)
+		{
+			GameObject target = Engine.FindActive(nameOrPath);
+			if (target == null) return;
+			foreach (Component c in target.GetComponentsInChildren<Component>())
+				if (c.GetType().Name == "UIInput")
+				{
+					c.GetType().GetField("value").SetValue(c, text);
+					return;
+				}
+		}
+
 		public static void Tap(float x, float y)
 		{
 			Input.pending.Enqueue(new KeyValuePair<Vector2, TouchPhase>(new Vector2(x, y), TouchPhase.Began));
