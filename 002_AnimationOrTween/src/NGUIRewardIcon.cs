@@ -6,6 +6,10 @@ using UnityEngine;
 /// </summary>
 public class NGUIRewardIcon : MonoBehaviour
 {
+	// Types 3 to 5 (silver coins, gold bars, experience) have no master row; the quest windows show them by these icons.
+	private static readonly string[] MONEY_NAME = { "銀貨", "金塊", "経験値" };
+	private static readonly string[] MONEY_ICON = { "coin_icon", "gold_icon", "EXP_icon" };
+
 	private void Init( ItemData _data, bool _effectFlag )
 	{
 		UI2DSprite icon = (UI2DSprite)this.gameObject.GetComponent( typeof(UI2DSprite) );
@@ -16,11 +20,16 @@ public class NGUIRewardIcon : MonoBehaviour
 			name = weaponData.name;
 			icon.sprite2D = WeaponMasterData.GetIconSprite( weaponData.weaponType, weaponData.imageId );
 		}
-		else
+		else if( _data.type == ItemData.TYPE_ITEM )
 		{
 			ItemMasterData.Data itemData = ItemMasterData.Get( _data.id );
 			name = itemData.name;
 			icon.sprite2D = ItemMasterData.GetIconSprite( itemData.imageId );
+		}
+		else
+		{
+			name = MONEY_NAME[_data.type - 3];
+			icon.sprite2D = Resources.Load<Sprite>( "Sprites/ItemIcon/" + MONEY_ICON[_data.type - 3] );
 		}
 		
 		NGUILabel label = NGUILabel.CreateObject( gameObject, name + "　×" + _data.number, 60, 0, NGUILabel.ANCHOR_LEFT_MID );

@@ -154,6 +154,15 @@ public class BattleTests
 		Assert.Equal(orcHp - damage, orc.getParamHpNow());
 	}
 
+	// A window's last command button: the counter's "no counter", the game over's "give up".
+	static GameObject LastButton(string window)
+	{
+		GameObject last = null;
+		foreach (Transform button in GameObject.Find(window).transform)
+			if (button.name == "UiUnitCommandButton(Clone)") last = button.gameObject;
+		return last;
+	}
+
 	[Fact]
 	public void WhenTheOnlyAllyFallsTheGameIsOverAndGivingUpLeavesTheStage()
 	{
@@ -164,7 +173,7 @@ public class BattleTests
 			MoveAndWait(5, 5);
 			GameHost.StepUntil(() =>
 			{
-				if (State == STATE_UNIT_COUNTER_SELECT) Host.Click("uiWeaponChangeWindow/UiUnitCommandButton(Clone)");
+				if (State == STATE_UNIT_COUNTER_SELECT && LastButton("uiWeaponChangeWindow") != null) Press(LastButton("uiWeaponChangeWindow"));
 				else if (State == STATE_BATTLE_RESULT || State == STATE_BATTLE_RESULT_EXP_LEARNING) Host.Click("uiBattleResultWindow/collider");
 				else if (State == STATE_BATTLE_DEAD) Host.Click("uiBattleDeadWindow/collider");
 				else if (State == STATE_BATTLE_KEGA) Host.Click("touchCollider");
@@ -175,10 +184,7 @@ public class BattleTests
 		Assert.True(ally.checkDead());
 		Assert.Contains("部隊が全滅しました", Host.Labels());
 		Host.Step(120);
-		GameObject giveUp = null;
-		foreach (Transform button in GameObject.Find("UiGameoverWindow(Clone)").transform)
-			if (button.name == "UiUnitCommandButton(Clone)") giveUp = button.gameObject;
-		Press(giveUp);
+		Press(LastButton("UiGameoverWindow(Clone)"));
 		GameHost.StepUntil(() => State == STATE_GAMEOVER_GIVEUP_DIALOG, 10, "the give-up question");
 		Host.Step(60);
 		Host.Click("ButtonYes");
