@@ -1,4 +1,7 @@
-// Stand-in for the Unity engine: the immediate-mode GUI; it draws nothing, and a button answers a click the host made on its text or tooltip.
+// Stand-in for the Unity engine: the immediate-mode GUI; it draws nothing, a button answers a click the host made on its text or tooltip
+// (the pointer then stays over it, so its tooltip is shown), and a label keeps its text for the host's labels.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -24,6 +27,8 @@ namespace UnityEngine
 		internal static string pendingClick;
 		internal static bool clicked;
 		internal static bool objectFound;
+		internal static string hovered;
+		internal static List<string> labels = new List<string>(), shown = new List<string>();
 
 		public static GUISkin skin;
 
@@ -31,13 +36,13 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, GUIContent content)
 		{
+			if (hovered == content.text || hovered == content.tooltip) tooltip = content.tooltip;
 			if (pendingClick == null || clicked || pendingClick != content.text && pendingClick != content.tooltip) return false;
 			clicked = true;
-			tooltip = content.tooltip;
 			return true;
 		}
 
-		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text) { labels.Add(text); }
 
 		internal static void EndFrame()
 		{
@@ -45,6 +50,8 @@ namespace UnityEngine
 			pendingClick = null;
 			clicked = false;
 			tooltip = "";
+			shown = labels;
+			labels = new List<string>();
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace StandIn
 			if (mark < 1 || !int.TryParse(nameOrPath.Substring(mark + 1), out nth)) nth = 1;
 			else nameOrPath = nameOrPath.Substring(0, mark);
 			GameObject target = Engine.FindActive(nameOrPath, nth);
-			GUI.pendingClick = nameOrPath;
+			GUI.pendingClick = GUI.hovered = nameOrPath;
 			GUI.objectFound = target != null;
 			if (target == null) return;
 			target.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
@@ -66,6 +66,7 @@ namespace StandIn
 				object text = property != null ? property.GetValue(c) : c.GetType().GetField("text").GetValue(c);
 				labels.Add((string)text);
 			}
+			labels.AddRange(GUI.shown);
 			return labels;
 		}
 	}
