@@ -290,6 +290,9 @@ public class ConnectObject : MonoBehaviour
 			if(GetMaster(msg).ContainsKey(MasterDataFileName.MASTER_QUEST_MAIN_CHAPTER)) {
 				QuestMainMasterData.Get.LoadServerData(GetTable(GetMaster(msg), MasterDataFileName.MASTER_QUEST_MAIN_CHAPTER), GetTable(GetMaster(msg), MasterDataFileName.MASTER_QUEST_MAIN_SECTION));
 			}
+			if(GetMaster(msg).ContainsKey("questEventChapter")) {
+				QuestEventMasterData.Get.LoadServerData(GetTable(GetMaster(msg), "questEventChapter"), GetTable(GetMaster(msg), "questEventSection"));
+			}
 			break;
 		case API_USER_DATA:
 			// 端末にセーブがないときだけサーバーのセーブで復元する
