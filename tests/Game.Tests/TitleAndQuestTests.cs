@@ -196,6 +196,17 @@ public class TitleAndQuestTests
 		GameHost.StepUntil(() => Shown("キャンプ"), 5, "camp title");
 	}
 
+	// The event's progress comes with the state answer (the name entry deletes what the master download set): its plate shows on the
+	// event tab, and the ranking button on it leads to the ranking.
+	[Fact]
+	public void Event_tab_shows_the_event_whose_ranking_button_leads_to_the_ranking()
+	{
+		ReturningPlayerToQuestSelect();
+		ClickUntil("ButtonEvent", () => Shown("腕試し"), "event plate");
+		ClickUntil("QuestSelectRankingButton(Clone)", () => Application.loadedLevelName == "SceneRanking", "ranking", 30);
+		GameHost.StepUntil(() => Shown("あなたの順位"), 10, "own rank");
+	}
+
 	// ---- the rules they rest on ----
 
 	[Fact]
