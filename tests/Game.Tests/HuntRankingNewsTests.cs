@@ -182,6 +182,21 @@ public class HuntRankingNewsTests
 		Assert.NotNull(HuntMasterData.Get.Hunt(UserLegionData.Get().getUnitList()[0].classId.Value, 0));
 	}
 
+	// The hunt's draw keeps only classes the unlock table opens: an orc sent out before the first section is cleared finds no orc
+	// (its row is locked) but the goblin of the default rows; once the section is cleared it finds orcs.
+	[Fact]
+	public void A_hunt_never_draws_a_locked_class()
+	{
+		PlayerPrefs.DeleteAll();
+		UserLegionData.Get().Init();
+		UserLegionData.Get().firstUnit();
+		Func<HashSet<int>> draw = () => { HashSet<int> classes = new HashSet<int>(); for (int i = 0; i < 50; i++) classes.Add(UnitMasterData.Get(HuntMasterData.Get.Hunt(ClassMasterData.CLASS_ID_ORC, 0).getUnitId).classId); return classes; };
+		QuestPlayData.Get.GetMainSection(1).clearFlg = false;
+		Assert.Equal(new HashSet<int> { 2001 }, draw());
+		QuestPlayData.Get.GetMainSection(1).clearFlg = true;
+		Assert.Equal(new HashSet<int> { ClassMasterData.CLASS_ID_ORC }, draw());
+	}
+
 	[Fact]
 	public void Ranking_lists_the_players_record_as_own_rank()
 	{
