@@ -457,6 +457,7 @@ public class ConnectObject : MonoBehaviour
 		data.boxUnitMax.Value = int.Parse((string)s["box_unit_max"]);
 		data.friendMax.Value = int.Parse((string)s["friend_max"]);
 		data.setUnitLevelCap(int.Parse((string)s["unit_level_cap"]));
+		data.preCodeFlag = (string)s["pre_code_flag"] == "1";
 	}
 
 	// セーブデータを端末に書いて読み直す

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: an HttpListener on 127.0.0.1 (port from GAME_SERVER_URL) that keeps one player's save in memory, answers ConnectObject's API numbers and serves master data and asset bundles from Resources/.
+// Stand-in for the game's server: an HttpListener on 127.0.0.1 (port from GAME_SERVER_URL) that keeps one player's save in memory (or in the file GAME_SERVER_SAVE from start to stop), answers ConnectObject's API numbers with the operator's content of ServerContent.json, and serves master data and asset bundles from Resources/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 
@@ -44,6 +45,7 @@ namespace StandIn
 			public HashSet<string> Cleared = new HashSet<string>();
 			public HashSet<string> Begun = new HashSet<string>();
 			public List<JsonObject> Messages = new List<JsonObject>();
+			public HashSet<string> UsedCodes = new HashSet<string>();
 			public string TransactionId;
 			public string InheritCode;
 			public DateTime InheritExpire;
@@ -55,10 +57,20 @@ namespace StandIn
 		Player player;
 		int nextUserId = 1000;
 		readonly string resources;
+		// what the operator puts on the server: present codes (each with the message that brings its gift) and the messages every new player finds
+		readonly JsonNode content;
+		static readonly JsonSerializerOptions saveOptions = new JsonSerializerOptions { IncludeFields = true };
 
 		public GameServer()
 		{
 			resources = Path.Combine(AppContext.BaseDirectory, "Resources");
+			content = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Server", "ServerContent.json")));
+		}
+
+		// the file the players are kept in from one start to the next (unset: in memory only)
+		static string SavePath
+		{
+			get { return Environment.GetEnvironmentVariable("GAME_SERVER_SAVE"); }
 		}
 
 		public static string Url
@@ -73,6 +85,11 @@ namespace StandIn
 
 		public void Start()
 		{
+			if (!string.IsNullOrEmpty(SavePath) && File.Exists(SavePath))
+			{
+				player = JsonSerializer.Deserialize<Player>(File.ReadAllText(SavePath), saveOptions);
+				nextUserId = int.Parse(player.UserId) + 1;
+			}
 			Uri uri = new Uri(Url);
 			listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + uri.Port + "/");
@@ -86,6 +103,7 @@ namespace StandIn
 			listener.Stop();
 			listener.Close();
 			thread.Join();
+			if (!string.IsNullOrEmpty(SavePath) && player != null) File.WriteAllText(SavePath, JsonSerializer.Serialize(player, saveOptions));
 		}
 
 		void Loop()
@@ -237,6 +255,7 @@ namespace StandIn
 				if (guest)
 				{
 					player = new Player { UserId = (nextUserId++).ToString(), FriendId = Guid.NewGuid().ToString("N").Substring(0, 9) };
+					foreach (JsonNode welcome in content["messages"].AsArray()) Deliver(welcome);
 					known = true;
 				}
 				player.Name = Str(exec, "check_word_name");
@@ -323,8 +342,11 @@ namespace StandIn
 				player.ChargeMoney += PurchaseGold(Int(param, "item"));
 				break;
 			case 51:
-				// no present code exists here
-				answer["result_state"] = "0";
+				// a present code of the content, once per player: its gift comes in a message to the box
+				string code = Str(exec, "code_input_code");
+				JsonNode present = content["present_codes"].AsArray().FirstOrDefault(p => Str(p, "code") == code);
+				if (present == null || !player.UsedCodes.Add(code)) { answer["result_state"] = "0"; break; }
+				Deliver(present["message"]);
 				break;
 			case 52:
 				answer["user_status_check"] = known && player.Name.Length > 0 ? "1" : "0";
@@ -350,6 +372,15 @@ namespace StandIn
 				answer["general_param"] = ToJson(player.GeneralParam);
 			}
 			return answer;
+		}
+
+		// a message of the content into the player's box, not yet received
+		void Deliver(JsonNode message)
+		{
+			JsonObject copy = message.DeepClone().AsObject();
+			copy["receipt"] = "0";
+			copy["protect"] = "0";
+			player.Messages.Add(copy);
 		}
 
 		bool UseItem(int item, JsonNode exec)
@@ -429,6 +460,7 @@ namespace StandIn
 				["box_unit_max"] = player.BoxUnitMax.ToString(),
 				["friend_max"] = FriendMax.ToString(),
 				["unit_level_cap"] = UnitLevelCap.ToString(),
+				["pre_code_flag"] = content["present_codes"].AsArray().Count > 0 ? "1" : "0",
 			};
 		}
 
