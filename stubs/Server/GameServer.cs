@@ -374,13 +374,13 @@ namespace StandIn
 			return answer;
 		}
 
-		// a message of the content into the player's box, not yet received
+		// a message of the content into the player's box, not yet received, at the top (the newest first)
 		void Deliver(JsonNode message)
 		{
 			JsonObject copy = message.DeepClone().AsObject();
 			copy["receipt"] = "0";
 			copy["protect"] = "0";
-			player.Messages.Add(copy);
+			player.Messages.Insert(0, copy);
 		}
 
 		bool UseItem(int item, JsonNode exec)
