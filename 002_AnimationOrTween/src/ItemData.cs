@@ -23,10 +23,10 @@ public class ItemData
 		public const int gameItem = 2;
 	}
 
-	// ゲーム内アイテムのＩＤ
+	// ゲーム内アイテムのＩＤ（QUEST_TICKET: the hunt's ticket, ItemMasterData.SampleItem.HUNT_TICKET, that the hunt screen counts）
 	public enum GameItem
 	{
-		QUEST_TICKET = 10,
+		QUEST_TICKET = 11,
 	}
 
 	// 入手場所（出納帳の getType）
