@@ -286,9 +286,12 @@ public class ConnectObject : MonoBehaviour
 
 		switch(apiNo) {
 		case API_STATE:
-			// 各章・節の進行状況（BEGIN/CLEAR/LOCK/DISP）
+			// 各章・節の進行状況（BEGIN/CLEAR/LOCK/DISP）、サブクエストも
 			if(GetMaster(msg).ContainsKey(MasterDataFileName.MASTER_QUEST_MAIN_CHAPTER)) {
 				QuestMainMasterData.Get.LoadServerData(GetTable(GetMaster(msg), MasterDataFileName.MASTER_QUEST_MAIN_CHAPTER), GetTable(GetMaster(msg), MasterDataFileName.MASTER_QUEST_MAIN_SECTION));
+			}
+			if(GetMaster(msg).ContainsKey("questSubChapter")) {
+				QuestSubMasterData.Get.LoadServerData(GetTable(GetMaster(msg), "questSubChapter"), GetTable(GetMaster(msg), "questSubSection"));
 			}
 			break;
 		case API_USER_DATA:

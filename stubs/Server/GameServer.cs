@@ -432,10 +432,11 @@ namespace StandIn
 			};
 		}
 
-		// the main quest tables with this player's progress: a section is open once the one before it (by chapter, then section) is cleared
+		// the main quest tables with this player's progress: a section is open once the one before it (by chapter, then section) is cleared;
+		// the sub quest tables (the bar's quests) as shipped
 		JsonObject QuestStatus()
 		{
-			JsonObject master = Master("Data_100", "Data_101");
+			JsonObject master = Master("Data_100", "Data_101", "questSubChapter", "questSubSection");
 			JsonObject chapters = Table("Data_100");
 			JsonObject sections = master["Data_101"].AsObject();
 			HashSet<string> cleared = player != null ? player.Cleared : new HashSet<string>();
