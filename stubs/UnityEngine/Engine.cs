@@ -238,7 +238,7 @@ namespace UnityEngine
 			return type;
 		}
 
-		internal static GameObject FindActive(string nameOrPath)
+		internal static GameObject FindActive(string nameOrPath, int nth = 1)
 		{
 			string path = nameOrPath.TrimStart('/');
 			int slash = path.IndexOf('/');
@@ -247,9 +247,9 @@ namespace UnityEngine
 				foreach (GameObject go in root.Tree())
 				{
 					if (go.name != first || !go.activeInHierarchy) continue;
-					if (slash < 0) return go;
+					if (slash < 0) { if (--nth == 0) return go; continue; }
 					Transform t = go.transform.Find(path.Substring(slash + 1));
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+					if (t != null && t.gameObject.activeInHierarchy && --nth == 0) return t.gameObject;
 				}
 			return null;
 		}

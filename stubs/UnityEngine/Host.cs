@@ -20,9 +20,13 @@ namespace StandIn
 				Engine.Frame();
 		}
 
+		// "NAME#N" (or "PATH#N"): the Nth active object so found, top-down, for rows and buttons that share a name.
 		public static void Click(string nameOrPath)
 		{
-			GameObject target = Engine.FindActive(nameOrPath);
+			int nth, mark = nameOrPath.LastIndexOf('#');
+			if (mark < 1 || !int.TryParse(nameOrPath.Substring(mark + 1), out nth)) nth = 1;
+			else nameOrPath = nameOrPath.Substring(0, mark);
+			GameObject target = Engine.FindActive(nameOrPath, nth);
 			GUI.pendingClick = nameOrPath;
 			GUI.objectFound = target != null;
 			if (target == null) return;
