@@ -244,12 +244,6 @@ public class TownTests
 	public void Bar_opens_its_quest_and_delivery_lists_and_goes_back_to_quest_select()
 	{
 		Seed(0, 1, 1000);
-		QuestPlayData.QuestSubChapterSaveData chapter = QuestPlayData.Get.GetSubChapter(101);
-		chapter.lockFlg = false;
-		QuestPlayData.Get.SaveSubChapter(chapter);
-		QuestPlayData.QuestSubSectionSaveData section = QuestPlayData.Get.GetSubSection(101);
-		section.lockFlg = false;
-		QuestPlayData.Get.SaveSubSection(section);
 		GameHost.Load("SceneBar");
 		PressWhenShown("OnButtonQuestInfo");
 		GameHost.StepUntil(() => Shown("オーク討伐"), 5, "quest list");
