@@ -459,7 +459,7 @@ public class EvolutionWindow2 : MonoBehaviour {
             }
             // The before and after class ids and character ids come from unit master data for the
             // chosen entry.
-            animeWindow.SetStart(beforeUnitData.classId, afterUnitData.classId, beforeUnitData.charaId, afterUnitData.charaId, selectUnitData.name, evolUnitList[evolutionIndex].evolUnitId);
+            animeWindow.SetStart(beforeUnitData.classId, afterUnitData.classId, beforeUnitData.charaId, afterUnitData.charaId, beforeUnitData.name, evolUnitList[evolutionIndex].evolUnitId);
         }
         else if (state == State.EVOLUTION_DETAIL_INFO)
         {
