@@ -286,7 +286,7 @@ public class ConnectObject : MonoBehaviour
 
 		switch(apiNo) {
 		case API_STATE:
-			// 各章・節の進行状況（BEGIN/CLEAR/LOCK/DISP）、サブクエストも
+			// 各章・節の進行状況（BEGIN/CLEAR/LOCK/DISP）、イベント・サブクエストも
 			if(GetMaster(msg).ContainsKey(MasterDataFileName.MASTER_QUEST_MAIN_CHAPTER)) {
 				QuestMainMasterData.Get.LoadServerData(GetTable(GetMaster(msg), MasterDataFileName.MASTER_QUEST_MAIN_CHAPTER), GetTable(GetMaster(msg), MasterDataFileName.MASTER_QUEST_MAIN_SECTION));
 			}
