@@ -12,7 +12,7 @@ public class TitleAndQuestTests
 	// SceneTitleManager's states
 	const int TitleWait = 5, TitleNameInput = 6, TitleNameConfirm = 7, TitleNameError = 8, TitleTouchWait = 12, TitleInheritInput = 21, TitleInitConfirm = 23, TitleAgreement = 26;
 	// QuestSelectManager's states
-	const int QuestStageSelect = 3, QuestClear = 5, QuestEventAdv = 7;
+	const int QuestStageSelect = 3, QuestClear = 5, QuestEventAdv = 7, QuestViewNews = 31;
 
 	static List<MonoBehaviour> Live()
 	{
@@ -110,12 +110,13 @@ public class TitleAndQuestTests
 		QuestSelectReady();
 	}
 
-	// Quest select waits for the player; the talk and the unlock notices it shows on entry are skipped or tapped away.
+	// Quest select waits for the player; the talk, the unlock notices and the day's news it shows on entry are skipped or tapped away.
 	static void QuestSelectReady()
 	{
 		ClickUntil("Fade", () =>
 		{
 			if (State<QuestSelectManager>() == QuestEventAdv) Host.Click("skipButton");
+			if (State<QuestSelectManager>() == QuestViewNews) Host.Click("NewsTextWindow(Clone)/ButtonBack");
 			return State<QuestSelectManager>() == QuestStageSelect;
 		}, "quest select waits for the player", 30);
 		Host.Step(60);
