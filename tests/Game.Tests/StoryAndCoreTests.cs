@@ -57,6 +57,16 @@ public class StoryAndCoreTests
 		return GameObject.Find("QuestSelectManager").GetComponent<QuestSelectManager>();
 	}
 
+	// After the story the day's news may show first (once a day on a device); a tap puts it away.
+	static void StepUntilStageSelect(QuestSelectManager quest)
+	{
+		GameHost.StepUntil(() =>
+		{
+			if (QuestState(quest) == 31) Host.Click("NewsTextWindow(Clone)/ButtonBack");
+			return QuestState(quest) == 3;
+		}, 5, "stage select after the story");
+	}
+
 	static bool Shows(string text)
 	{
 		return Host.Labels().Contains(text);
@@ -72,7 +82,7 @@ public class StoryAndCoreTests
 		Assert.Equal(7, QuestState(quest));
 
 		Host.Click("advMessageWindow");
-		GameHost.StepUntil(() => QuestState(quest) == 3, 5, "stage select after the story");
+		StepUntilStageSelect(quest);
 		Assert.True(quest.advManager.checkEnd());
 		Assert.DoesNotContain("シャーロット", Host.Labels());
 	}
@@ -82,7 +92,7 @@ public class StoryAndCoreTests
 	{
 		QuestSelectManager quest = ArriveAtQuestSelect();
 		Host.Click("advMessageWindow");
-		GameHost.StepUntil(() => QuestState(quest) == 3, 5, "stage select");
+		StepUntilStageSelect(quest);
 
 		StageData story = new StageData();
 		story.loadAdvData("007-1");
