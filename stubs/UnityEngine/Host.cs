@@ -29,7 +29,9 @@ namespace StandIn
 			GameObject target = Engine.FindActive(nameOrPath, nth);
 			GUI.pendingClick = GUI.hovered = nameOrPath;
 			GUI.objectFound = target != null;
-			if (target == null) return;
+			// a disabled collider takes no tap, as the UI camera's ray passes it by
+			Collider collider = target == null ? null : target.GetComponent<Collider>();
+			if (target == null || collider != null && !collider.enabled) return;
 			target.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
 			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
