@@ -42,13 +42,8 @@ namespace StandIn
 		public static void Type(string nameOrPath, string text)
 		{
 			GameObject target = Engine.FindActive(nameOrPath);
-			if (target == null) return;
-			foreach (Component c in target.GetComponentsInChildren<Component>())
-				if (c.GetType().Name == "UIInput")
-				{
-					c.GetType().GetField("value").SetValue(c, text);
-					return;
-				}
+			UIInput input = target == null ? null : target.GetComponentInChildren<UIInput>();
+			if (input != null) input.value = text;
 		}
 
 		public static void Tap(float x, float y)
