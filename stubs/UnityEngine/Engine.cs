@@ -408,10 +408,21 @@ namespace UnityEngine
 		// A list or array that the scene would fill gets this many placeholders: as many as the scenes' code indexes.
 		const int PlaceholderListLength = 10;
 
+		// Objects that the scene or prefab holds hidden and that a job stops on while shown, by their owner's class and
+		// name: the battle's result window (the battle waits until it hides; an exchange that pays no experience never
+		// opens it) and the chapter plate's ButtonEffect (the detail button's tap lock).
+		static readonly string[] HiddenAtStart = { "GameManager/uiBattleResultWindow", "QuestSelectChapterInfoWindow2/ButtonEffect" };
+
+		internal static void HideIfHeldHidden(GameObject go, GameObject owner)
+		{
+			if (owner.components.Exists(c => Array.IndexOf(HiddenAtStart, c.GetType().Name + "/" + go.name) >= 0)) go.SetActive(false);
+		}
+
 		static object NewPlaceholder(string name, Type element, Component owner, List<Component> chain, List<Component> created)
 		{
 			GameObject go = new GameObject(name);
 			go.placeholder = true;
+			HideIfHeldHidden(go, owner.gameObject);
 			go.transform.SetParent(owner.transform, false);
 			if (element == typeof(GameObject)) return go;
 			if (element == typeof(Transform)) return go.transform;

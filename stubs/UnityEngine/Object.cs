@@ -326,6 +326,7 @@ namespace UnityEngine
 					}
 					GameObject child = new GameObject(part);
 					child.placeholder = true;
+					Engine.HideIfHeldHidden(child, current.gameObject);
 					child.transform.SetParent(current, false);
 					next = child.transform;
 				}
