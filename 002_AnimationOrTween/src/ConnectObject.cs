@@ -459,6 +459,8 @@ public class ConnectObject : MonoBehaviour
 		data.oneActionAct.Value = int.Parse((string)s["one_action_act"]);
 		data.setRecoveryTime(int.Parse((string)s["action_power"]), int.Parse((string)s["recovery_time"]));
 		data.setChargeMoneyHand(int.Parse((string)s["charge_money"]));
+		GlobalData.Get().paymentGoldNum = int.Parse((string)s["payment_gold"]);
+		GlobalData.Get().freeGoldNum = int.Parse((string)s["free_gold"]);
 		data.boxItemMax.Value = int.Parse((string)s["box_item_max"]);
 		data.boxUnitMax.Value = int.Parse((string)s["box_unit_max"]);
 		data.friendMax.Value = int.Parse((string)s["friend_max"]);

@@ -37,6 +37,8 @@ namespace StandIn
 			public int Exp;
 			public long ApFullAt;
 			public int ChargeMoney;
+			// the part of ChargeMoney that was bought (credited for a receipt); the rest was given
+			public int BoughtGold;
 			public int BoxItemMax = GameServer.BoxItemMax;
 			public int BoxUnitMax = GameServer.BoxUnitMax;
 			public Dictionary<string, string> Save = new Dictionary<string, string>();
@@ -246,6 +248,8 @@ namespace StandIn
 				JsonObject message = player.Messages.FirstOrDefault(m => Str(m, "message_id") == Str(exec, "message_id"));
 				if (message == null || Str(message, "receipt") == "1") { answer["result_state"] = "0"; break; }
 				message["receipt"] = "1";
+				// a gold gift (type 4) is held here, as the player's gold is
+				if (Str(message, "gift_target_type") == "4") player.ChargeMoney += Int(message, "gift_target_count");
 				if (Str(message, "gift_target_type") != "0")
 				{
 					answer["gift"] = new JsonObject { ["type"] = Str(message, "gift_target_type"), ["id"] = Str(message, "gift_target_id"), ["count"] = Str(message, "gift_target_count") };
@@ -339,14 +343,16 @@ namespace StandIn
 					break;
 				}
 				player.TransactionId = null;
-				player.ChargeMoney += PurchaseGold(Int(param, "item"));
+				int bought = PurchaseGold(Int(param, "item"));
+				player.ChargeMoney += bought;
+				player.BoughtGold += bought;
 				break;
 			case 51:
-				// a present code of the content, once per player: its gift comes in a message to the box
+				// a present code of the content, once per player: its gifts come in messages to the box (the last on top)
 				string code = Str(exec, "code_input_code");
 				JsonNode present = content["present_codes"].AsArray().FirstOrDefault(p => Str(p, "code") == code);
 				if (present == null || !player.UsedCodes.Add(code)) { answer["result_state"] = "0"; break; }
-				Deliver(present["message"]);
+				foreach (JsonNode gift in present["messages"].AsArray()) Deliver(gift);
 				break;
 			case 52:
 				answer["user_status_check"] = known && player.Name.Length > 0 ? "1" : "0";
@@ -422,6 +428,8 @@ namespace StandIn
 		{
 			if (player.ChargeMoney < gold) return false;
 			player.ChargeMoney -= gold;
+			// given gold is spent first
+			player.BoughtGold = Math.Min(player.BoughtGold, player.ChargeMoney);
 			return true;
 		}
 
@@ -456,6 +464,8 @@ namespace StandIn
 				["one_action_recovery_time"] = OneActionRecoveryTime.ToString(),
 				["one_action_act"] = OneActionAct.ToString(),
 				["charge_money"] = player.ChargeMoney.ToString(),
+				["payment_gold"] = player.BoughtGold.ToString(),
+				["free_gold"] = (player.ChargeMoney - player.BoughtGold).ToString(),
 				["box_item_max"] = player.BoxItemMax.ToString(),
 				["box_unit_max"] = player.BoxUnitMax.ToString(),
 				["friend_max"] = FriendMax.ToString(),
