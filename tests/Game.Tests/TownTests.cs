@@ -240,6 +240,22 @@ public class TownTests
 		Assert.Equal(5, SoleUnit(31).equipItem[0].id);
 	}
 
+	// The hunt's goblin at level 1 becomes the first item of its changeItemList row, put in storage.
+	[Fact]
+	public void Temple_item_ize_turns_the_monster_into_its_item()
+	{
+		Seed(11, 1, 1000);
+		GameHost.Load("SceneClassChange");
+		PressWhenShown("OnButtonChangeItem", 0, typeof(SceneClassChangeManager));
+		PickUnit(SoleUnit(11));
+		PressWhenShown("OnButtonChangeItem", 0, typeof(MonsterChangeItemWindow2));
+		PressWhenShown("OnButtonYes");
+		GameHost.StepUntil(() => UserLegionData.Get().getUnitList().All(u => u.unitId.Value != 11), 10, "item-ize");
+		ItemData item = UserLegionData.Get().getStorageItemList().Single();
+		Assert.Equal(2, item.type);
+		Assert.Equal(20, item.id);
+	}
+
 	[Fact]
 	public void Bar_opens_its_quest_and_delivery_lists_and_goes_back_to_quest_select()
 	{
