@@ -64,6 +64,11 @@ public static class Program
 					Host.Tap(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
 					Host.Step(1);
 					break;
+				case "--drag":
+					string[] from = args[++i].Split(','), to = args[++i].Split(',');
+					Host.Drag(float.Parse(from[0], CultureInfo.InvariantCulture), float.Parse(from[1], CultureInfo.InvariantCulture), float.Parse(to[0], CultureInfo.InvariantCulture), float.Parse(to[1], CultureInfo.InvariantCulture));
+					Host.Step(1);
+					break;
 				case "--type": Host.Type(args[i + 1], args[i + 2]); i += 2; Host.Step(1); break;
 				case "--labels": foreach (string label in Host.Labels()) Console.WriteLine("label: " + label); break;
 				default: Console.WriteLine("unknown step: " + args[i]); return 2;

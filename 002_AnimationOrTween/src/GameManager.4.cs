@@ -869,6 +869,10 @@ public partial class GameManager : MonoBehaviour
                 setState(STATE_RESUME_CONNECT_START);
             }else
             {
+                // The map camera and the screen's drag area move with the map panel that map dragging
+                // pans: they hang on it where they stand.
+                cameraOther.transform.parent = panelMap.transform;
+                dragArea.transform.parent = panelMap.transform;
                 dragArea.setState(1);
                 uiActiveBattleWindow.setActive(true);
                 setMovePossibleAlly(actionUnit, false, true);

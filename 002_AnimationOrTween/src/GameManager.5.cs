@@ -89,6 +89,7 @@ public partial class GameManager : MonoBehaviour {
 		float map_size_w = mapData.mapChipNumber_w * DefineData.MAP_CHIP_SIZE;
 		float map_size_h = mapData.mapChipNumber_h * DefineData.MAP_CHIP_SIZE;
 		mapCloudManager.setInit( map_size_w, map_size_h );
+		dragArea.panelMap = panelMap;	// the map panel that map dragging pans
 
 
 		//-------------------------------------------

@@ -365,7 +365,7 @@ public partial class GameManager : MonoBehaviour
     public BattleAnimeSkipEffect battleAnimeSkipEffect;
     public FadeObject fade;
     private Loading textLoading;
-    public DragArea dragArea;
+    public DragAreaMap dragArea;
     public List<UnitObject> attackTargetList;
     public List<UnitObject> healTargetList;
     public List<UnitObject> medicalTargetList;

@@ -56,7 +56,8 @@ public class MapChipObject : MonoBehaviour
 	
 	static public MapChipObject CreateObject( GameObject _parent, float _x, float _y, int _posX, int _posY )
 	{
-		GameObject obj = (GameObject)Instantiate( Resources.Load( "Prefabs/MapChip/MapChipObject" ), new Vector3( _x, _y, 0 ), _parent.transform.localRotation );
+		// z -5: in front of the map's drag area at rest (-2), behind it while a drag holds it in front (-7).
+		GameObject obj = (GameObject)Instantiate( Resources.Load( "Prefabs/MapChip/MapChipObject" ), new Vector3( _x, _y, -5 ), _parent.transform.localRotation );
 		
 		Vector3 position = obj.transform.localPosition;
 		Quaternion rotation = obj.transform.localRotation;

@@ -53,6 +53,17 @@ namespace StandIn
 			Engine.Frame();
 		}
 
+		// A finger put down at the first point, moved to the second over a few frames and lifted (the lift on the next frame, as a tap's).
+		public static void Drag(float x1, float y1, float x2, float y2)
+		{
+			const int moves = 6;
+			Input.pending.Enqueue(new KeyValuePair<Vector2, TouchPhase>(new Vector2(x1, y1), TouchPhase.Began));
+			for (int i = 1; i <= moves; i++)
+				Input.pending.Enqueue(new KeyValuePair<Vector2, TouchPhase>(new Vector2(x1 + (x2 - x1) * i / moves, y1 + (y2 - y1) * i / moves), TouchPhase.Moved));
+			Input.pending.Enqueue(new KeyValuePair<Vector2, TouchPhase>(new Vector2(x2, y2), TouchPhase.Ended));
+			Step(moves + 1);
+		}
+
 		public static List<string> Labels()
 		{
 			List<string> labels = new List<string>();

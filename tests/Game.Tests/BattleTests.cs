@@ -124,6 +124,21 @@ public class BattleTests
 		Assert.Equal(-1, Chip(7, 5).getActiveFlashType());
 	}
 
+	// In the player's turn a finger drawn 800 up pans the map to its bottom (24 rows: 400 below the screen's 1136), and
+	// the map camera with it: chip (3,5), at 512,248 before, is tapped 400 higher, and the ally moves there.
+	[Fact]
+	public void ADragPansTheMapAndATapAtAChipsNewPointHitsIt()
+	{
+		StartStage();
+		UnitObject ally = Chip(0, 5).getUnitObject();
+		Host.Drag(100, 200, 100, 1000);
+		Host.Step(60);
+		Assert.Equal(-936f, Game.panelMap.transform.position.y);
+		Host.Tap(512, 648);
+		GameHost.StepUntil(() => State == STATE_COMMAND_ATTACK, 10, "the move to 3,5");
+		Assert.Same(ally, Chip(3, 5).getUnitObject());
+	}
+
 	[Fact]
 	public void AfterThePlayerWaitsAnOrcClosesInAndAttacks()
 	{
