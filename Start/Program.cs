@@ -37,6 +37,12 @@ public static class Program
 		}
 	}
 
+	// A screen point "X,Y" of a step.
+	static float[] Point(string text)
+	{
+		return Array.ConvertAll(text.Split(','), s => float.Parse(s, CultureInfo.InvariantCulture));
+	}
+
 	static int Main(string[] args)
 	{
 		NameScenes();
@@ -60,13 +66,13 @@ public static class Program
 				case "--wait": Host.Step((int)Math.Round(double.Parse(args[++i], CultureInfo.InvariantCulture) * 60)); break;
 				case "--click": Host.Click(args[++i]); Host.Step(1); break;
 				case "--tap":
-					string[] xy = args[++i].Split(',');
-					Host.Tap(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+					float[] xy = Point(args[++i]);
+					Host.Tap(xy[0], xy[1]);
 					Host.Step(1);
 					break;
 				case "--drag":
-					string[] from = args[++i].Split(','), to = args[++i].Split(',');
-					Host.Drag(float.Parse(from[0], CultureInfo.InvariantCulture), float.Parse(from[1], CultureInfo.InvariantCulture), float.Parse(to[0], CultureInfo.InvariantCulture), float.Parse(to[1], CultureInfo.InvariantCulture));
+					float[] from = Point(args[++i]), to = Point(args[++i]);
+					Host.Drag(from[0], from[1], to[0], to[1]);
 					Host.Step(1);
 					break;
 				case "--type": Host.Type(args[i + 1], args[i + 2]); i += 2; Host.Step(1); break;
