@@ -576,21 +576,23 @@ public class AdvManager : MonoBehaviour
 						}
 					}
 				}
-				cObj.colorActive ();
+				if (cObj != null) {
+					cObj.colorActive ();
+				}
 				activeChara = cObj;
 			}
 		} 
 		else if (order == AdvData.MESSAGE_CHARACTIVE) {
 			if( _skip == false ) {
 				charaActive = true;
-				for (int i=0; i<charaObjectList.Count; i++) {
+				for (int i=0; charaObjectList != null && i<charaObjectList.Count; i++) {
 					charaObjectList[i].colorActive();
 				}
 			}
 		} else if (order == AdvData.CHARA_NOTACTIVEALL) {
 			if( _skip == false ) {
 				charaActive = false;
-				for( int i=0; i<charaObjectList.Count; i++ ) {
+				for( int i=0; charaObjectList != null && i<charaObjectList.Count; i++ ) {
 					charaObjectList[i].colorHide();
 				}
 			}
