@@ -90,7 +90,8 @@ public class AllRankingBase : MonoBehaviour {
 				tween.OnFinish += () => 
 				  {
 					 mainMenuFlg = !mainMenuFlg;
-					waitObject_2.SetActive(true);
+					waitObject.SetActive(!mainMenuFlg);
+					waitObject_2.SetActive(mainMenuFlg);
 					tween = MyTween.Add(fade.gameObject, 0.15f, 0.0f, MyTween.Loop.ONCE);
 					 tween.Fade(0f);
 				  };
