@@ -727,7 +727,7 @@ public partial class BattleTokenData {
 			}else {
 				
 				// A critical splits the gauge into two 0.5 steps, one per punch. The second step
-				// is added only if the second punch is not guarded.
+				// is added after the second punch, guarded or not.
 				battleToken.Add(BattleToken.hpGauge(defenseUnitTags, 0.5f));
 
 				//冒頭アニメ待ち
@@ -790,6 +790,9 @@ public partial class BattleTokenData {
 
 					//ガードしたので、[がたがた]
 					battleToken.Add(BattleToken.unitMove_1(defenseUnitTags, (-defenseUnitX_2_F - 80.0f) * flipEffect, 0.2f));
+
+					// Second half of the critical damage on a guarded second punch.
+					battleToken.Add(BattleToken.hpGauge(defenseUnitTags, 0.5f));
 
 
 
