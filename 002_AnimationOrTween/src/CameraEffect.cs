@@ -14,11 +14,16 @@ public class CameraEffect : MonoBehaviour {
 	public float manualWidth = 640;
 	public float manualHeight = 960;
 
+	private float baseWidth;
+	private float baseHeight;
+
 	// Use this for initialization
 	void Start () {
 		camera = GetComponent<Camera>();
 		touchFlag = false;
 		touchXY = new Vector2();
+		baseWidth = manualWidth;
+		baseHeight = manualHeight;
 	}
 
 	// Update is called once per frame
@@ -30,9 +35,11 @@ public class CameraEffect : MonoBehaviour {
 		float aspect = (float)Screen.height/(float)Screen.width;
 		if(aspect < 1.5f){
 			aspect = (float)Screen.width/(float)Screen.height;
-			manualWidth = manualHeight*aspect;
+			manualHeight = baseHeight;
+			manualWidth = baseHeight*aspect;
 		}else{
-			manualHeight = manualWidth*aspect;
+			manualWidth = baseWidth;
+			manualHeight = baseWidth*aspect;
 		}
 
 		camera.orthographicSize = manualHeight / spriteBaseSize / 2;
