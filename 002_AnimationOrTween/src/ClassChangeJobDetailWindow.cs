@@ -797,6 +797,9 @@ public class ClassChangeJobDetailWindow : MonoBehaviour
 	// Close.
 	public void Close()
 	{
+		if( this.state == State.NONE ){
+			return;
+		}
 		this.SetState( State.CLOSE );
 	}
 

@@ -998,8 +998,12 @@ public class ClassChangeJobWindow : MonoBehaviour
 	// 閉じる.
 	public void Close()
 	{
-		// Close slides the window out and then hides it. If the window was never opened, this
-		// branch skips the OPEN cleanup.
+		// Close slides the window out and then hides it. If the window is already hidden, it
+		// does nothing.
+		if (state == State.NONE)
+		{
+			return;
+		}
 		SetState(State.CLOSE);
 	}
 	
