@@ -38,6 +38,8 @@ public class ClassChangeWindow : MonoBehaviour {
 	public ClassChangeAnimeWindow animeWindow;
 
 	int classChangeIndex = -1;
+	int animeBeforeClassId = -1;
+	int animeAfterClassId = -1;
 
 	//選択されたユニットデータ
 	UnitData selectUnitData = null;
@@ -354,6 +356,8 @@ public class ClassChangeWindow : MonoBehaviour {
 			sendParam.Add("used_item_id", highClassList[classChangeIndex].itemId);
 			sendParam.Add("price", highClassList[classChangeIndex].price);
 			sendParam.Add("need_level", highClassList[classChangeIndex].needLevel);
+			animeBeforeClassId = highClassList[classChangeIndex].classId;
+			animeAfterClassId = highClassList[classChangeIndex].highClassId;
 			// The index is cleared here so a later confirm cannot run this branch again with a
 			// stale choice.
 			classChangeIndex = -1;
@@ -362,7 +366,11 @@ public class ClassChangeWindow : MonoBehaviour {
 			connectObject = ConnectObject.createObject(gameObject, 43, null, null, false);
 			connectObject.dicSendParam = sendParam;
 		}else if (state == State.CLASS_CHANGE_ANIMETION) {
-			animeWindow.SetStart(highClassList[classChangeIndex].classId, highClassList[classChangeIndex].highClassId, selectUnitData.charaId, selectUnitData.name);
+			if (classChangeIndex >= 0) {
+				animeBeforeClassId = highClassList[classChangeIndex].classId;
+				animeAfterClassId = highClassList[classChangeIndex].highClassId;
+			}
+			animeWindow.SetStart(animeBeforeClassId, animeAfterClassId, selectUnitData.charaId, selectUnitData.name);
 		} else if (state == State.CLOSE) {
 			//パネルが変えってきたか、
 			if (wait.gameObject.activeSelf == true) {
