@@ -180,7 +180,7 @@ public class DragAreaMap : MonoBehaviour
 	
 	public void setActive( bool _active )
 	{
-		boxCollider.enabled = true;
+		boxCollider.enabled = _active;
 	}
 	
 	public bool getDragOnFlag()
