@@ -47,6 +47,7 @@ public class EvolutionWindow : MonoBehaviour {
 	/// evolUnitList.
 	/// </summary>
 	private int evolutionIndex = -1;
+	private EvolutionMasterData.Data evolutionData;
 
 	private SelectWindow selectWindow;
 	private MessageWindow messageWindow;
@@ -214,6 +215,8 @@ public class EvolutionWindow : MonoBehaviour {
 				Destroy(otherTextList[i].gameObject);
 			}
 			otherTextList.Clear();
+			DeleteUnitObject();
+			CreateUnitObject(evolUnitList.Count > 0?evolUnitList[0].evolUnitId:-1, evolUnitList.Count > 1?evolUnitList[1].evolUnitId:-1);
 			CreateText();
 		}
 		else if(state == State.EVOLUTION_ANIMETION){
@@ -328,6 +331,7 @@ public class EvolutionWindow : MonoBehaviour {
 			dicSendParam.Add("need_level", evolUnitList[evolutionIndex].needLevel);
 			
 			// ここで選択した単位をリセットする
+			evolutionData = evolUnitList[evolutionIndex];
 			evolutionIndex = -1;
 			
 			// Request type 44 carries this evolution. The parameters are attached after creation,
@@ -336,9 +340,9 @@ public class EvolutionWindow : MonoBehaviour {
 			connectObject.dicSendParam = dicSendParam;
 		}
 		else if(state == State.EVOLUTION_ANIMETION){
-			UnitMasterData.Data unitData = UnitMasterData.Get(evolUnitList[evolutionIndex].unitId);
-			UnitMasterData.Data nextUnitData = UnitMasterData.Get(evolUnitList[evolutionIndex].evolUnitId);
-			animeWindow.SetStart(unitData.classId, nextUnitData.classId, unitData.charaId, nextUnitData.charaId, selectUnitData.name, evolUnitList[evolutionIndex].evolUnitId);
+			UnitMasterData.Data unitData = UnitMasterData.Get(evolutionData.unitId);
+			UnitMasterData.Data nextUnitData = UnitMasterData.Get(evolutionData.evolUnitId);
+			animeWindow.SetStart(unitData.classId, nextUnitData.classId, unitData.charaId, nextUnitData.charaId, selectUnitData.name, evolutionData.evolUnitId);
 		}
 		else if(state == State.CLOSE){
 			if(wait.gameObject.activeSelf){
@@ -812,6 +816,7 @@ public class EvolutionWindow : MonoBehaviour {
 		FadeIn();
 		if(evolUnitList.Count > 0){
 			evolutionIndex = 0;
+			evolutionData = evolUnitList[evolutionIndex];
 			SetState(State.EVOLUTION_ANIMETION);
 		}
 		else{
