@@ -760,7 +760,7 @@ public class EvolutionWindow2 : MonoBehaviour {
     //====================================================================
     private void OnWindowEvolutionB(GameObject _go)
     {
-        if (state == State.WAIT)
+        if (state == State.WAIT && evolUnitList.Count > 1)
         {
             detailWindow.SetEvolutionData(nextJob2Window.getUnitData(), nextJob2Window.getUnitId(), availables[1],
                 nextJob2Window.getNeedLevel(), nextJob2Window.getOkLevelFlg(), nextJob2Window.getItemName(), nextJob2Window.getOkItemFlg(), nextJob2Window.getNeedMoney(), nextJob2Window.getOkMoneyFlg());
