@@ -323,8 +323,7 @@ public class FriendListWindow : MonoBehaviour {
 			}
 
 			// Tab and back buttons are created only on the first entry to STATE_WAIT and reused
-			// after that; STATE_CLOSE destroys the tab buttons so a later open() builds them
-			// again.
+			// after that; STATE_CLOSE removes them so a later open() builds them again.
 			if( friendButton == null ) {
 				friendButton = KariButtonObject.CreateObject( gameObject, "フレンド", -200, 315 );
 				MyEventListener.Get( friendButton.gameObject ).onUp			= OnButtonFriend;
@@ -419,9 +418,10 @@ public class FriendListWindow : MonoBehaviour {
 				requestButton.destroy();
 				requestButton			= null;
 			}
-			// backButton is cancelled, not destroyed, and stays in its field, so a later open()
-			// reuses it.
+			// backButton is cancelled, which removes it, and its field is cleared, so a later
+			// open() builds a new one.
 			backButton.cancel(0);
+			backButton			= null;
 			if( pageText != null ) {
 				Destroy( pageText.gameObject );
 				pageText			= null;
