@@ -724,8 +724,8 @@ public partial class GameManager : MonoBehaviour
             {
                 if (mapEventSkipFlag)
                 {
-                    // The skip path uses the unit left in mapEventTargetUnitObject from earlier.
-                    // list[3] is not read here.
+                    // The skip path looks up the unit named by list[3], as the normal path does.
+                    mapEventTargetUnitObject = getMapUnitIdObject(list[3]);
                     if (mapEventTargetUnitObject != null)
                     {
                         mapEventTargetUnitObject.deleteUnitObject();
