@@ -1071,12 +1071,14 @@ public partial class GameManager : MonoBehaviour
 
 		StartCoroutine(AssetBundleManager.instance.AssetBundleLoadFileList(itemIconFileNameList, 1));
 		yield return null;
+		while (!AssetBundleManager.instance.loadEndFlg) {
+			yield return null;
+		}
 		StartCoroutine(AssetBundleManager.instance.AssetBundleLoadFileList(mapUnitPrefabFileNameList, 1));
 		yield return null;
 		while (!AssetBundleManager.instance.loadEndFlg) {
-			// The item icon list is started without waiting on loadEndFlg before the map unit
-			// prefab list starts; the wait after the prefab list is the first one to check the
-			// flag again.
+			// The item icon list finishes its own wait on loadEndFlg before the map unit prefab
+			// list starts.
 			yield return null;
 		}
 		StartCoroutine(AssetBundleManager.instance.AssetBundleLoadFileList(battleUnitPrefabFileNameList, 1));
