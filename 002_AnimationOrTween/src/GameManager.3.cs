@@ -2363,18 +2363,20 @@ public partial class GameManager : MonoBehaviour {
 			}
 		}
 		else if( state == STATE_RESUME_CONNECT_RETRY ){				//128	再接続エラー
-			// The result is read without waiting for checkFinish, so any button other than 0 leads
+			// The result is read once the dialog has finished, and any button other than 0 leads
 			// back to the title.
-			if( selectWindow.getSelectButton() == 0 ){
-				setState(STATE_RESUME_CONNECT_START);
-			}
-			else {
-				soundManager.stopBgmField();
-				//タイトルへ戻る
-				uiActWindow.close();
-				uiActiveBattleWindow.close();
-				nextSceneName = "SceneTitle";
-				setWaitTimeState(STATE_WAIT_SCENE_OUT,0.4f);
+			if(selectWindow.checkFinish()){
+				if( selectWindow.getSelectButton() == 0 ){
+					setState(STATE_RESUME_CONNECT_START);
+				}
+				else {
+					soundManager.stopBgmField();
+					//タイトルへ戻る
+					uiActWindow.close();
+					uiActiveBattleWindow.close();
+					nextSceneName = "SceneTitle";
+					setWaitTimeState(STATE_WAIT_SCENE_OUT,0.4f);
+				}
 			}
 		}
 		else if( state == STATE_MAP_SHAKE ){						//129	スクリーンシェイク処理
