@@ -3052,16 +3052,16 @@ public partial class GameManager : MonoBehaviour
                     // In mode 1, net damage is clamped to the HP each side had.
                     if (gameModeType == 1)
                     {
-                        if (attackTargetUnit.getParamHpNow() < damageAttackAll)
+                        if (actionUnit.getParamHpNow() < damageAttackAll)
                         {
-                            vsDamageAttackAll = attackTargetUnit.getParamHpNow();
+                            vsDamageAttackAll = actionUnit.getParamHpNow();
                         }else
                         {
                             vsDamageAttackAll = damageAttackAll;
                         }
-                        if (actionUnit.getParamHpNow() < damageDefenseAll)
+                        if (attackTargetUnit.getParamHpNow() < damageDefenseAll)
                         {
-                            vsDamageDefenseAll = actionUnit.getParamHpNow();
+                            vsDamageDefenseAll = attackTargetUnit.getParamHpNow();
                         }else
                         {
                             vsDamageDefenseAll = damageDefenseAll;
