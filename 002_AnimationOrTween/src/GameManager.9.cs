@@ -270,8 +270,8 @@ public partial class GameManager : MonoBehaviour
 
 		// ユニットの初期化
 		int unitCreateType = 0;		// 0=固有、1=有効データ（固有をrecreateする）2=データ作成 -1で消失
-		// With a negative cane, unitData is still null at this point, so the assignments below
-		// need cane to be 0 or more in ranking rows.
+		// With a negative cane, a new UnitData is created here and filled from the row columns
+		// below.
 		if( 0 <= cane ) {	// Unit作成
 			unitData = UserLegionData.Get().getUnitData(cane);
 			if( unitData == null || unitData.CheckChangeItemUnit() ) {
@@ -288,6 +288,10 @@ public partial class GameManager : MonoBehaviour
 					unitData.sortieType = 2;
 				}
 			}
+		}
+		else {	// データから読み込む
+			unitData = new UnitData();
+			unitCreateType = 2;
 		}
 		// マスターデータ読み込みと順序が違うので注意
 		unitData.name = GlobalData.Get().stageData.strList[dataList[1]];
