@@ -333,6 +333,7 @@ public class HandItemWindow : MonoBehaviour
     /// </summary>
     private void createItemIcon()
     {
+		destroy();
 		textList = new List<NGUILabel>();
 		NGUILabel label = NGUILabel.CreateObject( GlobalData.Get().uiPanel.gameObject, unit.getParamShortName(), 36f + textX[posId], 69f);
 		label.setFontColor(NGUILabel.FontColorWhite);
