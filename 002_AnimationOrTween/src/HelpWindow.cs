@@ -182,6 +182,8 @@ public class HelpWindow : MonoBehaviour {
 			}
 		}
 		else if( state == State.CLOSE ) {
+			SetButtonColliderEnable( false );
+
 			MyTween.Add( gameObject, 0.3f, delayTime, MyTween.Loop.ONCE ).Move( OUT_POS, MyTween.EaseBackIn );
 			waitTime = WaitTimeObject.startTime( 0.3f + delayTime );
 		}
