@@ -47,8 +47,8 @@ public class HuntMasterData
 		}
 
 		// Integer division truncates, e.g. levels 30, 28 and 25 give 83 / 3 = 27; num is zero when
-		// no unit qualifies, and the division then throws.
-		int avg = total / num;
+		// no unit qualifies, and the average is then taken as zero.
+		int avg = num > 0 ? total / num : 0;
 		int weightAll = 0;
 
 		List<HuntMasterData.Data> lotteryList = new List<HuntMasterData.Data>();
