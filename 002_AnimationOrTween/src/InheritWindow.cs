@@ -235,6 +235,7 @@ public class InheritWindow : MonoBehaviour
 	{
 		if (state == State.OPEN) {
 			delayTime = 0.0f;
+			inheritType = 0;
 			
 			gameObject.SetActive(true);
 			SetButtonColliderEnable(false); //ボタンのタッチを無効化
