@@ -273,12 +273,12 @@ public class ItemDetailWindow : MonoBehaviour
 	{
 		if( this.iconCollider != null )
 		{
-			this.iconCollider.gameObject.SetActive( enable );
+			this.iconCollider.enabled = enable;
 		}
 		if( this.fadeCollider != null )
 		{
 			// The fade never takes taps when drawFlag is set, even if enable is true.
-			this.fadeCollider.gameObject.SetActive( enable && !drawFlag );
+			this.fadeCollider.enabled = enable && !drawFlag;
 		}
 	}
 	

@@ -470,10 +470,10 @@ public class WeaponDetailWindow : MonoBehaviour
 	/// </summary>
 	public void SetColliderEnable( bool enable ) {
 		if( this.iconCollider != null ) {
-			this.iconCollider.gameObject.SetActive( enable );
+			this.iconCollider.enabled = enable;
 		}
 		if( this.fadeCollider != null ) {
-			this.fadeCollider.gameObject.SetActive( enable && !this.drawFlag );
+			this.fadeCollider.enabled = enable && !this.drawFlag;
 		}
 	}
 	
