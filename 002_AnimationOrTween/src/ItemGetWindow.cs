@@ -117,7 +117,7 @@ public class ItemGetWindow : MonoBehaviour {
             }
         } else if(state == State.OPEN_CHEST_MESSAGE) {
             if(messageWindow.checkFinish()) {
-                SetState(State.DETAIL);
+                SetState(itemType == DropData.TYPE_COIN ? State.END : State.DETAIL);
             }
         } else if(state == State.END) {
             // END holds for a short delay (0.3s at speed 1) before NONE, which is what checkFinish
