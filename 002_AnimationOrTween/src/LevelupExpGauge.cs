@@ -77,6 +77,7 @@ MonoBehaviour
 			hendouFlag = false;
 			hp_target = _hpPar;
 			hp_now = _hpPar;
+			hp_gauge.set_scale( 1, 1 );
 		}
 		else
 		{
