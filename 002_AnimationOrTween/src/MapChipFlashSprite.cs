@@ -164,11 +164,11 @@ public class MapChipFlashSprite : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// scaleFinish is set only for type 3, yet it loops the colour only when flashType is 0.
+	/// scaleFinish is set only for type 3, and it loops the colour when flashType is still the target type.
 	/// </summary>
 	private void scaleFinish()
 	{
-		if( flashType == 0 )
+		if( flashType == FLASH_TYPE_TARGET )
 		{
 			myTween = MyTween.Add( this.gameObject, 0.8f, 0, MyTween.Loop.PING_PONG_LOOP ).Color( new Color( 0.0f, 0.0f, 0.9f ), new Color( 0.7f, 0.7f, 0.7f ), MyTween.EaseLiner );
 		}
