@@ -225,7 +225,7 @@ public class MapObject : MonoBehaviour
 		}else if(_id == TYPE_ID_STEP_DOWN || _id == TYPE_ID_STEP_UP){
 			// This is an absolute value that replaces the position-based order and the caller's
 			// offset.
-			layerNumber = 1000;//常に１番下
+			layerNumber = -1000;//常に１番下
 			moveFlag = true;
 		}else if(_id == TYPE_ID_KOKE_BIG || _id == TYPE_ID_KOKE_SMALL){
 			layerNumber -= 1000;
@@ -326,9 +326,11 @@ public class MapObject : MonoBehaviour
 			layerNumber += 50;
 			
 			moveFlag = false;
-		}else if(_id == TYPE_ID_WATER_SPLASH){
+		}else if(_id == TYPE_ID_WATER_SPLASH || _id == TYPE_ID_WATER_SPLASH_NIGHT){
 			layerNumber -= 1000;
 			
+			targetAnimeObject = gameObject;
+			setSplashAnime();
 			moveFlag = true;
 		}else if(_id == TYPE_ID_NEXT || _id == TYPE_ID_ENEMY_GOAL || _id == TYPE_ID_POP_MONSTER){
 			
