@@ -6,9 +6,9 @@ public class MapUtil
 	// 命中判定
 	public static bool checkBattleHitSuccess( UnitObject _attackUnit, UnitObject _defencsUnit, int _terrain, bool _actionFlag )
 	{
-		// At 94 or above the hit is certain with no roll.
+		// At 100 the hit is certain with no roll.
 		int parcentHit = getParcentBattleHit(_attackUnit, _defencsUnit, _terrain, _actionFlag);
-		if( 94 <= parcentHit )
+		if( 100 <= parcentHit )
 		{
 			return true;
 		}
