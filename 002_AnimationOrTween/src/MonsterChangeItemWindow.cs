@@ -493,6 +493,11 @@ public class MonsterChangeItemWindow : MonoBehaviour {
 	// アイテム化ボタン
 	private void OnButtonChangeItem(GameObject _go) {
 
+		// 変換できるアイテムがない
+		if (changeItemMstData == null || selectUnitData.level.Value < changeItemMstData.needLevel1) {
+			return;
+		}
+
 		if (GlobalData.Get().soundManager != null) {
 			GlobalData.Get().soundManager.playSe(SoundManager.SE_DECISION);
 		}
