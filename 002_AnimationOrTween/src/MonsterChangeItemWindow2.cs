@@ -414,9 +414,9 @@ public class MonsterChangeItemWindow2 : MonoBehaviour
 					{
 						list.Add(fileName);
 					}
-					// The ".prefab" suffix is concatenated inside the Format argument, so the
-					// result is whatever {0:D4} does with a string argument.
-					string fileName2 = "Prefabs/BattleUnit/battleUnit_" + string.Format("{0:D4}", ClassChangeMasterData.Instance.GetClassPrefab(this.selectUnitData.classId.Value) + ".prefab");
+					// The ".prefab" suffix is appended after the prefab id is zero-padded to
+					// four digits.
+					string fileName2 = "Prefabs/BattleUnit/battleUnit_" + string.Format("{0:D4}", ClassChangeMasterData.Instance.GetClassPrefab(this.selectUnitData.classId.Value)) + ".prefab";
 					if (!list.Contains(fileName2))
 					{
 						list.Add(fileName2);
