@@ -388,6 +388,11 @@ public class MonsterGachaMapEffect : MonoBehaviour {
                 chestObject.delete();
                 chestObject = null;
             }
+            if(targetChest != null)
+            {
+                targetChest.destroy();
+                targetChest = null;
+            }
 
             fade.fadeOut();
         }
@@ -1136,6 +1141,7 @@ public class MonsterGachaMapEffect : MonoBehaviour {
     {
         if (index >= bigNewsList.Count)
         {
+            bigNewsList.Clear();
             setState(STATE_UNIT_GET_ITEM_CHECK);
         }
         else
