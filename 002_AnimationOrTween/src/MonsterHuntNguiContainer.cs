@@ -166,13 +166,13 @@ public class MonsterHuntNguiContainer : MonoBehaviour
     }
 
     /// <summary>
-    /// START and WAIT need no per-frame work; only the timed states poll their wait and advance.
+    /// START moves on to WAIT on the next frame and WAIT needs no per-frame work; only the timed states poll their wait and advance.
     /// </summary>
     private void Update()
     {
         if (state == State.START)
         {
-            return;
+            SetState(State.WAIT);
         }
         else if (state == State.WAIT)
         {
