@@ -221,13 +221,13 @@ public class MySortUnitList
 
     public int nowSortieNumber( UnitData obj_1, UnitData obj_2 )
     {
-        // A unit already in the sortie goes first. When both are, obj_1 still returns -1, so the
-        // pair does not order consistently.
-        if( obj_1.sortieFlag == true )
+        // A unit already in the sortie goes first. When both are or neither is, the wait count
+        // decides.
+        if( obj_1.sortieFlag == true && obj_2.sortieFlag == false )
         {
             return SORT_NO_CHANGE;
         }
-        else if(obj_2.sortieFlag == true )
+        else if( obj_1.sortieFlag == false && obj_2.sortieFlag == true )
         {
             return SORT_CHANGE;
         }
