@@ -42,13 +42,13 @@ public class NGUINumbersIconsObject : MonoBehaviour
     }
 
     /// <summary>
-    /// The active argument is not used: the badge and NEW icon are always shown.
+    /// The badge is always shown; the NEW icon follows the active argument.
     /// </summary>
     public void SetButtonNewActive(bool active)
     {
         spNumRenderers[SpriteIndex.BG].gameObject.SetActive(true);
 
-        spNumRenderers[SpriteIndex.NEW].gameObject.SetActive(true);
+        spNumRenderers[SpriteIndex.NEW].gameObject.SetActive(active);
     }
 
     public void SetButtonNumber(int sum)
