@@ -36,11 +36,10 @@ public class NumbersIconsObject : MonoBehaviour {
 	//新着情報アイコンのセット
 	public void SetButtonNewActive(bool active)
 	{
-		// The active argument is not read; this always shows the background, the "new" marker and
-		// the effect.
-		spNumRenderers[SpriteIndex.BG].gameObject.SetActive(true);
-		spNumRenderers[SpriteIndex.NEW].gameObject.SetActive(true);
-		numberEffectObj.SetActive(true);
+		// Shows or hides the background, the "new" marker and the effect according to active.
+		spNumRenderers[SpriteIndex.BG].gameObject.SetActive(active);
+		spNumRenderers[SpriteIndex.NEW].gameObject.SetActive(active);
+		numberEffectObj.SetActive(active);
 	}
 
 	//数字アイコンのセット
