@@ -249,6 +249,9 @@ public class OptionSettingWindow : MonoBehaviour {
 			}
 		}
 		else if( state== State.CLOSE) {
+			// ボタンの当たり判定を全て無効化
+			SetButtonColliderEnable( false);
+			
 			MyTween.Add( this.gameObject, 0.3f, this.delayTime, MyTween.Loop.ONCE)
 				.Move( OUT_POS, new MyTween.Easing( MyTween.EaseBackIn));
 
