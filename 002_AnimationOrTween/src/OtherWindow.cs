@@ -345,6 +345,7 @@ public class OtherWindow : MonoBehaviour
 			};
 		}
 		else if (state == State.CLOSE) {
+			SetButtonColliderEnable(false);
 			// The slide-out starts after delayTime. With the 0.3s set by a button press, the wait
 			// is 0.3 + 0.3 = 0.6s before NONE.
 			MyTween.Add(gameObject, 0.3f, delayTime).Move(OUT_POS, MyTween.EaseBackIn);
