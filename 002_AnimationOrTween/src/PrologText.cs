@@ -33,7 +33,7 @@ public class PrologText : MonoBehaviour {
 
 		// The loop ends once the elapsed time reaches effectInTime. The final Progress value can
 		// slightly exceed 1.
-		while ((effectInTime > currentTime - startTime) == true ) {
+		while (isProgress == 1 && (effectInTime > currentTime - startTime) == true ) {
 
 			currentTime = Time.time;
 
