@@ -307,6 +307,7 @@ public class QuestDeliveryExecWindow : MonoBehaviour
 
 	private IEnumerator OpenItemDetailWindow( int type, int id )
 	{
+		if( this.state != State.WAIT ) yield break;
 		switch( type )
 		{
 		// Type 1 is a weapon and type 2 an item, matching SetIcon. Any other type (coin, gold,
