@@ -274,6 +274,9 @@ public class QuestDeliveryExecWindow2 : MonoBehaviour {
 	 * アイテム詳細ウィンドウ.
 	 * **/
 	private IEnumerator OpenItemDetailWindow(int type, int id) {
+		if (this.state != State.WAIT) {
+			yield break;
+		}
 
 		// Type 1 is equipment, 2 is an item; other types (coin, gold, EXP, empty) open nothing and
 		// make no sound.
@@ -288,9 +291,8 @@ public class QuestDeliveryExecWindow2 : MonoBehaviour {
 				//ウィンドウ閉じる.
 				this.Close();
 
-				// Waits the 0.3 s close slide before the detail window opens. Close acts only in
-				// WAIT, so a tap during OPEN or CLOSE still opens the detail window while this one
-				// stays in place.
+				// Waits the 0.3 s close slide before the detail window opens. Icon taps are
+				// ignored unless in WAIT, so only one detail window opens per close.
 				yield return new WaitForSeconds(0.3f);
 
 				//装備詳細ウィンドウ表示.
