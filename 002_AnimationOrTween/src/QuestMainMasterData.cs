@@ -401,7 +401,7 @@ public class QuestMainMasterData {
                 }
 
                 // Cloned so the filtered section dictionary does not replace the cached chapter's
-                // own sections. The clone always has mapNo set to 1.
+                // own sections. The clone keeps the chapter's mapNo.
                 ChapterData data2 = data1.Clone();
                 data2.dicSection = sectionDict;
                 dataList2.Add(data2);
@@ -540,7 +540,7 @@ public class QuestMainMasterData {
                 rewardNum2 = rewardNum2,
                 recommendLv = recommendLv,
                 pos = pos,
-                mapNo = 1,
+                mapNo = mapNo,
                 dicSection = dicSection,
             };
         }
