@@ -703,6 +703,12 @@ public class QuestSelectChapterContainer2 : MonoBehaviour , QuestSelectChapterIn
 	/// </summary>
 	void OnEventClick( GameObject go )
 	{
+		// Taps are ignored while the panel is sliding or fading in, matching OnEventUp.
+		if( state != State.WAIT )
+		{
+			return ;
+		}
+
 		foreach (QuestSelectSectionContainer2 sectCont in sectionList)
 		{
 			sectCont.collider2D.enabled = false;
