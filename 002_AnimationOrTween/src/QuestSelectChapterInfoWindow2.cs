@@ -212,8 +212,11 @@ public class QuestSelectChapterInfoWindow2 : MonoBehaviour {
 			break;
 		case State.END:
 			SetTextActive( false );
-			// The onFinish handlers are cleared before SetEnd so their FadeOut and field resets do
-			// not run while this window is being torn down; the fields are nulled here instead.
+			// The onFinish handlers are cleared before SetEnd so their field resets do not run
+			// while this window is being torn down; the fields are nulled and the dim faded out here instead.
+			if( weaponDetailWindow != null || itemDetailWindow != null || webView != null ) {
+				FadeOut();
+			}
 			if( weaponDetailWindow != null ) {
 				weaponDetailWindow.onFinish = null;
 				weaponDetailWindow.SetEnd();
