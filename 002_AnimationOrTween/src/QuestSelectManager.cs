@@ -1594,10 +1594,12 @@ public class QuestSelectManager : MonoBehaviour, LeftSideMenu2.EventListner, Que
 			}
 			else if(resumeState == RESUME_STATE.END)
 			{
-				// The result is ignored here. If a version update is found, CheckDataVersionUp has
-				// already switched to STATE_STAGE_DATA_TITLE_BACK, and the setState below then
-				// overrides it.
-				CheckDataVersionUp();
+				// If a version update is found, CheckDataVersionUp has already switched to
+				// STATE_STAGE_DATA_TITLE_BACK, and the resume sync stops here.
+				if(CheckDataVersionUp() == true)
+				{
+					return;
+				}
 				
 				mianChapterList = QuestMainMasterData.Get.GetChapterList(true, true);
 				pageMaxList[0] = Mathf.CeilToInt((float)mianChapterList.Count / (float)PAGE_MAX_NUM);
@@ -2191,6 +2193,8 @@ public class QuestSelectManager : MonoBehaviour, LeftSideMenu2.EventListner, Que
 							messageWindow = MessageWindow.CreateObject( GlobalData.Get().uiPanel.gameObject, "現在、転送できる\n場所（イベント）はありません。", 180, true );
 							messageWindow.onFinish += delegate()
 							{
+								messageWindow = null;
+								
 								selectQuestTypeId = 0;
 								
 								changeSelectQuestType = false;
@@ -2567,7 +2571,7 @@ public class QuestSelectManager : MonoBehaviour, LeftSideMenu2.EventListner, Que
 						}
 						else
 						{
-							StartCoroutine(StageClearAnimetion(null, true));
+							StartCoroutine(StageClearAnimetion(delegate(){ setState(STATE_MENU_UNLOCK_CHECK); }, true));
 						}
 					}
 					else
@@ -3085,7 +3089,7 @@ public class QuestSelectManager : MonoBehaviour, LeftSideMenu2.EventListner, Que
 			}
 			else
 			{
-				StartCoroutine(StageClearAnimetion(null, true));
+				StartCoroutine(StageClearAnimetion(delegate(){ setState(STATE_MENU_UNLOCK_CHECK); }, true));
 			}
 		}
 		else if(state == STATE_CONNECT_READ_TERMEVENT_ADV)
