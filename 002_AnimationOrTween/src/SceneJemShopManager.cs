@@ -719,6 +719,7 @@ public class SceneJemShopManager : MonoBehaviour {
 		JemCheckWindow jemCheckWindow = JemCheckWindow.CreateObject(true);
 		jemCheckWindow.onFinish += () => {
 			nguiFade.fadeOut(0.2f, 0.7f, 0.0f);
+			nguiFade = null;
 			touchArea.SetActive(false);
 		};
 		jemCheckWindow.Open();
