@@ -418,6 +418,11 @@ public class ShopBuyListContainer2 : MonoBehaviour
         }
         else
         {
+            foreach (var text in dicText.Values)
+            {
+                Destroy(text.gameObject);
+            }
+            dicText.Clear();
             Destroy(gameObject);
         }
     }
