@@ -342,8 +342,8 @@ public class ShopItemListWindow : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Sums prices per currency and counts the selected entries; only buyItemCounter is kept
-	/// afterwards.
+	/// Sums prices per currency and counts the selected entries; the sums are shown in the total
+	/// amount labels.
 	/// </summary>
 	private void setBuyInfo()
 	{
@@ -359,6 +359,8 @@ public class ShopItemListWindow : MonoBehaviour {
 			}
 			this.buyItemCounter++;
 		}
+		this.textTotalAmount_1.setText(moneySum.ToString());
+		this.textTotalAmount_2.setText(coinSum.ToString());
 	}
 
 	public void setBuyUnit(UnitData _unit)
