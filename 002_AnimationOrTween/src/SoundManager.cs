@@ -510,14 +510,14 @@ public class SoundManager : MonoBehaviour
         // While a jingle that muted the music is still sounding, all fade handling is skipped, so
         // any fade or queued switch waits until the jingle ends. When it ends, the track named by
         // state fades back up over about 0.5 seconds, starting from the zero factor set in
-        // playJingle.
+        // playJingle; a track that was fading out finishes its fade and queued switch instead.
         if (jinglePlayFlag) {
             if (jingle.isPlaying) {
                 return;
             }
-            if (state == STATE_PLAY_BGM) {
+            if (state == STATE_PLAY_BGM && stateBgm != STATE_BGM_VOL_DOWN) {
                 bgmFadeUp(0.3f);
-            } else if (state == STATE_PLAY_FIELD) {
+            } else if (state == STATE_PLAY_FIELD && stateField != STATE_FIELD_VOL_DOWN) {
                 resumeBgmField(0.3f);
             }
             jinglePlayFlag = false;
@@ -715,7 +715,7 @@ public class SoundManager : MonoBehaviour
         }
         bgm.clip = LoadBgm(_id);
 
-        bgm.volume = volumeBgm * volumeBgmFlag;
+        bgm.volume = volumeBgm * pauseVolumeBgm * volumeBgmFlag;
         bgm.Play();
         // Looping is set after Play; playTitleBgm turns it back off for the title tune.
         bgm.loop = true;
@@ -893,6 +893,7 @@ public class SoundManager : MonoBehaviour
 
     public void stopJingle()
     {
+        jingle.Stop();
         se.Stop();
         se_2.Stop();
         se_loop.Stop();
