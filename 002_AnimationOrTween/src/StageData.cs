@@ -932,13 +932,17 @@ public class StageData
 	}
 
 	/// <summary>
-	/// Returns 2 for non-human classes. Humans return 1 when field 0 of unit record _index is 1,
-	/// otherwise 0. The same index is used for both the chara list and the unit list.
+	/// Returns 2 for non-human classes. Humans return 1 when field 0 of the matching unit record is 1,
+	/// otherwise 0. From version 12 the unit records follow the event units in the chara list.
 	/// </summary>
 	public int	getUnitAttibuteId(int _index)
 	{
+		int	_unitIndex = _index;
+		if (12 <= dataVersion) {
+			_unitIndex = _index - (useCharaIdList.Count - unitListData.Count);
+		}
 		if (LegionUtil.checkClassHuman(getUnitClassId(_index))) {
-			if (unitListData[_index][0] == 1) {
+			if (0 <= _unitIndex && unitListData[_unitIndex][0] == 1) {
 				return (1);
 			} else {
 				return (0);
