@@ -251,7 +251,7 @@ public class TutorialWindow : MonoBehaviour
 			// Lines up to the next one starting with @ are joined with newlines, so Hi, there,
 			// @CLOSE shows Hi and there on two lines. A message must therefore be followed by a
 			// command line.
-			while(tutorialData[tutorialDataIndex].Substring(0,1).CompareTo("@")!=0)
+			while(!tutorialData[tutorialDataIndex].StartsWith("@",System.StringComparison.Ordinal))
 			{
 				// 途中から改行.
 				message+="\n";
@@ -266,7 +266,7 @@ public class TutorialWindow : MonoBehaviour
 			// メッセージアンカー.
 			if(tutorialData[tutorialDataIndex].CompareTo("C")==0)
 			{
-				tutorialWindowNGUI.setTextAnchor(TextAnchor.MiddleRight);
+				tutorialWindowNGUI.setTextAnchor(TextAnchor.MiddleCenter);
 			}
 			else if(tutorialData[tutorialDataIndex].CompareTo("L")==0)
 			{
@@ -341,6 +341,7 @@ public class TutorialWindow : MonoBehaviour
 	public void close()
 	{
 		// 閉じる.
+		tutorialWindowNGUI.close();
 		setState(STATE_WAIT_CLOSE);
 	}
 }
