@@ -105,8 +105,9 @@ public class MonsterHuntInfoContainer : MonoBehaviour {
 		MyEventListener.Get(this.gameObject).onDrag = this.OnEventDrag;
 		MyEventListener.Get(this.gameObject).onHover = this.OnEventHover;
 
-		// Labels take their positions from transform.localPosition as it is at this call, before
-		// the row is moved to its slot.
+		// Labels take their positions from transform.localPosition as it is at this call, with
+		// the row placed at its final slot.
+		transform.localPosition = new Vector3( 0.0f, BASE_POS_Y - OFFSET_POS_Y * index, 0.0f );
 		CreateText();
 
 		transform.localPosition = new Vector3( OUT_POS_X, BASE_POS_Y - OFFSET_POS_Y * index, 0.0f );
@@ -149,7 +150,7 @@ public class MonsterHuntInfoContainer : MonoBehaviour {
 	{
 		if( state == State.START )
 		{
-			SetTextActive(true);
+			SetData( this.huntData );
 		}
 		else if( state == State.WAIT )
 		{
