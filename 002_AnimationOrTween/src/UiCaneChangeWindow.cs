@@ -827,9 +827,11 @@ public class UiCaneChangeWindow : MonoBehaviour {
         }
 
 
-		itemIconObject_1.setFrameActive(false);
+		if(itemIconObject_1 != null){
+			itemIconObject_1.setFrameActive(false);
 
-		Util.set_scale(itemIconObject_1.gameObject, 0.9f, 0.9f);
+			Util.set_scale(itemIconObject_1.gameObject, 0.9f, 0.9f);
+		}
 	}
 	//味方の武器テキストを設定
 	private void setWeaponInfoTextAlly(){
@@ -939,6 +941,7 @@ public class UiCaneChangeWindow : MonoBehaviour {
 		武器アイコンをタップしたとき
 	*************************************/
 	private void OnButtonWeaponChangeLeft(GameObject _go){
+		if(state != STATE_WAIT) return;
 		if(GlobalData.Get().soundManager != null){
 			GlobalData.Get().soundManager.playSe(SoundManager.SE_EQUIP);
 		}
@@ -964,6 +967,7 @@ public class UiCaneChangeWindow : MonoBehaviour {
 	}
 
 	private void OnButtonWeaponChangeRight(GameObject _go){
+		if(state != STATE_WAIT) return;
 		if(GlobalData.Get().soundManager != null){
 			GlobalData.Get().soundManager.playSe(SoundManager.SE_EQUIP);
 		}
@@ -1070,6 +1074,7 @@ public class UiCaneChangeWindow : MonoBehaviour {
 
 	//味方詳細ボタン
 	private void charaDetailButtonAllyUp(GameObject _go){
+		if(state != STATE_WAIT) return;
 		if(GlobalData.Get().soundManager != null){
 			GlobalData.Get().soundManager.playSe(SoundManager.SE_DECISION);
 		}
@@ -1084,6 +1089,7 @@ public class UiCaneChangeWindow : MonoBehaviour {
 	}
 	//敵詳細ボタン
 	private void charaDetailButtonEnemyUp(GameObject _go){
+		if(state != STATE_WAIT) return;
 		if(GlobalData.Get().soundManager != null){
 			GlobalData.Get().soundManager.playSe(SoundManager.SE_DECISION);
 		}
