@@ -83,6 +83,7 @@ public class UiStatusInfoButton : MonoBehaviour {
 			decisionObject.SetActive(true);
 			boxCollider.enabled = false;
 		} else if (state == STATE_CLOSE) {
+			boxCollider.enabled = false;
 			MyTween.Add(gameObject,0.2f,0,MyTween.Loop.ONCE).Move(new Vector2(transform.localPosition.x+300.0f , transform.localPosition.y));
 			waitTime = WaitTimeObject.startTime(0.2f);
 		}
