@@ -1505,13 +1505,11 @@ public class UiUnitDetailInfoWindow : MonoBehaviour
 		// アイテムアイコン生成
 		haveItemList = new List<ItemIcon>();
 
-		// Hand slots 0-4 use itemPosition rows 0-4. Empty slots are skipped, so haveItemList can
-		// hold fewer than five icons.
+		// Hand slots 0-4 use itemPosition rows 0-4. Empty slots are kept as null entries, so
+		// index i of haveItemList is hand slot i.
 		for(int i = 0; i < 5; ++i) {
 			ItemIcon itemIcon = getItemIcon(i,itemPosition[i,0],itemPosition[i,1]);
-			if(itemIcon != null) {
-				haveItemList.Add(itemIcon);
-			}
+			haveItemList.Add(itemIcon);
 		}
 
 		// Label i in textList is placed at textPosition row i. Adding or reordering labels changes
@@ -1675,7 +1673,7 @@ public class UiUnitDetailInfoWindow : MonoBehaviour
 		// ignored.
 		if(state == STATE_WAIT) {
 			for(int i = 0, max = haveItemList.Count; i < max; ++i) {
-				if(haveItemList[i].gameObject == _go) {
+				if(haveItemList[i] != null && haveItemList[i].gameObject == _go) {
 					if (GlobalData.Get().soundManager != null) {
 						GlobalData.Get().soundManager.playSe(SoundManager.SE_DECISION_SHORT, 0f,0f,1f,0f,0);
 					}
