@@ -788,7 +788,7 @@ public class UiWeaponChangeWindow : MonoBehaviour
 		}
 		int terrainAvoid = this.unitAlly.getTerrainAvoid();
 		this.drawHit_2 = MapUtil.getParcentBattleHit(this.unitEnemy, this.unitAlly, terrainAvoid, this.counterFlag);
-		this.drawCritical_2 = MapUtil.getParcentBattleCritical(this.unitEnemy, this.unitAlly, !this.counterFlag);
+		this.drawCritical_2 = MapUtil.getParcentBattleCritical(this.unitEnemy, this.unitAlly, this.counterFlag);
 		this.drawAttack_1 = MapUtil.getAttackDamage(this.unitAlly, this.unitEnemy, 0, 0, !this.counterFlag);
 		if (this.drawAttack_1 < 0)
 		{
