@@ -183,17 +183,17 @@ public class UnitData
 			{
 				levelUp();
 			}
-			// Dividing and then adding again at times 10 drops the fractional remainder left from
-			// the former class.
-			paramHpMax /= 10;
-			paramPower /= 10;
-			paramMagic /= 10;
-			paramTechnique /= 10;
-			paramSpeed /= 10;
-			paramLuck /= 10;
-			paramCharm /= 10;
-			paramDefense /= 10;
-			paramMagicDefense /= 10;
+			// Dividing by 10 and multiplying back drops the fractional remainder left from the
+			// former class.
+			paramHpMax = paramHpMax / 10 * 10;
+			paramPower = paramPower / 10 * 10;
+			paramMagic = paramMagic / 10 * 10;
+			paramTechnique = paramTechnique / 10 * 10;
+			paramSpeed = paramSpeed / 10 * 10;
+			paramLuck = paramLuck / 10 * 10;
+			paramCharm = paramCharm / 10 * 10;
+			paramDefense = paramDefense / 10 * 10;
+			paramMagicDefense = paramMagicDefense / 10 * 10;
 			classMstData = data;
 			// level goes back to 1, so the level count after a class change starts again while the
 			// stats carry over.
