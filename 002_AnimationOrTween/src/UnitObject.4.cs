@@ -182,6 +182,7 @@ public partial class UnitObject : MonoBehaviour {
 		// The map cell is updated only when the tile is inside the grid, so an off-map target
 		// still slides the sprite but leaves the unit registered on its old cell.
 		if(0 <= _x && _x < map.Count && 0 <= _y && _y < map[0].Count) {
+			deleteUnitObject();
 			setNowMapChip(map[_x][_y]);
 			setUnitObject();
 		}
