@@ -1004,12 +1004,24 @@ public class UnitSelectManager : MonoBehaviour
 			}
 		}
 
+		//武器修復時は修復対象だけを数えて開始位置を求める
+		if (drawType == DRAW_TYPE_REPAIR) {
+			int skip = count;
+			count = 0;
+			while (skip > 0 && count < unitList.Count) {
+				if (unitList[count].checkWeaponRepair()) {
+					skip -= 1;
+				}
+				count++;
+			}
+		}
+
 		//1ページ分のリストちょっとずつ潜らせていく
 		while (counter < PAGE_DRAW_MAX) {
 			//ユニット一覧から取得出来そうなとき
 			if (count < unitList.Count) {
-				// Repair mode skips units that do not need repair without using up a slot. This
-				// means the index arithmetic can run ahead of the filtered page boundaries.
+				// Repair mode skips units that do not need repair without using up a slot. The
+				// start index is mapped to the filtered list above, so pages follow that list.
 				if (drawType == DRAW_TYPE_REPAIR && !unitList[count].checkWeaponRepair()) {
 					count++;
 					continue;
