@@ -157,6 +157,7 @@ public class UnlockViewWindow : MonoBehaviour {
 		}else if(state == State.NEXT_START){
 		}else if(state == State.WAIT){
 		}else if(state == State.END){
+			viewList.Clear();
 			if(onFinish != null){
 				onFinish();
 			}
