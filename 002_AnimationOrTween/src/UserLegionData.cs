@@ -351,10 +351,15 @@ public class UserLegionData {
      * 行動力消費
      */
     public void payActionPower(int _power){
-        // Spending from an overfilled amount clears the timer. The amount left after paying may
-        // still be at or above the maximum, and a later update would then see no timer running.
+        // Spending from an overfilled amount clears the timer, unless the payment leaves stamina
+        // below the maximum. The amount left after paying may still be at or above the maximum,
+        // and a later update would then see no timer running.
         if(actionPowerMax.Value < actionPowerNow.Value){
-            recoveryTime = 0;
+            if(actionPowerNow.Value - _power < actionPowerMax.Value){
+                recoveryTime = DateTime.Now.Ticks/10000000 - 63500000000 + ((actionPowerMax.Value - actionPowerNow.Value + _power) * oneActionRecoveryTime.Value);
+            }else{
+                recoveryTime = 0;
+            }
         }else if(actionPowerNow.Value == actionPowerMax.Value){
             recoveryTime = DateTime.Now.Ticks/10000000 - 63500000000 + (_power * oneActionRecoveryTime.Value);
         }else{
@@ -519,10 +524,13 @@ public class UserLegionData {
      */
     public bool checkBoxGift() {
         int i=0;
+        if (boxGiftDataList == null) {
+            return false;
+        }
         
         while(i<boxGiftDataList.Count){
-            // Any gift with flag 0 or 1 counts as still present. This throws if boxGiftDataList is
-            // null, which LoadBoxGift sets when there are no gifts.
+            // Any gift with flag 0 or 1 counts as still present. A null boxGiftDataList, which
+            // LoadBoxGift sets when there are no gifts, returns false above.
             if (boxGiftDataList[i].flag < 2) {
                 return true;
             }
