@@ -391,8 +391,8 @@ public static class Util{
 		
 		System.Text.StringBuilder uri = new System.Text.StringBuilder();
 		
-		subject = WWW.EscapeURL(subject);
-		body = WWW.EscapeURL(body);
+		subject = WWW.EscapeURL(subject).Replace("+","%20");
+		body = WWW.EscapeURL(body).Replace("+","%20");
 		
 		body = body.Replace("\n","%0A%0D");
 		
