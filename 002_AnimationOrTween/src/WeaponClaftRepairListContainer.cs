@@ -248,8 +248,8 @@ public class WeaponClaftRepairListContainer : MonoBehaviour {
 		}
 
 		if (weaponData.sellectFlg){
-			// This tint is always overwritten further down by the grey or white window colour, so
-			// the selection tint set here never stays on screen.
+			// The grey or white window colour further down is applied only to unselected rows, so
+			// the selection tint set here stays on screen.
 			windowObject.color = new Color(1.0f, 0.5f, 0.5f);
 		} else {
 			windowObject.color = Color.white;
@@ -343,7 +343,9 @@ public class WeaponClaftRepairListContainer : MonoBehaviour {
 		// has no limit (maxUseCounter <= 0); onUp uses the same test, so change both together.
 		bool repairFlg = weaponData.usedNum >= mData.maxUseCounter || mData.maxUseCounter <= 0;
 		if (repairFlg) {
-			windowObject.color = new Color(0.4f, 0.4f, 0.4f);
+			if (!weaponData.sellectFlg) {
+				windowObject.color = new Color(0.4f, 0.4f, 0.4f);
+			}
 
 			dicText[TextIndex.REPAIR_MSG].setText(string.Empty);
 			// Clearing any running tween stops the fade loop left over from an earlier SetData
@@ -355,9 +357,15 @@ public class WeaponClaftRepairListContainer : MonoBehaviour {
 			dicText[TextIndex.REPAIR_MSG].setAlpha(1.0f);
 
 		} else {
-			windowObject.color = Color.white;
+			if (!weaponData.sellectFlg) {
+				windowObject.color = Color.white;
+			}
 
 			dicText[TextIndex.REPAIR_MSG].setText("修理");
+			MyTween tween = dicText[TextIndex.REPAIR_MSG].gameObject.GetComponent<MyTween>();
+			if (tween != null) {
+				tween.Clear();
+			}
 			dicText[TextIndex.REPAIR_MSG].setAlpha(1.0f);
 			// FontFadeOut and FontFadeIn restart each other from OnFinish, so once started the
 			// notice blinks until the tween on the label is cleared.

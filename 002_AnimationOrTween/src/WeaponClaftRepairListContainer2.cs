@@ -399,6 +399,11 @@ public class WeaponClaftRepairListContainer2 : MonoBehaviour
 			windowObject.color = Color.white;
 			dicText[TextIndex.REPAIR_MSG].setText("修理");
 
+			// リピートエフェクト削除
+			MyTween tween = dicText[TextIndex.REPAIR_MSG].gameObject.GetComponent<MyTween>();
+			if(tween != null) {
+				tween.Clear();
+			}
 			// アルファ値を戻しておく
 			dicText[TextIndex.REPAIR_MSG].setAlpha(1f);
 
