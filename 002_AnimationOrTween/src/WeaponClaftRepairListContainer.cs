@@ -246,6 +246,7 @@ public class WeaponClaftRepairListContainer : MonoBehaviour {
 
 			return;
 		}
+		collider.enabled = true;
 
 		if (weaponData.sellectFlg){
 			// The grey or white window colour further down is applied only to unselected rows, so

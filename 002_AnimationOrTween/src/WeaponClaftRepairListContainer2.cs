@@ -308,6 +308,7 @@ public class WeaponClaftRepairListContainer2 : MonoBehaviour
 			return;
 		} else {
 			gameObject.SetActive(true);
+			windowObject.gameObject.collider2D.enabled = true;
 		}
 
 		// ロック中の場合は色変え
@@ -396,7 +397,7 @@ public class WeaponClaftRepairListContainer2 : MonoBehaviour
 
 		} else {
 			dicText[TextIndex.PAY].setText("費用");
-			windowObject.color = Color.white;
+			windowObject.color = weaponData.sellectFlg ? new Color(1f, 0.5f, 0.5f) : Color.white;
 			dicText[TextIndex.REPAIR_MSG].setText("修理");
 
 			// リピートエフェクト削除
