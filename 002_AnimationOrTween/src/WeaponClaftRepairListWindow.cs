@@ -1021,7 +1021,8 @@ public class WeaponClaftRepairListWindow : MonoBehaviour, WeaponClaftRepairListC
 			{
 				// The page data is swapped while the list is off screen. Then the list jumps to
 				// the other side and slides back to 0.
-				OnButtonPageLeft(null);
+				if (containerList.Count > 0)
+					OnButtonPageLeft(null);
 				pos.x = -OUT_POS_X;
 				listObj.transform.localPosition = pos;
 				pos.x = 0.0f;
@@ -1061,7 +1062,8 @@ public class WeaponClaftRepairListWindow : MonoBehaviour, WeaponClaftRepairListC
 			tween.Move(pos);
 			tween.OnFinish += delegate
 			{
-				OnButtonPageRight(null);
+				if (containerList.Count > 0)
+					OnButtonPageRight(null);
 				pos.x = OUT_POS_X;
 				listObj.transform.localPosition = pos;
 				pos.x = 0.0f;
