@@ -257,10 +257,10 @@ public class WeaponCompositionAnimeWindow : MonoBehaviour {
 
 		yield return new WaitForSeconds( 1.5f );
 
-		// One light step per material, so after the throws the light has grown by about 100 over
-		// its starting scale; e.g. 5 materials give 25 per step. With one material the divisor is
-		// zero and the float step becomes infinite; with none the loop does not run.
-		float lightScaleRate = ( 1.0f / ( matList.Count - 1 ) ) * 100.0f;
+		// One light step per material, each 100 divided by one less than the count (at least 1);
+		// with two or more materials the light grows by 100 plus one step, e.g. 5 materials give
+		// 25 per step, 125 in all. With one material the step is 100; with none the loop does not run.
+		float lightScaleRate = ( 1.0f / Mathf.Max( 1 , matList.Count - 1 ) ) * 100.0f;
 		float waitTmp = 0.6f;
 		// Each material takes a slot in matSpRendererList by index, so that list needs at least as
 		// many entries as matList, at most five here.
