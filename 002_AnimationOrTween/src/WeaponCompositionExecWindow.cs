@@ -1027,7 +1027,7 @@ public class WeaponCompositionExecWindow : MonoBehaviour
 		}
 		else							// 課金通貨.
 		{
-			returnFlg		= UserLegionData.Get().getChargeMoneyHand() >= compData.price;
+			returnFlg		= UserLegionData.Get().getChargeMoneyHand() >= (compData.price + ((useGoldFlg == true) ? 1 : 0));
 
 			if(useGoldFlg == true)
 			{
