@@ -89,7 +89,7 @@ public class WeaponCompositionListContainer : MonoBehaviour
     {
         foreach (var val in dicText)
         {
-            Destroy(val.Value);
+            Destroy(val.Value.gameObject);
         }
         dicText.Clear();
     }
