@@ -96,7 +96,7 @@ public class WeaponCompositionListContainer2 : MonoBehaviour
 		// row alone would leave them behind; they are released here. The dictionary is cleared so
 		// a later pass over it finds no destroyed labels.
 		foreach (KeyValuePair<TextIndex, NGUILabel> pair in dicText) {
-			UnityEngine.Object.Destroy(pair.Value);
+			UnityEngine.Object.Destroy(pair.Value.gameObject);
 		}
 		dicText.Clear();
 	}
