@@ -239,6 +239,7 @@ public class WeaponCompositionListWindow : MonoBehaviour, WeaponFilterWindow.Eve
 	private void StartState() {
 		if ( state == State.OPEN ) {
 			userStatusWindow2.SetTitle( TITLE_MAIN_MENU );
+			page = 0;
 			SetData();
 			pageObject.gameObject.SetActive( false );
 			foreach ( var container in containers ) {
