@@ -494,7 +494,7 @@ public class WeaponDetailWindow : MonoBehaviour
 	/// </summary>
 	public void SetNoneFadeView()
 	{
-		if( drawFlag == false )return;
+		if( drawFlag == true )return;
 		drawFlag = true;
 		
 		// ウインドウ表示直後に重ねて、フェードを表示してさらにタッチも処理してしまう等の
