@@ -19,8 +19,8 @@ public class WeaponMasterData
     }
     Dictionary<int,Data> dic = null;
     /// <summary>
-    /// Last record returned by Get; an unknown id returns this again, so callers get the previous
-    /// hit, or an all-default record if none yet.
+    /// Last record returned by Get for a known id; an unknown id returns the empty-weapon record
+    /// instead.
     /// </summary>
     Data beforData;
 
@@ -284,6 +284,7 @@ public class WeaponMasterData
         else
         {
             Debug.Log("WeaponMasterData Error:id=" + id + "がみつかりませんでした");
+            return getNonWeaponData();
         }
         return Instance.beforData;
     }
@@ -349,8 +350,7 @@ public class WeaponMasterData
 
     public static bool CheckSkillHolder(int weaponId )
     {
-        // An unknown id yields the previously fetched record from Get, so this can report on the
-        // wrong weapon.
+        // An unknown id yields the empty-weapon record from Get, which holds no skills.
         Data weaponData = Get(weaponId);
 
         bool isSkillHolder = false;
