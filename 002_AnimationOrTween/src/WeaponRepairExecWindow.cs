@@ -551,6 +551,10 @@ public class WeaponRepairExecWindow : MonoBehaviour
 		int hasGold = UserLegionData.Get().getMoneyHand();
 		// Cost scales with the durability points still missing. For example, repair 10, max 30 and
 		// useCnt 12 give 10 * (30 - 12) = 180 silver.
+		if (useCnt == -1)
+		{
+			useCnt = mstData.maxUseCounter;
+		}
 		int needMoney = mstData.repair * (mstData.maxUseCounter - useCnt);
 		// Silver equal to the cost counts as enough. Only a strict shortfall switches the repair
 		// to gold.
