@@ -148,8 +148,8 @@ public class WeaponStrengthExecWindow : MonoBehaviour
 			matIconSp.gameObject.AddComponent<BoxCollider>().size = new Vector2(matIconSp.width, matIconSp.height);
 		}
 
-		useTextSp = buttonGold.transform.FindChild ("LabelNoneUseSp").gameObject.GetComponent<UI2DSprite>();
-		noneUseTextSp = buttonGold.transform.FindChild ("LabelUseSp").gameObject.GetComponent<UI2DSprite>();
+		useTextSp = buttonGold.transform.FindChild ("LabelUseSp").gameObject.GetComponent<UI2DSprite>();
+		noneUseTextSp = buttonGold.transform.FindChild ("LabelNoneUseSp").gameObject.GetComponent<UI2DSprite>();
 		buyTextSp = buttonGold.transform.FindChild ("LabelBuySp").gameObject.GetComponent<UI2DSprite>();
 
 		scaleUpBgSp = transform.FindChild ("ScaleUpBgSp").gameObject.GetComponent<UI2DSprite>();
