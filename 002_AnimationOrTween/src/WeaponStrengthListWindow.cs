@@ -219,10 +219,10 @@ public class WeaponStrengthListWindow : MonoBehaviour, WeaponStrengthAfterContai
 					//アセットバンドル読み込み
 					if( getResult != -1 )
 					{
-						// Bundles are gathered for every upgrade target of the result weapon and
+						// Bundles are gathered for every upgrade target of the base weapon and
 						// its materials, not just the one chosen, with duplicates and empty names
 						// skipped.
-						List<WeaponStrengthMasterData.StrengthData> strengthDataList = WeaponStrengthMasterData.Get.GetStrengthDataList (getWeaponId);
+						List<WeaponStrengthMasterData.StrengthData> strengthDataList = WeaponStrengthMasterData.Get.GetStrengthDataList (selectStrengthData.baseWeaponId);
 						if( strengthDataList.Count > 0 )
 						{
 							List<string> nameList = new List<string>();
