@@ -137,6 +137,7 @@ public class WebViewConfirmWindow : MonoBehaviour {
     break;
     case State.CLOSE:
     {
+      state = nextState;
       if (onFinish != null)
       {
         onFinish();
