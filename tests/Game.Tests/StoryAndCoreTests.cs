@@ -124,6 +124,20 @@ public class StoryAndCoreTests
 		Assert.False(Shows("準備はできています。"));
 	}
 
+	[Fact]
+	public void AStoryThatDimsAndHighlightsAllBeforeAnyoneEntersGoesOnToItsEnd()
+	{
+		QuestSelectManager quest = ArriveAtQuestSelect();
+		Host.Click("advMessageWindow");
+		StepUntilStageSelect(quest);
+
+		AdvManager adv = quest.advManager;
+		adv.setActive(true, true);
+		adv.startAdv(new List<List<int>> { new List<int> { AdvData.CHARA_NOTACTIVEALL }, new List<int> { AdvData.MESSAGE_CHARACTIVE },
+			new List<int> { AdvData.DELAY }, new List<int> { AdvData.ADV_END } }, new List<string>(), true);
+		GameHost.StepUntil(adv.checkEnd, 5, "the story's end");
+	}
+
 	// ---- the logo scene ----
 
 	[Fact]
