@@ -197,6 +197,15 @@ public class HuntRankingNewsTests
 		Assert.Equal(new HashSet<int> { ClassMasterData.CLASS_ID_ORC }, draw());
 	}
 
+	// A hunt with no unit to average (none owned yet) still draws, from the default rows, instead of dividing by zero.
+	[Fact]
+	public void A_hunt_with_no_units_draws_a_default_row()
+	{
+		PlayerPrefs.DeleteAll();
+		UserLegionData.Get().Init();
+		Assert.NotNull(HuntMasterData.Get.Hunt(ClassMasterData.CLASS_ID_ORC, 0));
+	}
+
 	[Fact]
 	public void Ranking_lists_the_players_record_as_own_rank()
 	{
