@@ -312,4 +312,16 @@ public class TitleAndQuestTests
 		Assert.Equal(0, GlobalData.Get().quest_select_section_clear_flag);
 		ClickUntil("Fade", () => Shown("ストーリー ステージ1-2\nが開放されました。"), "unlock notice for stage 1-2", 30);
 	}
+
+	// The shipped story has one chapter: clearing its last stage clears it with no next chapter to go on to.
+	[Fact]
+	public void Quest_select_after_clearing_the_last_chapter_plays_the_clear_and_waits_for_the_player()
+	{
+		ReturningPlayerToQuestSelect();
+		PlayStage(1, 1, true);
+		PlayStage(1, 2, true);
+		GameHost.Load("SceneQuestSelect");
+		GameHost.StepUntil(() => State<QuestSelectManager>() == QuestClear, 10, "chapter clear shown");
+		QuestSelectReady();
+	}
 }
