@@ -174,6 +174,23 @@ public class TownTests
 		Assert.Empty(UserLegionData.Get().getStorageItemList());
 	}
 
+	// The level-10 fencer's HP carries over: the swordmaster starts from it plus the unit's and the new class's base.
+	[Fact]
+	public void Temple_class_change_keeps_the_former_class_stats()
+	{
+		Seed(7, 10, 1000, 2, 20, 1);
+		UnitData fencer = new UnitData();
+		fencer.createUnitData(7);
+		fencer.initParam(10);
+		GameHost.Load("SceneClassChange");
+		PressWhenShown("OnButtonClassChange");
+		PickUnit(SoleUnit(7));
+		PressWhenShown("OnWindowClassA");
+		PressWhenShown("OnButtonYes");
+		GameHost.StepUntil(() => SoleUnit(7).classId.Value == 1011, 10, "class change");
+		Assert.Equal(fencer.getParamHpMax() + UnitMasterData.Get(7).initParamHpMax + ClassMasterData.Get(1011).initParamHpMax, SoleUnit(7).getParamHpMax());
+	}
+
 	// The first unmet condition, in the order level, item, silver, is told and nothing is paid.
 	[Theory]
 	[InlineData(9, 1000, true, "レベルが足りません")]
