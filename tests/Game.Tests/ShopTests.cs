@@ -170,6 +170,16 @@ public class ShopTests
 	// Opens the repair of the first storage weapon and presses repair.
 	static WeaponClaftRepairListWindow Repair(SceneWeaponClaftManager smith)
 	{
+		WeaponClaftRepairListWindow repair = RepairList(smith);
+		Press(Field<List<WeaponClaftRepairListContainer2>>(repair, "containerList")[0].transform.FindChild("WindowSp").gameObject);
+		Host.Step(30);
+		Press(repair.repairExecWindow.transform.FindChild("ButtonExec").gameObject);
+		return repair;
+	}
+
+	// Opens the repair screen's list of storage weapons.
+	static WeaponClaftRepairListWindow RepairList(SceneWeaponClaftManager smith)
+	{
 		SmithMenu(smith, 0);
 		WeaponClaftRepairListWindow repair = smith.repairListWindow;
 		Until(repair, "SELECT_UNIT");
@@ -177,10 +187,19 @@ public class ShopTests
 		Press(Field<StorageSelectIcon>(Field<UnitSelectManager>(repair, "unitSelectManager"), "storageSelectIcon").gameObject);
 		Until(repair, "SELECT_WEAPON");
 		Host.Step(30);
-		Press(Field<List<WeaponClaftRepairListContainer2>>(repair, "containerList")[0].transform.FindChild("WindowSp").gameObject);
-		Host.Step(30);
-		Press(repair.repairExecWindow.transform.FindChild("ButtonExec").gameObject);
 		return repair;
+	}
+
+	// Six weapons make a second page of one row; turning there and back, the rows left blank take taps again.
+	[Fact]
+	public void RepairListRowsBlankOnTheLastPageTakeTapsAgainBackOnTheFirst()
+	{
+		SceneWeaponClaftManager smith = Smith(Weapon(1, 10), Weapon(1, 10), Weapon(1, 10), Weapon(1, 10), Weapon(1, 10), Weapon(1, 10));
+		WeaponClaftRepairListWindow repair = RepairList(smith);
+		Press(Field<GameObject>(repair, "pageButtonRight"));
+		Press(Field<GameObject>(repair, "pageButtonRight"));
+		foreach (WeaponClaftRepairListContainer2 row in Field<List<WeaponClaftRepairListContainer2>>(repair, "containerList"))
+			Assert.True(row.transform.FindChild("WindowSp").gameObject.collider2D.enabled);
 	}
 
 	[Fact]
