@@ -182,6 +182,15 @@ public class StoryAndCoreTests
 	}
 
 	[Fact]
+	public void AnUnknownWeaponIdIsTheEmptyWeaponNotTheLastOneLookedUp()
+	{
+		NewPlayer();
+		Assert.True(WeaponMasterData.CheckSkillHolder(6));
+		Assert.False(WeaponMasterData.CheckSkillHolder(0));
+		Assert.Equal("", WeaponMasterData.Get(0).name);
+	}
+
+	[Fact]
 	public void ConvertDictionaryReadsServerJsonAsStringsAndWritesItBack()
 	{
 		Dictionary<string, object> dict = ConvertDictionary.GetDict("{\"_1\":{\"id\":7,\"_rate\":0.5,\"_flag\":true,\"_name\":\"a\",\"_list\":[1,2]}}");
