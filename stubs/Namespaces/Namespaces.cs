@@ -1,4 +1,4 @@
-// Stand-in for outside namespaces that files name in a using and take no type from: live (SkipButton, UiActWindow), SMVC.View and SMVC.Context (GameManager.13), GameDataEditor (UiSortiePrepareWindow). A namespace reaches another assembly only through a type, so each holds an empty internal one.
+// Stand-in for outside namespaces that files name in a using and take no type from: live (SkipButton, UiActWindow), SMVC.View and SMVC.Context (GameManager.InterruptSave), GameDataEditor (UiSortiePrepareWindow). A namespace reaches another assembly only through a type, so each holds an empty internal one.
 namespace live
 {
 	internal static class NamespaceMark { }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the namespaces that files name in a using and take no type from (GameManager.9, WorldMapFadeObject, SoundManager, UnitObject.2, GameManager.6). A namespace reaches another assembly only through a type, so each holds an empty internal one.
+// Stand-in for the Unity engine: the namespaces that files name in a using and take no type from (GameManager.StageUnits, WorldMapFadeObject, SoundManager, UnitObject.StateAndLifecycle, GameManager.CommandsAndWinLoss). A namespace reaches another assembly only through a type, so each holds an empty internal one.
 namespace UnityEngine.SceneManagement
 {
 	internal static class NamespaceMark

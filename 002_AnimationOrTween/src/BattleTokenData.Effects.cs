@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// バトルトークンデータ
 /// </summary>
 public partial class BattleTokenData {
-#if BATTLETOKENDATA_12_REPEATS
+#if BATTLETOKENDATA_REPEATS
     static BT_Base battleToken;
 #endif
 

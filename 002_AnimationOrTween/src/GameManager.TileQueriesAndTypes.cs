@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public partial class GameManager : MonoBehaviour
 {
-#if GAMEMANAGER_16_REPEATS
+#if GAMEMANAGER_REPEATS
 	private List<UnitObject> unitList;
 	private List<List<MapChipObject>> map;
 	public GameObject[] mapLayerPanel;
