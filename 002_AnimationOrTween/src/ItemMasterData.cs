@@ -258,31 +258,31 @@ public class ItemMasterData
 	/// <param name="mstWeaponData">Mst weapon data.</param>
 	public static String getSkillString( WeaponMasterData.Data mstWeaponData ){
 		// Gives four characters, one per skill slot: ◆ when the skill id is positive, ◇ otherwise.
-		string hogeStr = string.Empty;
+		string skillStr = string.Empty;
 		if( mstWeaponData.skillId_1 > 0 ) {
-			hogeStr += "◆";
+			skillStr += "◆";
 		} else {
-			hogeStr += "◇";
+			skillStr += "◇";
 		}
 		
 		if( mstWeaponData.skillId_2 > 0 ) {
-			hogeStr += "◆";
+			skillStr += "◆";
 		} else {
-			hogeStr += "◇";
+			skillStr += "◇";
 		}
 		
 		if( mstWeaponData.skillId_3 > 0 ) {
-			hogeStr += "◆";
+			skillStr += "◆";
 		} else {
-			hogeStr += "◇";
+			skillStr += "◇";
 		}
 		
 		if( mstWeaponData.skillId_4 > 0 ) {
-			hogeStr += "◆";
+			skillStr += "◆";
 		} else {
-			hogeStr += "◇";
+			skillStr += "◇";
 		}
-		return hogeStr;
+		return skillStr;
 	}
 
 	/// <summary>
