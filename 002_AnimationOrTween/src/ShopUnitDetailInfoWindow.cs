@@ -712,7 +712,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		//---------------------anchor
 		if (textUnitParamAddPower == null) {
 			textUnitParamAddPower = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitParamAddPower.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitParamAddPower.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitParamAddPower.setFontSize(22);
 			textList.Add(textUnitParamAddPower);
 		}
@@ -732,7 +732,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitParamAddMagic == null) {
 			textUnitParamAddMagic = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitParamAddMagic.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitParamAddMagic.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitParamAddMagic.setFontSize(22);
 			textList.Add(textUnitParamAddMagic);
 		}
@@ -750,7 +750,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitParamAddTechnique == null) {
 			textUnitParamAddTechnique = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitParamAddTechnique.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitParamAddTechnique.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitParamAddTechnique.setFontSize(22);
 			textList.Add(textUnitParamAddTechnique);
 		}
@@ -768,7 +768,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitParamAddSpeed == null) {
 			textUnitParamAddSpeed = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitParamAddSpeed.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitParamAddSpeed.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitParamAddSpeed.setFontSize(22);
 			textList.Add(textUnitParamAddSpeed);
 		}
@@ -786,7 +786,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitParamAddLuck == null) {
 			textUnitParamAddLuck = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitParamAddLuck.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitParamAddLuck.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitParamAddLuck.setFontSize(22);
 			textList.Add(textUnitParamAddLuck);
 		}
@@ -804,7 +804,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitParamAddDefence == null) {
 			textUnitParamAddDefence = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitParamAddDefence.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitParamAddDefence.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitParamAddDefence.setFontSize(22);
 			textList.Add(textUnitParamAddDefence);
 		}
@@ -822,7 +822,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitParamAddMagicDefence == null) {
 			textUnitParamAddMagicDefence = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitParamAddMagicDefence.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitParamAddMagicDefence.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitParamAddMagicDefence.setFontSize(22);
 			textList.Add(textUnitParamAddMagicDefence);
 		}
@@ -840,7 +840,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitParamAddCharm == null) {
 			textUnitParamAddCharm = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitParamAddCharm.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitParamAddCharm.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitParamAddCharm.setFontSize(22);
 			textList.Add(textUnitParamAddCharm);
 		}
@@ -858,7 +858,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitParamAddMove == null) {
 			textUnitParamAddMove = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitParamAddMove.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitParamAddMove.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitParamAddMove.setFontSize(22);
 			textList.Add(textUnitParamAddMove);
 		}
@@ -876,7 +876,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		//---------------------anchor
 		if (textUnitAttackPower == null) {
 			textUnitAttackPower = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitAttackPower.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitAttackPower.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitAttackPower.setFontSize(26);
 			textUnitAttackPower.setFontColor(NGUILabel.FontColor.WHITE);
 			textList.Add(textUnitAttackPower);
@@ -885,7 +885,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitHitPower == null) {
 			textUnitHitPower = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitHitPower.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitHitPower.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitHitPower.setFontSize(26);
 			textUnitHitPower.setFontColor(NGUILabel.FontColor.WHITE);
 			textList.Add(textUnitHitPower);
@@ -894,7 +894,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitSpHit == null) {
 			textUnitSpHit = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitSpHit.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitSpHit.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitSpHit.setFontSize(26);
 			textUnitSpHit.setFontColor(NGUILabel.FontColor.WHITE);
 			textList.Add(textUnitSpHit);
@@ -903,7 +903,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitAvoidPower == null) {
 			textUnitAvoidPower = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitAvoidPower.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitAvoidPower.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitAvoidPower.setFontSize(26);
 			textUnitAvoidPower.setFontColor(NGUILabel.FontColor.WHITE);
 			textList.Add(textUnitAvoidPower);
@@ -912,7 +912,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		//---------------------
 		if (textUnitAddAttackPower == null) {
 			textUnitAddAttackPower = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitAddAttackPower.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitAddAttackPower.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitAddAttackPower.setFontSize(22);
 			textList.Add(textUnitAddAttackPower);
 		}
@@ -930,7 +930,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitAddHitPower == null) {
 			textUnitAddHitPower = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitAddHitPower.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitAddHitPower.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitAddHitPower.setFontSize(22);
 			textList.Add(textUnitAddHitPower);
 		}
@@ -948,7 +948,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitAddSpHit == null) {
 			textUnitAddSpHit = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitAddSpHit.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitAddSpHit.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitAddSpHit.setFontSize(22);
 			textList.Add(textUnitAddSpHit);
 		}
@@ -966,7 +966,7 @@ public class ShopUnitDetailInfoWindow : MonoBehaviour {
 		
 		if (textUnitAddAvoidPower == null) {
 			textUnitAddAvoidPower = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, 0.0f, 0.0f);
-			textUnitAddAvoidPower.setAnchor(NGUI.Other.UIWidget.Pivot.TopRight);
+			textUnitAddAvoidPower.setAnchor(UIWidget.Pivot.TopRight);
 			textUnitAddAvoidPower.setFontSize(22);
 			textList.Add(textUnitAddAvoidPower);
 		}
