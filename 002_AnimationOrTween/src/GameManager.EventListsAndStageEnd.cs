@@ -1077,8 +1077,7 @@ public partial class GameManager : MonoBehaviour
 		StartCoroutine(AssetBundleManager.instance.AssetBundleLoadFileList(mapUnitPrefabFileNameList, 1));
 		yield return null;
 		while (!AssetBundleManager.instance.loadEndFlg) {
-			// The item icon list finishes its own wait on loadEndFlg before the map unit prefab
-			// list starts.
+			// Like the item icon list above, this list is waited for before the next one starts.
 			yield return null;
 		}
 		StartCoroutine(AssetBundleManager.instance.AssetBundleLoadFileList(battleUnitPrefabFileNameList, 1));
