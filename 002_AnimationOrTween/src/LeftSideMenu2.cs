@@ -40,8 +40,8 @@ public class LeftSideMenu2 : MonoBehaviour
 		
 		initPos = transform.localPosition;
 		// The menu's centre is parked half a panel width in from the left screen edge; with a 1080
-		// wide screen x = -(1080 - 208) / 2 = -436. Note WINDOW_WIDTH_H is a half width, so this
-		// places the centre and not the edge.
+		// wide screen x = -(1080 - 208) / 2 = -436. WINDOW_WIDTH_H is a half width, so it is
+		// doubled here.
 		initPos.x = - ( GlobalData.Get().screenWidth - (WINDOW_WIDTH_H * 2) ) / 2;
 		
 		transform.localPosition = initPos;
