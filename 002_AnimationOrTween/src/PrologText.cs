@@ -31,8 +31,8 @@ public class PrologText : MonoBehaviour {
 		currentTime = Time.time;
 
 
-		// The loop ends once the elapsed time reaches effectInTime. The final Progress value can
-		// slightly exceed 1.
+		// The loop ends once the elapsed time reaches effectInTime, or once the fade-out starts.
+		// The final Progress value can slightly exceed 1.
 		while (isProgress == 1 && (effectInTime > currentTime - startTime) == true ) {
 
 			currentTime = Time.time;
