@@ -53,8 +53,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = Engine.Clone(original, position, rotation);
-			return copy;
+			return Engine.Clone(original, position, rotation);
 		}
 	}
 
