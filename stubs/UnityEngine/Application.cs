@@ -89,7 +89,7 @@ namespace UnityEngine
 
 		public static Object Load(string path)
 		{
-			return (Object)Find(path) ?? Load(path, typeof(GameObject));
+			return Find(path) ?? Load(path, typeof(GameObject));
 		}
 
 		public static T Load<T>(string path) where T : Object
