@@ -16,7 +16,7 @@ namespace StandIn
 	{
 		public const string DefaultUrl = "http://127.0.0.1:18080/";
 
-		// the player's starting status
+		// the player's starting status, a map move's stamina action and the hunt's gold
 		const int ActionPowerMax = 100;
 		const int OneActionRecoveryTime = 300;
 		const int OneActionAct = 1;
