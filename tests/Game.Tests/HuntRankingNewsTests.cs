@@ -172,7 +172,7 @@ public class HuntRankingNewsTests
 		QuestPlayData.Get.GetMainSection(1).clearFlg = true;
 		Assert.Equal(new HashSet<int> { 1, 3, 4 }, draw());
 		QuestPlayData.Get.GetMainSection(1).clearFlg = false;
-		GlobalData.Get().prevGetHuntItem = new ItemData { type = 1, id = 1 };
+		GlobalData.Get().prevGetHuntItem = new ItemData { type = ItemData.TYPE_WEAPON, id = 1 };
 		for (int i = 0; i < 20; i++) Assert.Equal(4, ItemHuntMasterData.Get.LotsItemHunt().id);
 
 		GeneralParamData.Get.SetParam(GeneralParamData.ParamKey.HUNT_MONSTER_RANDOM_POINT, -1);
@@ -268,7 +268,7 @@ public class HuntRankingNewsTests
 		OpenMessage(news, 0);
 		Assert.Equal(1, UserMessageData.Get().getMessageList()[0].receipt);
 		Assert.Equal(1, UserLegionData.Get().getStorageItemNumber());
-		Assert.Equal(2, UserLegionData.Get().getStorageItem(0).type);
+		Assert.Equal(ItemData.TYPE_ITEM, UserLegionData.Get().getStorageItem(0).type);
 		OpenMessage(news, 0);
 		Assert.Equal(1, UserLegionData.Get().getStorageItemNumber());
 	}

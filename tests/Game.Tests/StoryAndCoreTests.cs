@@ -175,8 +175,8 @@ public class StoryAndCoreTests
 			Assert.Equal(unit.classId, ClassMasterData.Get(unit.classId).id);
 			for (int k = 0; k < unit.equipItemType.Count; k++)
 			{
-				if (unit.equipItemType[k] == 1) Assert.Equal(unit.equipItemId[k], WeaponMasterData.Get(unit.equipItemId[k]).id);
-				if (unit.equipItemType[k] == 2) Assert.Equal(unit.equipItemId[k], ItemMasterData.Get(unit.equipItemId[k]).id);
+				if (unit.equipItemType[k] == ItemData.TYPE_WEAPON) Assert.Equal(unit.equipItemId[k], WeaponMasterData.Get(unit.equipItemId[k]).id);
+				if (unit.equipItemType[k] == ItemData.TYPE_ITEM) Assert.Equal(unit.equipItemId[k], ItemMasterData.Get(unit.equipItemId[k]).id);
 			}
 		}
 	}
@@ -213,7 +213,7 @@ public class StoryAndCoreTests
 		Assert.True(units > 0);
 		legion.setMoneyHand(4321);
 		legion.Save();
-		Assert.Equal(0, Connect(3).getConnectResult());
+		Assert.Equal(ConnectObject.RESULT_SUCCESS, Connect(3).getConnectResult());
 
 		// a device that holds a save keeps it
 		legion.setMoneyHand(1);
@@ -227,7 +227,7 @@ public class StoryAndCoreTests
 		UserLegionData.Get().Init();
 		UserLegionData.Get().userId = id;
 		Assert.Equal(0, UserLegionData.Get().getUnitNumber());
-		Assert.Equal(0, Connect(2).getConnectResult());
+		Assert.Equal(ConnectObject.RESULT_SUCCESS, Connect(2).getConnectResult());
 		Assert.Equal(units, UserLegionData.Get().getUnitNumber());
 		Assert.Equal(4321, UserLegionData.Get().getMoneyHand());
 	}

@@ -206,7 +206,7 @@ public class TownTests
 		PressWhenShown("OnWindowClassA");
 		GameHost.StepUntil(() => Shown(told), 5, told);
 		Assert.Null(Handler("OnButtonYes"));
-		Assert.Equal(1010, SoleUnit(7).classId.Value);
+		Assert.Equal(ClassMasterData.CLASS_ID_FENCER, SoleUnit(7).classId.Value);
 		Assert.Equal(money, UserLegionData.Get().getMoneyHand());
 	}
 
@@ -252,7 +252,7 @@ public class TownTests
 		GameHost.StepUntil(() => UserLegionData.Get().getUnitList().Any(u => u.unitId.Value == 31), 10, "evolution");
 		Assert.Equal(500, UserLegionData.Get().getMoneyHand());
 		ItemData weapon = UserLegionData.Get().getStorageItemList().Single();
-		Assert.Equal(1, weapon.type);
+		Assert.Equal(ItemData.TYPE_WEAPON, weapon.type);
 		Assert.Equal(1, weapon.id);
 		Assert.Equal(5, SoleUnit(31).equipItem[0].id);
 	}
@@ -269,7 +269,7 @@ public class TownTests
 		PressWhenShown("OnButtonYes");
 		GameHost.StepUntil(() => UserLegionData.Get().getUnitList().All(u => u.unitId.Value != 11), 10, "item-ize");
 		ItemData item = UserLegionData.Get().getStorageItemList().Single();
-		Assert.Equal(2, item.type);
+		Assert.Equal(ItemData.TYPE_ITEM, item.type);
 		Assert.Equal(20, item.id);
 	}
 
