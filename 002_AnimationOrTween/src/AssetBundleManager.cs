@@ -272,9 +272,9 @@ public class AssetBundleManager : MonoBehaviour
 
 	// 報酬アイコンのバンドル名（1:武器 2:アイテム 6:ユニット、それ以外はなし）
 	public string GetAssetBundleFileNameFromItemType(int _type, int _id) {
-		if(_type == 1) {
+		if(_type == DefineData.ITEM_TYPE_WEAPON) {
 			return "Sprites/WeaponIcon/weaponIconSprite_" + WeaponMasterData.Get(_id).imageId + ".png";
-		}else if(_type == 2) {
+		}else if(_type == DefineData.ITEM_TYPE_ITEM) {
 			return "Sprites/ItemIcon/" + string.Format("{0:D4}", ItemMasterData.Get(_id).imageId) + ".png";
 		}else if(_type == 6) {
 			return "Sprites/activeIcon/activeIcon_" + string.Format("{0:D4}", UnitMasterData.Get(_id).charaId) + ".png";
