@@ -12,7 +12,7 @@ public class DragArea : MonoBehaviour
 	public const int STATE_ITEM_MOVE = STATE_MOVE;
 	public const int STATE_HAVE_WEAPON_WAIT = STATE_MOVE;
 
-	public int state = 0;
+	public int state = STATE_NON;
 	private BoxCollider2D boxCollider;
 	private bool sideOn;
 	private WaitTimeObject waitTime;
