@@ -106,25 +106,25 @@ public class FriendIcon : MonoBehaviour {
 		NGUILabel label;
 		label = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, basePos.x - 130f, basePos.y + 24f, (int)NGUILabel.PosBase.TOP_LEFT);
 		label.setFontSize(26);
-		label.setFontColor(1);
+		label.setFontColor(NGUILabel.COLOR_WHITE);
 		label.setEffectOutline(Color.black);
 		dicText.Add(TextIndex.NAME, label);
 
 		label = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, basePos.x + 220f, basePos.y + 24f, (int)NGUILabel.PosBase.TOP_RIGHT);
 		label.setFontSize(20);
-		label.setFontColor(1);
+		label.setFontColor(NGUILabel.COLOR_WHITE);
 		label.setEffectOutline(Color.black);
 		dicText.Add(TextIndex.RANK, label);
 
 		label = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, basePos.x - 130f, basePos.y - 12f, (int)NGUILabel.PosBase.TOP_LEFT);
 		label.setFontSize(20);
-		label.setFontColor(1);
+		label.setFontColor(NGUILabel.COLOR_WHITE);
 		label.setEffectOutline(Color.black);
 		dicText.Add(TextIndex.UNIT, label);
 
 		label = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, string.Empty, basePos.x + 220f, basePos.y - 12f, (int)NGUILabel.PosBase.TOP_RIGHT);
 		label.setFontSize(18);
-		label.setFontColor(1);
+		label.setFontColor(NGUILabel.COLOR_WHITE);
 		label.setEffectOutline(Color.black);
 		dicText.Add(TextIndex.TIME, label);
 	}
