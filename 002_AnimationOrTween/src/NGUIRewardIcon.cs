@@ -28,8 +28,8 @@ public class NGUIRewardIcon : MonoBehaviour
 		}
 		else
 		{
-			name = MONEY_NAME[_data.type - 3];
-			icon.sprite2D = Resources.Load<Sprite>( "Sprites/ItemIcon/" + MONEY_ICON[_data.type - 3] );
+			name = MONEY_NAME[_data.type - DropData.TYPE_COIN];
+			icon.sprite2D = Resources.Load<Sprite>( "Sprites/ItemIcon/" + MONEY_ICON[_data.type - DropData.TYPE_COIN] );
 		}
 		
 		NGUILabel label = NGUILabel.CreateObject( gameObject, name + "　×" + _data.number, 60, 0, NGUILabel.ANCHOR_LEFT_MID );
