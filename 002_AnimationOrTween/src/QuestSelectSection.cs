@@ -58,25 +58,25 @@ public class QuestSelectSection : MonoBehaviour
 		Vector3 pos = transform.parent.localPosition + transform.localPosition + new Vector3( -300, 238, 0);
 
 		//節の題名
-		NGUILabel nguiText = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, sectionTitle, pos.x -190, pos.y+20, 0);
+		NGUILabel nguiText = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, sectionTitle, pos.x -190, pos.y+20, NGUILabel.ANCHOR_LEFT);
 		nguiText.setFontSize(20);
-		nguiText.setFontColor(1);
+		nguiText.setFontColor(NGUILabel.COLOR_WHITE);
 		nguiText.setEffectOutline(Color.black);
 		textList.Add(nguiText);
 
 		//新規>達成
 		if (newFlg == true)
 		{
-			nguiText = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, "New", pos.x + 145, pos.y + 18, 0);
+			nguiText = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, "New", pos.x + 145, pos.y + 18, NGUILabel.ANCHOR_LEFT);
 			nguiText.setFontSize(16);
-			nguiText.setFontColor(1);
+			nguiText.setFontColor(NGUILabel.COLOR_WHITE);
 			textList.Add(nguiText);
 		}
 		else if (clearFlg == true)
 		{
-			nguiText = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, "Clear", pos.x + 145, pos.y + 18, 0);
+			nguiText = NGUILabel.CreateObject(GlobalData.Get().uiPanel.gameObject, "Clear", pos.x + 145, pos.y + 18, NGUILabel.ANCHOR_LEFT);
 			nguiText.setFontSize(16);
-			nguiText.setFontColor(1);
+			nguiText.setFontColor(NGUILabel.COLOR_WHITE);
 			textList.Add(nguiText);
 		}
 
