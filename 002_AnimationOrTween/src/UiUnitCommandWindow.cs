@@ -12,7 +12,7 @@ public class UiUnitCommandWindow : MonoBehaviour
 	private List<int> buttonIdList = new List<int>();
 	
 	/// <summary>
-	/// Wait and back are always offered. The map and event flags have no command of their own.
+	/// Back is always offered, wait with _move. The map and event flags have no command of their own.
 	/// </summary>
 	public void setActive( bool _attack, bool _move, bool _item, bool _map, bool _event, bool _talk, bool _persuasion,
 		bool _callEvent, bool _heal, bool _medical, bool _itemChange, bool _chest, bool _nextUnit, bool _victory,
