@@ -1753,19 +1753,19 @@ public partial class GameManager : MonoBehaviour
                 moveChip = attackAllyNearHeal;
             }
 
-            var emoteFlag = false;
+            var moveFlag = false;
             if (moveChip != null)
             {
                 // Standing on the destination means no move.
                 if (actionUnit == moveChip.getUnitObject())
                 {
-                    emoteFlag = false;
+                    moveFlag = false;
                 }else
                 if (actionUnit.aiMoveState == 0)
                 {
                     if (actionUnit.aiNearAttack == 0 & 0 < moveChip.routeObject.movePower)
                     {
-                        emoteFlag = true;
+                        moveFlag = true;
                         actionUnit.setAiMoveState(1);
                         aiLink(actionUnit.aiLinkId);
                     }else
@@ -1783,14 +1783,14 @@ public partial class GameManager : MonoBehaviour
                 }else
                 if (actionUnit.aiNearAttack == 1)
                 {
-                    emoteFlag = false;
+                    moveFlag = false;
                 }else
                 {
-                    emoteFlag = true;
+                    moveFlag = true;
                 }
                 // A failed mapChipMove also drops the targets, so no action follows an aborted
                 // move.
-                if (emoteFlag)
+                if (moveFlag)
                 {
                     if (!mapChipMove(actionUnit, moveChip.posX, moveChip.posY))
                     {
@@ -1816,7 +1816,7 @@ public partial class GameManager : MonoBehaviour
             dragArea.setState(0);
             uiActiveBattleWindow.setActive(false);
             // With nothing to do, a null wait lets the update step move on immediately.
-            if (!emoteFlag && targetAttackEnemy == null && targetHealEnemy == null && targetChest == null)
+            if (!moveFlag && targetAttackEnemy == null && targetHealEnemy == null && targetChest == null)
             {
                 waitTime = null;
             }else
