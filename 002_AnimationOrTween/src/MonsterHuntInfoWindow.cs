@@ -340,22 +340,22 @@ public class MonsterHuntInfoWindow : MonoBehaviour
 		if( huntData.itemType == 2 ) {
 			var param = ItemMasterData.Get( huntData.itemId );
 
-			var detonatorWindow = ItemDetailWindow.CreateObject( true, false );
-			detonatorWindow.onFinish += () => {
+			var detailWindow = ItemDetailWindow.CreateObject( true, false );
+			detailWindow.onFinish += () => {
 				touchArea.SetActive( false );
 			};
-			detonatorWindow.SetData( param, -1 );
-			detonatorWindow.SetStart();
+			detailWindow.SetData( param, -1 );
+			detailWindow.SetStart();
 			touchArea.SetActive( true );
 		} else if( huntData.itemType == 1 ) {
 			var param = WeaponMasterData.Get( huntData.itemId );
 
-			var detonatorWindow = WeaponDetailWindow.CreateObject( true, false );
-			detonatorWindow.onFinish += () => {
+			var detailWindow = WeaponDetailWindow.CreateObject( true, false );
+			detailWindow.onFinish += () => {
 				touchArea.SetActive( false );
 			};
-			detonatorWindow.SetData( param, -1 );
-			detonatorWindow.SetStart();
+			detailWindow.SetData( param, -1 );
+			detailWindow.SetStart();
 			touchArea.SetActive( true );
 		}
 	}
