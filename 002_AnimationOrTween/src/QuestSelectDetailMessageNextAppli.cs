@@ -155,15 +155,15 @@ public class QuestSelectDetailMessageNextAppli : MonoBehaviour
 
             this.FadeIn();//フェードインする
         }else if (this.state == State.INHERITING_RESULT){
-            InheritNextAppWindow inheritingScreener = InheritNextAppWindow.CreateObject(true);
+            InheritNextAppWindow inheritWindow = InheritNextAppWindow.CreateObject(true);
             // The transfer window's onFinish callback is the only way out of INHERITING_RESULT.
             // SetEnd can also leave it and fade out, but the window stays open.
-            inheritingScreener.onFinish += () =>
+            inheritWindow.onFinish += () =>
             {
                 this.SetState(State.WAIT);
             };
 
-            inheritingScreener.Open();
+            inheritWindow.Open();
         } else if( this.state == State.END ){
 			this.SetTextActive(false);
 
