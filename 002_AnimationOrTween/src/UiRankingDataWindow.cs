@@ -408,11 +408,11 @@ public class UiRankingDataWindow : MonoBehaviour {
             float offsetPosY = -50.0f;
             int index = 0;
 
-            string npcOwnerName = null;
+            string pointItemName = null;
 
             // The item's master name is shown as the label for the point count.
             if (0 <= rankingPointItemId) {
-                npcOwnerName = ItemMasterData.Get (rankingPointItemId).name;
+                pointItemName = ItemMasterData.Get (rankingPointItemId).name;
             }
 
             // 今回の記録
@@ -428,8 +428,8 @@ public class UiRankingDataWindow : MonoBehaviour {
             label.setFontSize(24);
             label.setFontColor(1);
             textList.Add( label );
-            if(npcOwnerName!=null)
-                label.setText (npcOwnerName + " × " + rankingPoint+"個");
+            if(pointItemName!=null)
+                label.setText (pointItemName + " × " + rankingPoint+"個");
             
             // アイテムアイコン
             if (0 <= rankingPointItemId) {
@@ -459,8 +459,8 @@ public class UiRankingDataWindow : MonoBehaviour {
             label.setFontSize(24);
             label.setFontColor(1);
             textList.Add( label );
-            if(npcOwnerName!=null)
-                label.setText (npcOwnerName + " × " + recordPoint+"個");
+            if(pointItemName!=null)
+                label.setText (pointItemName + " × " + recordPoint+"個");
 
             // アイテムアイコン
             if (0 <= rankingPointItemId) {
