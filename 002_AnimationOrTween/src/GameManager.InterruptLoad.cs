@@ -52,11 +52,11 @@ public partial class GameManager : MonoBehaviour {
 
         // Older saves may lack this key. When it is missing (-1), the index is recomputed instead
         // of restored.
-        int datasetsId = Util.getIntJsonData(id_obj, "unitDataIdIndex", -1);
-        if (datasetsId < 0) {
+        int unitDataIdIndex = Util.getIntJsonData(id_obj, "unitDataIdIndex", -1);
+        if (unitDataIdIndex < 0) {
             UserLegionData.Get().checkUnitDataIdIndex();
         } else {
-            UserLegionData.Get().unitDataIdIndex = datasetsId;
+            UserLegionData.Get().unitDataIdIndex = unitDataIdIndex;
         }
 
         UserLegionData.Get().version_save_data = Util.getIntJsonData(id_obj, "version_save_data");
