@@ -330,15 +330,15 @@ public class AgreeUseConfirmWindow : MonoBehaviour
 		// The prefab must have this component on its root object.
 		GameObject obj = Instantiate(Resources.Load(assetPath), new Vector3(0f, 0f, 0f), root.transform.localRotation) as GameObject;
 		
-		Vector3 scale   = obj.transform.localPosition;
+		Vector3 pos     = obj.transform.localPosition;
 		Quaternion rot  = obj.transform.localRotation;
-		Vector3 pos     = obj.transform.localScale;
+		Vector3 scale   = obj.transform.localScale;
 		// Setting parent keeps the world transform, so the local values read before are applied
 		// again after.
 		obj.transform.parent = root.transform;
-		obj.transform.localPosition = scale;
+		obj.transform.localPosition = pos;
 		obj.transform.localRotation = rot;
-		obj.transform.localScale    = pos;
+		obj.transform.localScale    = scale;
 		
 		AgreeUseConfirmWindow ret = obj.GetComponent<AgreeUseConfirmWindow>();
 		ret.Init(newVersionFlg, selfDestroy);
