@@ -536,8 +536,8 @@ public class MapObject : MonoBehaviour
 				chestType = 3;
 			}
 			
-			GameObject open = transform.FindChild("close").gameObject;
-			open.SetActive(false);
+			GameObject close = transform.FindChild("close").gameObject;
+			close.SetActive(false);
 			// The animated path hands completion to the listener. With no listener, the state
 			// never enters STATE_WAIT_ANIME.
 			if(_animeFlag){
@@ -554,8 +554,8 @@ public class MapObject : MonoBehaviour
 					setState(STATE_WAIT_ANIME);
 				}
 			}else{
-				GameObject close = transform.FindChild("open").gameObject;
-				close.SetActive(true);
+				GameObject open = transform.FindChild("open").gameObject;
+				open.SetActive(true);
 			}
 		}
 		
