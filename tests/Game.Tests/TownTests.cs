@@ -163,22 +163,6 @@ public class TownTests
 	public void Temple_class_change_pays_its_cost_and_starts_the_new_class_at_level_1()
 	{
 		Seed(7, 10, 1000, 2, 20, 1);
-		GameHost.Load("SceneClassChange");
-		PressWhenShown("OnButtonClassChange");
-		PickUnit(SoleUnit(7));
-		PressWhenShown("OnWindowClassA");
-		PressWhenShown("OnButtonYes");
-		GameHost.StepUntil(() => SoleUnit(7).classId.Value == 1011, 10, "class change");
-		Assert.Equal(1, SoleUnit(7).level.Value);
-		Assert.Equal(500, UserLegionData.Get().getMoneyHand());
-		Assert.Empty(UserLegionData.Get().getStorageItemList());
-	}
-
-	// The level-10 fencer's HP carries over: the swordmaster starts from it plus the unit's and the new class's base.
-	[Fact]
-	public void Temple_class_change_keeps_the_former_class_stats()
-	{
-		Seed(7, 10, 1000, 2, 20, 1);
 		UnitData fencer = new UnitData();
 		fencer.createUnitData(7);
 		fencer.initParam(10);
@@ -188,6 +172,10 @@ public class TownTests
 		PressWhenShown("OnWindowClassA");
 		PressWhenShown("OnButtonYes");
 		GameHost.StepUntil(() => SoleUnit(7).classId.Value == 1011, 10, "class change");
+		Assert.Equal(1, SoleUnit(7).level.Value);
+		Assert.Equal(500, UserLegionData.Get().getMoneyHand());
+		Assert.Empty(UserLegionData.Get().getStorageItemList());
+		// The level-10 fencer's HP carries over: the swordmaster starts from it plus the unit's and the new class's base.
 		Assert.Equal(fencer.getParamHpMax() + UnitMasterData.Get(7).initParamHpMax + ClassMasterData.Get(1011).initParamHpMax, SoleUnit(7).getParamHpMax());
 	}
 
