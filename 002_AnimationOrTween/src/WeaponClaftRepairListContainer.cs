@@ -343,19 +343,19 @@ public class WeaponClaftRepairListContainer : MonoBehaviour {
 		// A row counts as not needing repair when usedNum has reached maxUseCounter or the weapon
 		// has no limit (maxUseCounter <= 0); onUp uses the same test, so change both together.
 		bool repairFlg = weaponData.usedNum >= mData.maxUseCounter || mData.maxUseCounter <= 0;
+		// Clearing any running tween stops the fade loop left over from an earlier SetData
+		// call, and alpha is reset to 1 so the next blink starts from fully visible.
+		MyTween tween = dicText[TextIndex.REPAIR_MSG].gameObject.GetComponent<MyTween>();
+		if (tween != null) {
+			tween.Clear();
+		}
+		dicText[TextIndex.REPAIR_MSG].setAlpha(1.0f);
 		if (repairFlg) {
 			if (!weaponData.sellectFlg) {
 				windowObject.color = new Color(0.4f, 0.4f, 0.4f);
 			}
 
 			dicText[TextIndex.REPAIR_MSG].setText(string.Empty);
-			// Clearing any running tween stops the fade loop left over from an earlier SetData
-			// call, and alpha is reset to 1 so the next blink starts from fully visible.
-			MyTween tween = dicText[TextIndex.REPAIR_MSG].gameObject.GetComponent<MyTween>();
-			if (tween != null) {
-				tween.Clear();
-			}
-			dicText[TextIndex.REPAIR_MSG].setAlpha(1.0f);
 
 		} else {
 			if (!weaponData.sellectFlg) {
@@ -363,11 +363,6 @@ public class WeaponClaftRepairListContainer : MonoBehaviour {
 			}
 
 			dicText[TextIndex.REPAIR_MSG].setText("修理");
-			MyTween tween = dicText[TextIndex.REPAIR_MSG].gameObject.GetComponent<MyTween>();
-			if (tween != null) {
-				tween.Clear();
-			}
-			dicText[TextIndex.REPAIR_MSG].setAlpha(1.0f);
 			// FontFadeOut and FontFadeIn restart each other from OnFinish, so once started the
 			// notice blinks until the tween on the label is cleared.
 			FontFadeOut(dicText[TextIndex.REPAIR_MSG]);

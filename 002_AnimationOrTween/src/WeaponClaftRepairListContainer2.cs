@@ -379,6 +379,13 @@ public class WeaponClaftRepairListContainer2 : MonoBehaviour
 
 		// メッセージ
 		bool isFree = (weaponData.usedNum >= master.maxUseCounter || master.maxUseCounter <= 0);
+		// リピートエフェクト削除
+		MyTween tween = dicText[TextIndex.REPAIR_MSG].gameObject.GetComponent<MyTween>();
+		if(tween != null) {
+			tween.Clear();
+		}
+		// アルファ値を戻しておく
+		dicText[TextIndex.REPAIR_MSG].setAlpha(1f);
 		if(isFree) {
 			// This grey tint overrides the locked red tint set earlier whenever no repair is
 			// needed.
@@ -387,26 +394,10 @@ public class WeaponClaftRepairListContainer2 : MonoBehaviour
 			dicText[TextIndex.PAY_VALUE].setText("");
 			dicText[TextIndex.REPAIR_MSG].setText("修理の必要がありません");
 
-			// リピートエフェクト削除
-			MyTween tween = dicText[TextIndex.REPAIR_MSG].gameObject.GetComponent<MyTween>();
-			if(tween != null) {
-				tween.Clear();
-			}
-			// アルファ値を戻しておく
-			dicText[TextIndex.REPAIR_MSG].setAlpha(1f);
-
 		} else {
 			dicText[TextIndex.PAY].setText("費用");
 			windowObject.color = weaponData.sellectFlg ? new Color(1f, 0.5f, 0.5f) : Color.white;
 			dicText[TextIndex.REPAIR_MSG].setText("修理");
-
-			// リピートエフェクト削除
-			MyTween tween = dicText[TextIndex.REPAIR_MSG].gameObject.GetComponent<MyTween>();
-			if(tween != null) {
-				tween.Clear();
-			}
-			// アルファ値を戻しておく
-			dicText[TextIndex.REPAIR_MSG].setAlpha(1f);
 
 			// 徐々に暗くなっていくエフェクトをかける
 			FontFadeOut(dicText[TextIndex.REPAIR_MSG]);
