@@ -223,10 +223,10 @@ public class BattleBackGroundObject : MonoBehaviour
 			else if( bg_x_3 < -bg_w_3/2 )
 				bg_x_3 += bg_w_3;
 			Util.set_x( bg_3, bg_x_3 );
-
-			// 移動量
-			total_dis += BG_SPEED_3 * speed;
 		}
+
+		// 移動量
+		total_dis += BG_SPEED_3 * speed;
 
 	}
 
