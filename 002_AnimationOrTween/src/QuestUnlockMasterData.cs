@@ -371,7 +371,6 @@ public class QuestUnlockMasterData
 	}
 
 	public bool CheckChapter(QuestType questType, int id) {
-		// Throws KeyNotFoundException when the quest type has no conditions at all.
-		return dic[questType].ContainsKey(id);
+		return dic.ContainsKey(questType) && dic[questType].ContainsKey(id);
 	}
 }
