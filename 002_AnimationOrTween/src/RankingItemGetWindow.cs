@@ -50,9 +50,14 @@ public class RankingItemGetWindow : MonoBehaviour {
         this.rankingPoint = _rankingPoint;
         this.getPoint = _getPoint;
 
-        // The name always comes from the item master, even when itemType is WEAPON or CURRENCY, so
-        // itemId must also exist there.
-        itemName = ItemMasterData.Get(itemId).name;
+        // The name comes from the master of itemType; a currency is silver.
+        if (itemType == (int)SeasonEventData.RankingItemType.WEAPON) {
+            itemName = WeaponMasterData.Get(itemId).name;
+        } else if (itemType == (int)SeasonEventData.RankingItemType.CURRENCY) {
+            itemName = "銀貨";
+        } else {
+            itemName = ItemMasterData.Get(itemId).name;
+        }
         message = itemName + "を " + getPoint + "個 手に入れた";
 
         iconObj = transform.FindChild("Icon").gameObject;
